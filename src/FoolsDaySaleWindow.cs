@@ -1,0 +1,13 @@
+using UnityEngine;
+using Assets.Scripts.Analytics;
+
+/// <summary>
+/// Has no behaviour of its own; everything comes from BaseInfoWindow.
+/// </summary>
+public class FoolsDaySaleWindow : BaseInfoWindow
+{
+    public FoolsDaySaleWindow()
+	{
+		
+	}
+}

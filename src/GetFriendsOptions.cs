@@ -1,0 +1,10 @@
+/// <summary>
+/// InApp selects the friends list variant to request.
+/// </summary>
+public class GetFriendsOptions
+{
+    public bool InApp;
+    public GetFriendsOptions()
+    {
+    }
+}

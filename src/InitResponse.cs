@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class InitResponse : BaseResponse
+{
+    /// <summary>
+    /// Result codes a start-up response can carry.
+    /// </summary>
+    public const int CODE_LOGIN = 77;
+    public const int CODE_WRONG_TOKEN = -15;
+    public const int CODE_NOT_LOGINED_BEFORE = -88;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LanguageButton : MonoBehaviour
+{
+
+		public LangType language;
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses only the behaviour of BaseInfoWindow.
+/// </summary>
+public class MakeAWordActionWindow : BaseInfoWindow
+{
+}

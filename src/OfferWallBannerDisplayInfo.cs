@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class OfferWallBannerDisplayInfo
+{
+    private const string PROTOCOL = "https:";
+
+    public string path = null;
+    public string remotePath = null;
+
+    public OfferWallBannerDisplayInfo()
+    {
+    }
+
+    public void ReadFromJson(JsonObject.JSON json, string picutreCdn)
+    {
+        path = json.ToString("path");
+
+        // The URL is built from plain string concatenation, so the CDN value must start with the
+        // host part, without a scheme.
+        remotePath = PROTOCOL + picutreCdn + path;
+    }
+}

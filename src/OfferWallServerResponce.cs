@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class OfferWallServerResponce
+{
+    public OfferWallClientInfo ClientInfo;
+    public List<OfferWallBannerInfo> Banners;
+
+    public OfferWallServerResponce()
+    {
+        ClientInfo = new OfferWallClientInfo();
+        Banners = new List<OfferWallBannerInfo>();
+    }
+
+    /// <summary>
+    /// ClientInfo must be read first, because each banner needs its CDNBaseUrl to build its remote
+    /// path.
+    /// </summary>
+    public void ReadFromJson(JsonObject.JSON json)
+    {
+        ClientInfo.ReadFromJson(json.ToJSON("ClientInfo"));
+
+        JsonObject.JSON[] BanersJson = json.ToArray<JsonObject.JSON>("Banners");
+        foreach (JsonObject.JSON j in BanersJson)
+        {
+            OfferWallBannerInfo Banner = new OfferWallBannerInfo();
+            Banner.ReadFromJson(j,ClientInfo.CDNBaseUrl);
+
+                Banners.Add (Banner);
+        }
+    }
+}

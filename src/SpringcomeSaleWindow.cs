@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to BaseInfoWindow.
+/// </summary>
+public class SpringcomeSaleWindow : BaseInfoWindow {
+}
