@@ -1,5 +1,4 @@
 using System.Collections;
-using Invisibles.Constants;
 using UnityEngine;
 
 public class BackItem : BaseItem {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Invisibles.Constants;
 
 
 public class Breaked : BaseItem {

@@ -1,4 +1,3 @@
-using Invisibles.Constants;
 using UnityEngine;
 
 public class Cabbage : BaseItem {

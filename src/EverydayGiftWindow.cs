@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Analytics;
 
 /// <summary>
 /// Daily gift screen; both the close and the take buttons claim the gift for the day given to Init.

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Invisibles.Constants;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

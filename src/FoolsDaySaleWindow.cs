@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Analytics;
 
 /// <summary>
 /// Has no behaviour of its own; everything comes from BaseInfoWindow.

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Analytics;
 using UnityEngine;
 
 /// <summary>

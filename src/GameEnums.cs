@@ -82,39 +82,6 @@ public enum RequestWindowReason
   Time
 }
 
-public enum ShopTypes
-{
-  Coins1,
-  Coins2,
-  Coins3,
-  Coins4,
-  Unlimited,
-  ActionFirst,
-  ActionSecond,
-  ActionVip,
-  ActionPurse,
-  Action39,
-  Coins5,
-  Coins6,
-  Coins7,
-  Coins8,
-  Action3,
-  Action4,
-  ActionVip2,
-  ChristmasSale,
-  ChristmasSaleBonus,
-  ValentineSale,
-  ValentineSaleBouns,
-  SpringcomeSale,
-  SpringcomeSaleBonus,
-  FoolsDaySale,
-  FoolsDaySaleBonus,
-  PlantTreeSale,
-  PlantTreeSaleBonus,
-  ParentsDaySale3k,
-  ParentsDaySale12k
-}
-
 public enum SocialNetworkRequset
 {
   Login,
@@ -353,4 +320,117 @@ public enum tk2dTileFlags
   FlipX = 0x01000000,
   FlipY = 0x02000000,
   Rot90 = 0x04000000
+}
+
+/// <summary>
+/// NoneItem is 0 (default means nothing); the seven colours are 1..7 and are drawn by number.
+/// IsTile takes what lies strictly between NoneItem and BottomItem; the fish range of TilesDestroyer
+/// runs from BombAndDestroyColor to RedFish, which are the first and the last colour.
+/// </summary>
+public enum ItemType
+{
+  NoneItem = 0,
+  TileRed = 1,
+  TileGreen,
+  TileBlue,
+  TileYellow,
+  TilePurple,
+  TileOrange,
+  TileWhite,
+  BombAndDestroyColor = TileRed,
+  RedFish = TileWhite,
+  BottomItem,
+  Bottle,
+  Wheel,
+  Manure,
+  Bailer,
+  Glove,
+  Hose,
+  Anchor,
+  RandomTile,
+  SuperLongTile,
+  Hole,
+  Nest,
+  Spider,
+  Mole,
+  Cannon,
+  WormFly,
+  Cabbage,
+  CabbageButterfly,
+  Locust,
+  TileBreaker,
+  Breaked,
+  BackItem,
+  BackItem2,
+  SnailLair
+}
+
+public enum FigureType
+{
+  Simple,
+  normal = Simple,
+  Cross,
+  LongHorizontal,
+  LongVertical,
+  SuperLong
+}
+
+/// <summary>
+/// FieldTutorialsContoller.Tutorials is indexed by this value: the scene's array keeps this order.
+/// </summary>
+public enum FieldTutorialType
+{
+  None,
+  ThreeInLine,
+  FourInLine,
+  FiveInLine,
+  Cross,
+  Down,
+  Back,
+  Back2,
+  Block,
+  UpperLock,
+  Spread,
+  Rock,
+  Root,
+  Explosive,
+  Mole,
+  Spider,
+  Spider2,
+  Snail,
+  Gun,
+  Locust,
+  TileBreaker,
+  CabbageButterfly,
+  BonusSingle,
+  BonusLine,
+  Mixer
+}
+
+public enum FieldReplayReason { FromMap, MovesEnd, TimeEnd }
+
+public enum BankWindowReason { OpenStore, Attempts, Moves, Season, Items }
+
+public enum BuyLivesReason { Store, Map, Retry }
+
+public enum InviteWindowMode { Invitation, Invite, Request }
+
+public enum BonusPackageType { Package1, Package2, Package3 }
+
+public enum CrossPromoType { None, FunnyFarm, Goodies }
+
+public enum AdditionalPostDataType { AppTitle }
+
+public enum BackgroundLoadSource { AssetBundleCache, AssetBundleRemote }
+
+public enum HeaderText { RequestFriendsForLives, RequestFriendsForSteps }
+
+/// <summary>
+/// Info kinds handed to TaskController.GetTermTaskNumber as numbers.
+/// </summary>
+public static class InfoType
+{
+  public const int Item = 0;
+  public const int Cocoon = 1;
+  public const int Snail = 2;
 }

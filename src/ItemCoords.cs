@@ -1,5 +1,4 @@
 using System;
-using Invisibles.Constants;
 using UnityEngine;
 
 /// <summary>

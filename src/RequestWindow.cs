@@ -1,4 +1,3 @@
-using Assets.Scripts.UI.Framework.Scripts.UI.Windows;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using tk2dRuntime.TileMap;
 
 /// <summary>
 /// A two-state slider toggle. _positions[0] is the on position and _positions[1] the off position.

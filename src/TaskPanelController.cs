@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Invisibles.Constants;
 using UnityEngine;
 
 public class TaskPanelController : MonoBehaviour {

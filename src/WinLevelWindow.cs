@@ -3,14 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum VictoryWindowResult
-{
-    Close,
-    Retry,
-    Next,
-    BoughtJump
-}
-
 public class WinLevelWindow : BaseLevelWindow
 {
 
