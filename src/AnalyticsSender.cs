@@ -21,6 +21,14 @@ public class AnalyticsSender : MonoBehaviour
     private const string INSTALL_TIME_KEY = "install_time";
     private const string CONSUMED_RES_KEY = "consumed_res";
 
+    public const string SPECIAL_OFFER = "special offer";
+    public const string SCREEN_VIEW = "screen view";
+    public const string TRANSACTION = "transaction";
+    public const string COIN_STORE = "coin store";
+    public const string COINS_OFFER = "coins offer";
+    public const string COINS_OFFER_FROM_CHEKPOINT = "coins offer from checkpoint";
+    public const string TRANSACTION_REASON_BUY_COINS_BY_OFFER = "get coins by offer";
+
     private List<IAnalyticsWorker> _workers;
 
     public static bool ActionOnStart = true;

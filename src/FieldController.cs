@@ -1104,7 +1104,7 @@ public class FieldController : MonoBehaviour
             yield break;
         }
         yield return new WaitForEndOfFrame();
-        if (moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.Destroying)
+        if (moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.SnailsDestruction)
         {
             resultReasonOffiledMovement = ReasonsOfAMess.None;
             yield return StartCoroutine(MoveSnails());

@@ -407,7 +407,7 @@ public class MapGUIController : MonoBehaviour
         {
             sWorker.ShowInviteFriendsWindow(InviteWindowMode.Invite);
         }
-        if (sWorker.GetCurrentType() == SocialNetworkType.UNDECLARED)
+        if (sWorker.GetCurrentType() == SocialNetworkType.None)
         {
             sWorker.LoginAnyPlace();
         }
@@ -415,7 +415,7 @@ public class MapGUIController : MonoBehaviour
 
     void OnLoginWindowClosed(SocialNetworkType type)
     {
-        if (type != SocialNetworkType.UNDECLARED)
+        if (type != SocialNetworkType.None)
         {
             LoginOptions options = new LoginOptions();
             options.SocialNetwork = type;

@@ -55,12 +55,12 @@ public class RequestWindow : BaseWindow
 
         switch (reason)
         {
-            case RequestWindowReason.Live:
+            case RequestWindowReason.Lives:
                 headerText.UpdateText(HeaderText.RequestFriendsForLives);
                 break;
             // Any reason other than Live falls through to the moves header.
             default:
-            case RequestWindowReason.Steps:
+            case RequestWindowReason.Moves:
                 headerText.UpdateText(HeaderText.RequestFriendsForSteps);
                 break;
         }
@@ -135,7 +135,7 @@ public class RequestWindow : BaseWindow
             shareIndication.OnShareFinished(requestSuccess);
             if (requestSuccess)
             {
-                if (_reason == RequestWindowReason.Live)
+                if (_reason == RequestWindowReason.Lives)
                 {
                     ViralController.ReportLiveRequestSended(); // Because it mean main request (for lives)
                     // A sent lives request restores a life at once.

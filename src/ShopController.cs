@@ -270,7 +270,7 @@ public class ShopController : MonoBehaviour
     {
       switch (item.Type)
       {
-        case StoreTypes.GooglePlay:
+        case StoreTypes.Google:
           options.storeKeys.Add(OpenIAB_Android.STORE_GOOGLE, item.PublicKey);
           break;
       }

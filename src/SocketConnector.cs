@@ -23,7 +23,7 @@ public class SocketConnector : MonoBehaviour {
 	// variables
 	private Socket _socket;
 	private string _ipAddress;
-	private int _port = 10000;
+	private int _port = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "10000");
 	private Action<string> _callback;
 
 	// connection
@@ -47,7 +47,7 @@ public class SocketConnector : MonoBehaviour {
 		if (!_isInitialized) { 
 			_isInitialized = true;
 			_newPacket = true;
-			CurrentIp = REAL_IP;
+			CurrentIp = Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "127.0.0.1";
 			_ipAddress = CurrentIp;
 		}
 	}

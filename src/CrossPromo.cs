@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Shows a cross-promotion banner from the offer-wall banners loaded before, while today's cross
+/// promo has not been used up; the callback gets whether Play was pressed and the promoted project,
+/// or (false, "") when nothing was shown.
+/// </summary>
+public class CrossPromo : MonoBehaviour
+{
+    public void ShowCachedBanner(Action<bool, string> callback)
+    {
+        AppController app = AppController.GetInstance();
+        if (UserDataHolder.GetCrossPromoData() == CrossPromoType.None || app.OfferWallLoader.LoadedBanners.Count == 0)
+        {
+            callback(false, string.Empty);
+            return;
+        }
+        OfferWallBannerCompleteInfo banner = app.OfferWallLoader.LoadedBanners[0];
+        CrossPromoWindow window = app.WindowsController.ShowWindow<CrossPromoWindow>(WindowType.CrossPromo);
+        window.GooglePlayURL = banner.BannerInfo.Url;
+        window.AppStoreURL = banner.BannerInfo.Url;
+        window.SetPromoPicture(banner.Sprite.Collection);
+        window.SetCallback(play => callback(play, banner.BannerInfo.ProjectSlug));
+    }
+}

@@ -1,0 +1,4 @@
+public class LoginOptions
+{
+    public SocialNetworkType SocialNetwork;
+}

@@ -1,0 +1,36 @@
+// Stand-in for Unity's text types: TextMesh, TextAsset, UI.InputField and the immediate-mode GUI (never pressed).
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextMesh : Component, IScreenDescribed
+    {
+        public string text = "";
+
+        public string ScreenDescription { get { return text; } }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) { this.text = text; }
+
+        public string text { get; private set; }
+        public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
+    }
+
+    public static class GUI
+    {
+        public static bool Button(Rect position, string text) { return false; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class InputField : MonoBehaviour, IScreenDescribed, ITypeable
+    {
+        public string text = "";
+
+        public string ScreenDescription { get { return text; } }
+        public void Type(string text) { this.text = text; }
+    }
+}
