@@ -2,8 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A friend to invite: name, avatar and a toggle; every toggle change, by click or by
-/// SetToggleState, raises OnFriendSelected with the friend's id and the new state.
+/// A friend to invite: name, avatar and a toggle; every change of the toggle, by click or by
+/// SetToggleState, raises OnFriendSelected with the friend's id and the new state (setting the
+/// state it already has raises nothing).
 /// </summary>
 public class FriendInviteNode : MonoBehaviour
 {
@@ -29,7 +30,6 @@ public class FriendInviteNode : MonoBehaviour
     public void SetToggleState(bool state)
     {
         _toggle.IsOn = state;
-        ReportSelection();
     }
 
     private void OnEnable()
@@ -46,14 +46,9 @@ public class FriendInviteNode : MonoBehaviour
 
     private void Toggle_OnToggle(tk2dUIToggleButton toggle)
     {
-        ReportSelection();
-    }
-
-    private void ReportSelection()
-    {
         if (OnFriendSelected != null)
         {
-            OnFriendSelected(_id, _toggle.IsOn);
+            OnFriendSelected(_id, toggle.IsOn);
         }
     }
 

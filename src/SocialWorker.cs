@@ -141,13 +141,15 @@ public class SocialWorker : MonoBehaviour
 
     /// <summary>
     /// Log-in from any screen: Russian players choose the network in the Auth window, others log
-    /// in to Facebook. OnLoginFinished reports the result, false also when the choice is cancelled.
+    /// in to Facebook. OnLoginFinished reports the result, false also when the choice is cancelled
+    /// or there is no internet (the no-internet message is shown then).
     /// </summary>
     public void LoginAnyPlace()
     {
         if (!IsInternet())
         {
             ShowNoInternetMessage();
+            OnAnyPlaceNetworkChosen(SocialNetworkType.None);
             return;
         }
         if (LangManager.CurrentLanguage == LangType.RU)

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Sends an authentication (sync) message to the game server through the SocketConnector on the
-/// same object and hands back the server's player data, or null when the server could not be
-/// reached, another request was running, or the answer held no player.
+/// same object and hands back the server's player data, or null when the answer is no JSON object
+/// (no connection, another request running, connection closed) or holds no player.
 /// </summary>
 public class SocketWorker : MonoBehaviour
 {
@@ -24,8 +24,7 @@ public class SocketWorker : MonoBehaviour
         _connector.Send(message.ToJsonString(), (string result) =>
         {
             ServerDataModel.SocialPlayerData data = null;
-            if (result != SocketConnector.NO_CONNECTION_RESULT && result != SocketConnector.TIMEOUT_RESULT
-                && result != SocketConnector.ANOTHER_REQUEST)
+            if (result.StartsWith("{"))
             {
                 data = new ServerDataModel.SocialPlayerData();
                 data.ReadFromJson(result);

@@ -21,6 +21,7 @@ public class GameServer : IDisposable
 
     private readonly TcpListener _listener;
     private readonly Dictionary<string, JObject> _players = new Dictionary<string, JObject>();
+    private readonly List<TcpClient> _clients = new List<TcpClient>();
 
     /// <summary>
     /// Port 0 takes a free port; Port tells which.
@@ -37,9 +38,16 @@ public class GameServer : IDisposable
         get { return ((IPEndPoint)_listener.LocalEndpoint).Port; }
     }
 
+    /// <summary>
+    /// Stops listening and closes the open connections.
+    /// </summary>
     public void Dispose()
     {
         _listener.Stop();
+        lock (_clients)
+        {
+            _clients.ForEach(client => client.Close());
+        }
     }
 
     private void AcceptLoop()
@@ -49,6 +57,10 @@ public class GameServer : IDisposable
             while (true)
             {
                 TcpClient client = _listener.AcceptTcpClient();
+                lock (_clients)
+                {
+                    _clients.Add(client);
+                }
                 new Thread(() => Serve(client)) { IsBackground = true }.Start();
             }
         }

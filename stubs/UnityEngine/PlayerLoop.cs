@@ -30,6 +30,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
         static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
+        static readonly HashSet<(object, string)> keepNull = new HashSet<(object, string)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static List<GameObject> building, listing = new List<GameObject>();
         static bool buildingTemplate, inFrame, quitting;
@@ -107,18 +108,20 @@ namespace UnityEngine
         }
 
         // Unity's deserializer: a serialized field still null gets a plain object of its type.
-        static void Fill(object target, GameObject owner, HashSet<Type> chain)
+        // A component added while the game runs gets only the plain defaults (strings, arrays, lists, [Serializable] classes).
+        static void Fill(object target, GameObject owner, HashSet<Type> chain, bool plain = false)
         {
             for (Type t = target.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(All))
                 {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;
-                    object v = Default(f.FieldType, f.Name, owner, chain);
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null || keepNull.Contains((target, f.Name))) continue;
+                    if (plain && typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    object v = Default(f.FieldType, f.Name, owner, chain, plain);
                     if (v != null) f.SetValue(target, v);
                 }
         }
 
-        static object Default(Type t, string name, GameObject owner, HashSet<Type> chain)
+        static object Default(Type t, string name, GameObject owner, HashSet<Type> chain, bool plain)
         {
             if (t == typeof(string)) return "";
             if (t.IsArray) return t.GetArrayRank() == 1 ? Array.CreateInstance(t.GetElementType(), 0) : null;
@@ -138,7 +141,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(t)) return Activator.CreateInstance(t, true);
             if (!Serializable(t)) return null;
             object o = Activator.CreateInstance(t, true);
-            Fill(o, owner, new HashSet<Type>(chain) { t });
+            Fill(o, owner, new HashSet<Type>(chain) { t }, plain);
             return o;
         }
 
@@ -175,8 +178,22 @@ namespace UnityEngine
             if (!go.template) objects.Add(go);
         }
 
+        // A builder's way to fill a component's serialized defaults at once, to set references into them.
+        public static T Deserialize<T>(T c) where T : Component
+        {
+            Fill(c, c.go, new HashSet<Type> { c.GetType() });
+            return c;
+        }
+
+        // A builder's way to leave a serialized field empty, as a prefab field that the code sets at run time.
+        public static void KeepNull(Component c, params string[] fields)
+        {
+            foreach (string f in fields) keepNull.Add((c, f));
+        }
+
         internal static void Added(Component c)
         {
+            if (building == null) Fill(c, c.go, new HashSet<Type> { c.GetType() }, true);
             if (!(c is MonoBehaviour mb) || c.go.template) return;
             behaviours.Add(mb);
             Refresh(mb);
@@ -707,6 +724,7 @@ namespace UnityEngine
             SceneManager.loaded = null;
             prefabs.Clear();
             templates.Clear();
+            keepNull.Clear();
             listing.Clear();
             building = null;
             pendingScene = null;

@@ -1,0 +1,67 @@
+// The scenes and prefabs the code loads, built as Unity's scene files and prefabs would give them:
+// the game's own components, with the references between a scene's objects, the prefab fields and
+// the array lengths that the code needs; the engine's deserializer default fills the rest.
+using System;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    public const string First = "preloader";
+
+    public static void Register()
+    {
+        PlayerLoop.RegisterScene("preloader", Preloader);
+        PlayerLoop.RegisterScene("menu", Menu);
+        PlayerLoop.RegisterScene("map", Map);
+        PlayerLoop.RegisterScene("game", Game);
+        PlayerLoop.RegisterScene("collection", Collection);
+        RegisterWindows();
+        RegisterFieldPrefabs();
+    }
+
+    static GameObject Root(string name)
+    {
+        return new GameObject(name);
+    }
+
+    static T Root<T>(string name) where T : Component
+    {
+        return PlayerLoop.Deserialize(Root(name).AddComponent<T>());
+    }
+
+    static GameObject Child(Component parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    // A localized label under a button: the text the scene gives it.
+    static GUILocalizedText Label(Component button, LangElement element)
+    {
+        GUILocalizedText text = Child(button, "Label").AddComponent<GUILocalizedText>();
+        text.Element = element;
+        return text;
+    }
+
+    static void Preloader()
+    {
+        PreloaderController preloader = Root<PreloaderController>("Preloader");
+        preloader.TestLabel.gameObject.SetActive(false);
+        Root("AppController").AddComponent<AppController>();
+    }
+
+    static void Menu()
+    {
+        MenuGUIController menu = Root<MenuGUIController>("Menu");
+        menu.PlayButtonText.transform.SetParent(menu.PlayButton.transform, false);
+        menu.PlayButtonText.Element = LangElement.PlayGuestLabel;
+        menu.PlayButtonTextGO = menu.PlayButtonText.gameObject;
+        menu.FacebookButtonText.transform.SetParent(menu.FacebookButton.transform, false);
+        menu.FacebookButtonText.AddComponent<GUILocalizedText>().Element = LangElement.btn_enter;
+        menu.LocalizedTexts = new[] { menu.PlayButtonText, Label(menu.ExitButton, LangElement.btn_exit) };
+        PlayerLoop.Deserialize(menu.Indicator.AddComponent<LoadingIndicatorController>());
+        menu.Indicator.SetActive(false);
+    }
+}
+
