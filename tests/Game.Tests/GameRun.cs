@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Starts the game as example/ does, on a fresh data folder, and drives it with the player loop's commands.
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+    public readonly string Data;
+
+    public GameRun(string dataFolder = null)
+    {
+        PlayerLoop.Reset();
+        Data = dataFolder ?? Directory.CreateTempSubdirectory("game-test").FullName;
+        Application.persistentDataPath = Data;
+        Scenes.Register();
+        PlayerLoop.LoadScene(Scenes.First);
+        Do("wait 0.5");
+    }
+
+    /// <summary>Runs the commands and returns what the loop printed.</summary>
+    public string Do(params string[] commands)
+    {
+        StringWriter output = new StringWriter();
+        PlayerLoop.Run(new StringReader(string.Join("\n", commands)), output);
+        return output.ToString();
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
+    }
+
+    public void Dispose()
+    {
+        PlayerLoop.Reset();
+    }
+}
