@@ -1,5 +1,5 @@
 // The start: does what Unity's player would do. It picks the data folder, registers the scenes and
-// prefabs, opens the first scene and runs the player loop on the commands typed on standard input.
+// prefabs, starts the game server's stand-in, opens the first scene and runs the player loop on the commands typed on standard input.
 using System;
 using System.IO;
 using UnityEngine;
@@ -13,6 +13,9 @@ public static class Program
             data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "match3");
         Directory.CreateDirectory(data);
         Application.persistentDataPath = data;
+        // The game server's stand-in runs here unless a setting points the game at one already running.
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_PORT")))
+            Environment.SetEnvironmentVariable("GAME_SERVER_PORT", new GameServer(0).Port.ToString());
         Scenes.Register();
         PlayerLoop.LoadScene(Scenes.First);
         PlayerLoop.Run(Console.In, Console.Out);
