@@ -4,6 +4,55 @@ public static partial class Scenes
 {
     static void Map()
     {
+        MapGUIController map = Root<MapGUIController>("Map");
+        MapBagsController bags = map.gameObject.AddComponent<MapBagsController>();
+        map.Background = new[] { Child(map, "Background").AddComponent<tk2dSprite>() };
+        map.Buttons = new tk2dUIItem[20];
+        for (int i = 0; i < map.Buttons.Length; i++)
+            map.Buttons[i] = LevelButton(map, i);
+        bags.Bags = new tk2dSprite[4];
+        bags.BagStars = new TextMesh[4];
+        for (int i = 0; i < bags.Bags.Length; i++)
+        {
+            bags.Bags[i] = Child(map, "Bag" + (i + 1)).AddComponent<tk2dSprite>();
+            bags.BagStars[i] = Child(bags.Bags[i], "Stars").AddComponent<TextMesh>();
+        }
+        map.SeasonDecreaseButton.transform.localPosition = new Vector3(-400, 0, 0);
+        map.SeasonIncreaseButton.transform.localPosition = new Vector3(400, 0, 0);
+        map.SeasonIncreaseButton.gameObject.AddComponent<Animator>();
+        map.MermaidIndicator.gameObject.AddComponent<tk2dSprite>().SetSprite("mermaid");
+        map.SeasonChangeSpinner.AddComponent<tk2dSprite>().SetSprite("spinner");
+        map.LivesButtonCollider = map.BuyLivesButton.gameObject.AddComponent<BoxCollider>();
+        map.LivesCommonGroup = Child(map.BuyLivesButton, "LivesCommonGroup");
+        PlayerLoop.KeepNull(map.LivesCommonGroup.AddComponent<LivesPanelController>(), "TaskController");
+        map.LivesUnlimitedGroup = Child(map.BuyLivesButton, "LivesUnlimitedGroup");
+        map.LivesUnlimitedGroup.AddComponent<tk2dSprite>().SetSprite("lives_unlimited");
+        CoinsPanelController coins = Root<CoinsPanelController>("CoinsPanel");
+        map.ShopButton = coins.CoinsButton;
+        map.windowTexts = new[] { Label(map.ExitButton, LangElement.btn_exit).gameObject, Label(coins.CoinsButton, LangElement.btn_shop).gameObject,
+            Label(PlayerLoop.Deserialize(map).GetType().GetField("_inviteButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(map) as tk2dUIItem, LangElement.btn_invite).gameObject };
+        SwipeController swipe = map.gameObject.AddComponent<SwipeController>();
+        swipe.mapGUIController = map;
+        swipe.PrevButton = map.SeasonDecreaseButton;
+        swipe.NextButton = map.SeasonIncreaseButton;
+        swipe.minSwipeDist = 100;
+        swipe.maxSwipeTime = 0.5f;
+    }
+
+    // A level button: its cap sprite comes first, as the map puts the indicator on the button's first child.
+    static tk2dUIItem LevelButton(MapGUIController map, int index)
+    {
+        tk2dUIItem button = Child(map, "Level" + (index + 1)).AddComponent<tk2dUIItem>();
+        button.transform.localPosition = new Vector3(-285 + 30 * index, 120 * (index % 2), 0);
+        PlayButtonController level = button.gameObject.AddComponent<PlayButtonController>();
+        level.MainSprite = Child(button, "Cap").AddComponent<tk2dSprite>();
+        level.Stars = new GameObject[3];
+        for (int i = 0; i < level.Stars.Length; i++)
+        {
+            level.Stars[i] = Child(button, "Star" + (i + 1));
+            level.Stars[i].AddComponent<tk2dSprite>().SetSprite("star");
+        }
+        return button;
     }
 
     static void Collection()

@@ -1,0 +1,75 @@
+using System;
+using UnityEngine;
+
+public class ProgressTests
+{
+    static EndBattleResult Win(int season, int level, int stars, int points)
+    {
+        return UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Season = season, LevelNumber = level, Stars = stars, Points = points });
+    }
+
+    [Fact]
+    public void AWinIsSavedAndReadBackAfterARestart()
+    {
+        string data;
+        using (GameRun game = new GameRun())
+        {
+            data = game.Data;
+            Assert.False(UserDataHolder.IsLevelPassed(0, 0));
+            Win(0, 0, 2, 4500);
+        }
+        using (new GameRun(data))
+        {
+            Assert.True(UserDataHolder.IsLevelPassed(0, 0));
+            Assert.Equal(2, UserDataHolder.GetStarsForLevel(0, 0));
+            Assert.Equal(4500, UserDataHolder.GetScoreForLevel(0, 0));
+        }
+    }
+
+    [Fact]
+    public void AWorseReplayKeepsTheBestResult()
+    {
+        using (new GameRun())
+        {
+            Win(0, 0, 3, 9000);
+            EndBattleResult replay = Win(0, 0, 1, 1200);
+            Assert.False(replay.IsFirstWin);
+            Assert.Equal(3, UserDataHolder.GetStarsForLevel(0, 0));
+            Assert.Equal(9000, UserDataHolder.GetScoreForLevel(0, 0));
+        }
+    }
+
+    [Fact]
+    public void FifteenStarsInASeasonOpenTheFirstBagOnceAndPayItsReward()
+    {
+        using (new GameRun())
+        {
+            for (int level = 0; level < 4; level++)
+                Assert.False(Win(0, level, 3, 9000).IsAnyBagOpened());
+            int coins = UserDataHolder.GetCoins();
+            EndBattleResult fifth = Win(0, 4, 3, 9000);
+            Assert.True(fifth.IsAnyBagOpened());
+            Assert.Equal(0, fifth.GetOpenedBagIndex());
+            Assert.Equal(coins + UserDataHolder.GetBagReward(0), UserDataHolder.GetCoins());
+            Assert.Equal(-1, Win(0, 5, 3, 9000).GetOpenedBagIndex());
+        }
+    }
+
+    [Fact]
+    public void StartingALevelSpendsALifeAndTheOneSecondTimersReachTheSaveData()
+    {
+        using (GameRun game = new GameRun())
+        {
+            int ticks = 0;
+            Action tick = () => ticks++;
+            UserDataHolder.OnTimersChanged += tick;
+            game.Do("wait 3");
+            UserDataHolder.OnTimersChanged -= tick;
+            Assert.Equal(3, ticks);
+
+            int lives = UserDataHolder.GetLives();
+            UserDataHolder.StartBattle();
+            Assert.Equal(lives - 1, UserDataHolder.GetLives());
+        }
+    }
+}
