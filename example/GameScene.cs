@@ -1,12 +1,179 @@
+using System;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
 {
     static void Game()
     {
+        Transform gui = Child(Root<tk2dCamera>("tk2dCameraGUI"), "GUI").transform;
+        TaskController task = gui.gameObject.AddComponent<TaskController>();
+        TaskPanelController panel = gui.gameObject.AddComponent<TaskPanelController>();
+        FieldGUIController fieldGui = gui.gameObject.AddComponent<FieldGUIController>();
+        FieldWindowsHelper windows = gui.gameObject.AddComponent<FieldWindowsHelper>();
+        BonusesController bonuses = Add<BonusesController>(gui, "Bonuses");
+        FieldTutorialsContoller tutorials = Add<FieldTutorialsContoller>(gui, "Tutorials");
+
+        FieldController field = Root("Field").AddComponent<FieldController>();
+        FieldGenerator generator = field.FieldGenerator = field.gameObject.AddComponent<FieldGenerator>();
+        field.PoolController = generator.PoolController = field.gameObject.AddComponent<TilePoolController>();
+        generator.FieldController = field;
+        field.TaskController = task;
+        field.TutorialsContoller = tutorials;
+        PlayerLoop.KeepNull(field, "_firstSwapItem", "_secondSwapItem");
+        PlayerLoop.Deserialize(field);
+        field.PoolController.TilePrefab = FieldPrefab("Tile");
+        FieldParticlesController effects = field.ParticlesController;
+        effects.Jar1 = Many<ParticleSystem>(effects, "Jar1", 3);
+        effects.Jar2 = Many<ParticleSystem>(effects, "Jar2", 3);
+        effects.Aquarium1 = Many<ParticleSystem>(effects, "Aquarium1", 4);
+        effects.Conch = Many<ParticleSystem>(effects, "Conch", 6);
+        effects.Spread = Many<ParticleSystem>(effects, "Spread", 4);
+
+        generator.FieldParent = field.FieldParent;
+        generator.FieldBackgroundParent = Child(field.FieldParent, "Back").transform;
+        generator.BackgroundLines = new BackgroundCellLine[8];
+        for (int j = 0; j < 8; j++)
+        {
+            generator.BackgroundLines[j] = new BackgroundCellLine { Item = new GameObject[8] };
+            for (int i = 0; i < 8; i++)
+            {
+                GameObject cell = generator.BackgroundLines[j].Item[i] = Child(generator.FieldBackgroundParent, "Cell");
+                cell.transform.localPosition = new Vector3(i * 80, j * -80);
+            }
+        }
+        foreach (string name in new[] { "Hole", "Boot", "Jar", "Locust", "Nest", "TileBreaker", "Breaked", "Spider", "Mole", "Cannon", "WormFly", "Rock", "Cabbage", "CabbageButterfly", "SnailLair" })
+            typeof(FieldGenerator).GetField(name + "Prefab").SetValue(generator, FieldPrefab(name));
+
+        task.FieldController = field;
+        Set(task, "_windowsHelper", windows);
+        task.Emmiter = Add<TaskStarEmmiter>(gui, "Stars");
+        task.Emmiter.TaskController = task;
+        task.Emmiter.StarPrefab = FieldPrefab("Star");
+        task.ParticlesController = Add<TaskParticlesController>(gui, "TaskParticles");
+        TaskParticlesPoolController particles = task.ParticlesController.PoolController = task.ParticlesController.gameObject.AddComponent<TaskParticlesPoolController>();
+        particles.ParticlePrefab = FieldPrefab("TaskParticle");
+        particles.ParticlePointsPrefab = FieldPrefab("TaskParticlePoints");
+        particles.PoolParent = generator.FieldTaskParticlesParent = Child(field.FieldParent, "TaskParticles").transform;
+        ProgressBarController progress = Add<ProgressBarController>(gui, "ProgressBar");
+        Set(progress, "EnabledStars", Objects(progress, "Star", 3));
+        Set(task, "progressBar", progress);
+        PlayerLoop.Deserialize(task);
+        task.BuyTenMovesButton.gameObject.SetActive(false);
+
+        Set(panel, "nodes", Many<TaskPanelNode>(panel, "Task", 4));
+        Set(fieldGui, "taskPanelController", panel);
+
+        bonuses.FieldController = field;
+        bonuses.TutorialController = tutorials;
+        bonuses.Hoop = bonuses.gameObject.AddComponent<Hoop>();
+        bonuses.Hoop.FieldController = field;
+        bonuses.Dolphin = Add<Dolphin>(field.FieldParent, "Dolphin");
+        bonuses.Dolphin.FieldController = field;
+        bonuses.Dolphin.gameObject.SetActive(false);
+        Set(bonuses, "buttons", new[] { BonusTypes.SingleTile, BonusTypes.LineVertical, BonusTypes.Mixer }.Select(type => BonusButton(bonuses, type)).ToArray());
+        BonusDescriptionController description = Add<BonusDescriptionController>(bonuses, "Description");
+        Set(bonuses, "_descriptionController", description);
+        PlayerLoop.Deserialize(description);
+        description.gameObject.SetActive(false);
+
+        tutorials.BonusesController = bonuses;
+        Set(tutorials, "_fc", field);
+        tutorials.Tutorials = Enum.GetNames(typeof(FieldTutorialType)).Select(name => Add<FieldTutorial>(tutorials, name)).ToArray();
+        PlayerLoop.Deserialize(tutorials);
+        tutorials.YourselfText.transform.SetParent(tutorials.YourselfGroup.transform, false);
+        tutorials.YourselfGroup.SetActive(false);
+    }
+
+    static BonusButtonController BonusButton(BonusesController bonuses, BonusTypes type)
+    {
+        BonusButtonController button = Add<BonusButtonController>(bonuses, type.ToString());
+        button.Type = type;
+        Set(button, "bonusButton", button.gameObject.AddComponent<tk2dUIItem>());
+        return button;
+    }
+
+    static T Add<T>(Component parent, string name) where T : Component
+    {
+        return Child(parent, name).AddComponent<T>();
+    }
+
+    static GameObject[] Objects(Component parent, string name, int count)
+    {
+        return Enumerable.Range(1, count).Select(i => Child(parent, name + i)).ToArray();
+    }
+
+    static T[] Many<T>(Component parent, string name, int count) where T : Component
+    {
+        return Objects(parent, name, count).Select(go => go.AddComponent<T>()).ToArray();
+    }
+
+    static GameObject FieldPrefab(string name)
+    {
+        return Resources.Load<GameObject>("Field/" + name);
     }
 
     static void RegisterFieldPrefabs()
     {
+        FieldItem<Tile>("Tile", null, tile =>
+        {
+            tile.UpperLayer.AddComponent<tk2dSprite>();
+            tile.UpperLayer.AddComponent<MeshRenderer>();
+            tile.UpperLock.gameObject.AddComponent<MeshRenderer>();
+            tile.NetGraphics.AddComponent<Animator>();
+            tile.SnailShellSprite.transform.SetParent(tile.SnailGraphics.transform, false);
+            tile.SelectionIndicator.SetActive(false);
+            tile.CocoonDeathAnimation = FieldPrefab("CocoonDeath");
+            Set(tile, "starIndictaionPositions", new Vector3[2]);
+        });
+        FieldItem<Hole>("Hole");
+        FieldItem<BottomItem>("Boot", "down");
+        FieldItem<BackItem>("Jar");
+        FieldItem<Locust>("Locust");
+        FieldItem<Nest>("Nest", "locust_nest_0");
+        FieldItem<TileBreaker>("TileBreaker", "tile_breaker");
+        FieldItem<Breaked>("Breaked", "breaked");
+        FieldItem<Spider>("Spider", "spider");
+        FieldItem<Mole>("Mole", "mole");
+        FieldItem<Cannon>("Cannon", "cannon");
+        FieldItem<WormFly>("WormFly", "worm_fly");
+        FieldItem<Rock>("Rock", "rock");
+        FieldItem<Cabbage>("Cabbage", "cabbage");
+        FieldItem<SnailLair>("SnailLair", "snail_lair");
+        FieldItem<CabbageButterfly>("CabbageButterfly", "cabbage_butterfly", butterfly =>
+        {
+            butterfly.DeathAnimationPrefab = FieldPrefab("CocoonDeath");
+            butterfly.BoomPrefab = FieldPrefab("CabbageButterflyBoom");
+        });
+        FieldObject<TaskParticle>("TaskParticle");
+        FieldObject<TaskParticlePoints>("TaskParticlePoints", points => points.Numbers = Many<tk2dSprite>(points.NumbersParent, "Number", 5));
+        FieldObject<EmmitedStar>("Star");
+        FieldObject<CocoonDeath>("CocoonDeath", death => death.gameObject.AddComponent<tk2dSpriteAnimator>());
+        FieldObject<CabbageButterflyBoom>("CabbageButterflyBoom", boom => boom.gameObject.AddComponent<tk2dSpriteAnimator>());
+    }
+
+    // A field item's prefab: its graphics under MainGraphicsTransform; the field controller is given at run time.
+    static void FieldItem<T>(string name, string sprite = null, Action<T> wire = null) where T : BaseItem
+    {
+        FieldObject<T>(name, item =>
+        {
+            item.MainSprite.transform.SetParent(item.MainGraphicsTransform, false);
+            item.MainSprite.gameObject.AddComponent<MeshRenderer>();
+            if (sprite != null)
+                item.MainSprite.SetSprite(sprite);
+            wire?.Invoke(item);
+        }, "MyFieldController", "target");
+    }
+
+    static void FieldObject<T>(string name, Action<T> wire = null, params string[] keepNull) where T : Component
+    {
+        PlayerLoop.RegisterPrefab("Field/" + name, () =>
+        {
+            T c = new GameObject(name).AddComponent<T>();
+            PlayerLoop.KeepNull(c, keepNull);
+            PlayerLoop.Deserialize(c);
+            wire?.Invoke(c);
+            return c.gameObject;
+        });
     }
 }

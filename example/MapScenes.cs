@@ -4,8 +4,8 @@ public static partial class Scenes
 {
     static void Map()
     {
-        MapGUIController map = Root<MapGUIController>("Map");
-        MapBagsController bags = map.gameObject.AddComponent<MapBagsController>();
+        MapGUIController map = Root("Map").AddComponent<MapGUIController>();
+        MapBagsController bags = map.GetComponent<MapBagsController>();
         map.Background = new[] { Child(map, "Background").AddComponent<tk2dSprite>() };
         map.Buttons = new tk2dUIItem[20];
         for (int i = 0; i < map.Buttons.Length; i++)
@@ -17,11 +17,7 @@ public static partial class Scenes
             bags.Bags[i] = Child(map, "Bag" + (i + 1)).AddComponent<tk2dSprite>();
             bags.BagStars[i] = Child(bags.Bags[i], "Stars").AddComponent<TextMesh>();
         }
-        map.SeasonDecreaseButton.transform.localPosition = new Vector3(-400, 0, 0);
-        map.SeasonIncreaseButton.transform.localPosition = new Vector3(400, 0, 0);
-        map.SeasonIncreaseButton.gameObject.AddComponent<Animator>();
-        map.MermaidIndicator.gameObject.AddComponent<tk2dSprite>().SetSprite("mermaid");
-        map.SeasonChangeSpinner.AddComponent<tk2dSprite>().SetSprite("spinner");
+        map.BuyLivesButton = Child(map, "BuyLivesButton").AddComponent<tk2dUIItem>();
         map.LivesButtonCollider = map.BuyLivesButton.gameObject.AddComponent<BoxCollider>();
         map.LivesCommonGroup = Child(map.BuyLivesButton, "LivesCommonGroup");
         PlayerLoop.KeepNull(map.LivesCommonGroup.AddComponent<LivesPanelController>(), "TaskController");
@@ -29,8 +25,16 @@ public static partial class Scenes
         map.LivesUnlimitedGroup.AddComponent<tk2dSprite>().SetSprite("lives_unlimited");
         CoinsPanelController coins = Root<CoinsPanelController>("CoinsPanel");
         map.ShopButton = coins.CoinsButton;
+        tk2dUIItem invite = Child(map, "InviteButton").AddComponent<tk2dUIItem>();
+        Set(map, "_inviteButton", invite);
+        PlayerLoop.Deserialize(map);
+        map.SeasonDecreaseButton.transform.localPosition = new Vector3(-400, 0, 0);
+        map.SeasonIncreaseButton.transform.localPosition = new Vector3(400, 0, 0);
+        map.SeasonIncreaseButton.gameObject.AddComponent<Animator>();
+        map.MermaidIndicator.gameObject.AddComponent<tk2dSprite>().SetSprite("mermaid");
+        map.SeasonChangeSpinner.AddComponent<tk2dSprite>().SetSprite("spinner");
         map.windowTexts = new[] { Label(map.ExitButton, LangElement.btn_exit).gameObject, Label(coins.CoinsButton, LangElement.btn_shop).gameObject,
-            Label(PlayerLoop.Deserialize(map).GetType().GetField("_inviteButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(map) as tk2dUIItem, LangElement.btn_invite).gameObject };
+            Label(invite, LangElement.btn_invite).gameObject };
         SwipeController swipe = map.gameObject.AddComponent<SwipeController>();
         swipe.mapGUIController = map;
         swipe.PrevButton = map.SeasonDecreaseButton;

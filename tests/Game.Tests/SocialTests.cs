@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+public class SocialTests
+{
+    [Fact]
+    public void LoggingInFromTheMenuFillsTheProfilePaysTheFirstRewardAndSyncs()
+    {
+        using (GameRun game = new GameRun())
+        {
+            SocialWorker social = AppController.GetInstance().SocialWorker;
+            bool? loggedIn = null, synced = null;
+            social.OnLoginFinished += ok => loggedIn = ok;
+            social.OnSyncFinished += ok => synced = ok;
+            int coins = UserDataHolder.GetCoins();
+
+            string screen = game.Do("click FacebookButton", "wait 1", "screen");
+
+            Assert.True(loggedIn);
+            Assert.Equal(SocialNetworkType.Facebook, social.GetCurrentType());
+            Assert.False(string.IsNullOrEmpty(social.GetCurrentSocialProfile().Name));
+            Assert.Equal(coins + 1000, UserDataHolder.GetCoins());
+            Assert.Contains("AuthSuccessWindow(Clone)", screen);
+            Assert.DoesNotContain("Menu/FacebookButton ", screen);
+        }
+    }
+
+    [Fact]
+    public void AnOldSaveIsMergedIntoTheProgressOnTheFirstStart()
+    {
+        string data = Directory.CreateTempSubdirectory("game-test").FullName;
+        string old = "{\"player\":{\"coins\":4321,\"language\":\"ru\",\"boosters\":{\"plow\":7},"
+            + "\"levels_complete\":{\"0\":{\"0\":{\"score\":5000,\"stars\":2},\"1\":{\"score\":3000,\"stars\":1}}}}}";
+        File.WriteAllText(Path.Combine(data, "auth.data"), Convert.ToBase64String(Encoding.UTF8.GetBytes(old)));
+        using (new GameRun(data))
+        {
+            Assert.Equal(4321, UserDataHolder.GetCoins());
+            Assert.Equal(7, UserDataHolder.GetBonus(BonusTypes.LineVertical));
+            Assert.Equal(5000, UserDataHolder.GetScoreForLevel(0, 0));
+            Assert.True(UserDataHolder.IsLevelPassed(0, 1));
+            Assert.Equal(LangType.RU, LangManager.CurrentLanguage);
+        }
+    }
+}
