@@ -6,6 +6,7 @@ public static partial class Scenes
 {
     static void Game()
     {
+        FieldController field = Root("Field").AddComponent<FieldController>();
         Transform gui = Child(Root<tk2dCamera>("tk2dCameraGUI"), "GUI").transform;
         TaskController task = gui.gameObject.AddComponent<TaskController>();
         TaskPanelController panel = gui.gameObject.AddComponent<TaskPanelController>();
@@ -14,7 +15,6 @@ public static partial class Scenes
         BonusesController bonuses = Add<BonusesController>(gui, "Bonuses");
         FieldTutorialsContoller tutorials = Add<FieldTutorialsContoller>(gui, "Tutorials");
 
-        FieldController field = Root("Field").AddComponent<FieldController>();
         FieldGenerator generator = field.FieldGenerator = field.gameObject.AddComponent<FieldGenerator>();
         field.PoolController = generator.PoolController = field.gameObject.AddComponent<TilePoolController>();
         generator.FieldController = field;

@@ -61,5 +61,35 @@ public static partial class Scenes
 
     static void Collection()
     {
+        ItemStorageController storage = Root<ItemStorageController>("Collection");
+        storage.windowTexts = new[] { Label(storage.ExitButton, LangElement.btn_exit).gameObject };
+        storage.LeftButton.transform.localPosition = new Vector3(-400, 0, 0);
+        storage.RightButton.transform.localPosition = new Vector3(400, 0, 0);
+        StorageShelf[] shelves = new StorageShelf[3];
+        for (int i = 0; i < shelves.Length; i++)
+        {
+            shelves[i] = Child(storage, "Shelf" + (i + 1)).AddComponent<StorageShelf>();
+            shelves[i].transform.localPosition = new Vector3(0, 150 - 150 * i, 0);
+            StorageItem[] items = new StorageItem[4];
+            for (int j = 0; j < items.Length; j++)
+                items[j] = ShelfItem(shelves[i], j);
+            Set(shelves[i], "_items", items);
+        }
+        Set(storage, "_shelfs", shelves);
+    }
+
+    static StorageItem ShelfItem(StorageShelf shelf, int index)
+    {
+        StorageItem item = Child(shelf, "Item" + (index + 1)).AddComponent<StorageItem>();
+        item.transform.localPosition = new Vector3(-300 + 200 * index, 0, 0);
+        Set(item, "MyButton", item.gameObject.AddComponent<tk2dUIItem>());
+        GameObject empty = Child(item, "Empty");
+        empty.AddComponent<tk2dSprite>().SetSprite("storage_empty");
+        Set(item, "_emptySprite", empty);
+        GameObject counter = Child(item, "Counter");
+        Set(item, "_counterBlock", counter);
+        Set(item, "_seasonScore", Child(counter.transform, "Score").AddComponent<TextMeshController>());
+        Set(item, "_seasonNumber", Child(counter.transform, "Season").AddComponent<TextMeshController>());
+        return item;
     }
 }

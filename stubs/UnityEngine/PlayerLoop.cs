@@ -597,6 +597,7 @@ namespace UnityEngine
                     break;
                 case "click":
                     if ((a = Target(rest)) == null) break;
+                    if (a.components.Any(c => c is Collider k && !k.enabled)) { Out.WriteLine("not clickable: " + rest); break; }
                     IClickable[] clicks = a.components.OfType<IClickable>().ToArray();
                     Frame(() => { Press(a); if (clicks.Length == 0) SendAll(a, "OnMouseDown"); });
                     Frame(() =>
@@ -674,8 +675,10 @@ namespace UnityEngine
 
         static string Describe(GameObject go)
         {
+            // A hidden renderer hides what the object shows; a disabled collider takes no clicks.
+            if (go.components.Any(c => c is Renderer r && !r.enabled)) return null;
             string[] texts = go.components.OfType<IScreenDescribed>().Select(c => c.ScreenDescription).Where(s => !string.IsNullOrEmpty(s)).ToArray();
-            bool click = go.components.Any(c => c is IClickable || c is MonoBehaviour && (Method(c.GetType(), "OnMouseDown") != null || Method(c.GetType(), "OnMouseUpAsButton") != null));
+            bool click = !go.components.Any(c => c is Collider k && !k.enabled) && go.components.Any(c => c is IClickable || c is MonoBehaviour && (Method(c.GetType(), "OnMouseDown") != null || Method(c.GetType(), "OnMouseUpAsButton") != null));
             if (texts.Length == 0 && !click) return null;
             return string.Join(" | ", texts) + (click ? " [click]" : "");
         }

@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) { _rng = new System.Random(seed); }
 
-        public static float value { get { return (float)_rng.NextDouble(); } }
 
         public static int Range(int min, int max)
         {

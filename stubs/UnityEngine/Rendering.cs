@@ -83,8 +83,6 @@ namespace UnityEngine
             public Color32 color;
         }
 
-        public void Play() { }
-        public void Stop() { }
         public void Emit(int count) { }
         public void Emit(Particle particle) { }
     }

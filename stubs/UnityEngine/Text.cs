@@ -1,5 +1,4 @@
 // Stand-in for Unity's text types: TextMesh, TextAsset, UI.InputField and the immediate-mode GUI (never pressed).
-using System.Text;
 
 namespace UnityEngine
 {
@@ -15,7 +14,6 @@ namespace UnityEngine
         public TextAsset(string text) { this.text = text; }
 
         public string text { get; private set; }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
     }
 
     public static class GUI

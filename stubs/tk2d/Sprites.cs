@@ -14,6 +14,7 @@ public class tk2dSpriteCollectionSize
     }
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour, IScreenDescribed
 {
     private string _spriteName;
