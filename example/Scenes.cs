@@ -49,6 +49,9 @@ public static partial class Scenes
         PreloaderController preloader = Root<PreloaderController>("Preloader");
         preloader.TestLabel.gameObject.SetActive(false);
         Root("AppController").AddComponent<AppController>();
+        ShopController shop = Root<ShopController>("ShopController");
+        Set(shop, "Items", Array.ConvertAll((ShopTypes[])Enum.GetValues(typeof(ShopTypes)),
+            type => new ShopItem { Type = type, Name = type.ToString().ToLowerInvariant() }));
     }
 
     static void Menu()

@@ -11,7 +11,8 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The scene-surviving singleton that starts the game: it loads the options and progress, applies
 /// the language, creates the services on its own object, ticks the 1-second timers and loads the
-/// scenes. It lives in the "preloader" scene and moves on to "menu" once started.
+/// scenes. It lives in the "preloader" scene, beside the billing bridge (ShopController, with its
+/// product list), and moves on to "menu" once started.
 /// </summary>
 public class AppController : MonoBehaviour
 {
@@ -111,7 +112,6 @@ public class AppController : MonoBehaviour
         WindowsController.Shadow.SetActive(false);
         WindowsController.LoadingParent = LoadingIndicator.transform;
 
-        gameObject.AddComponent<ShopController>();
         PaymentController = gameObject.AddComponent<PaymentController>();
         SocialWorker = gameObject.AddComponent<SocialWorker>();
         AvatarLoader = gameObject.AddComponent<AvatarLoader>();

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows a cross-promotion banner from the offer-wall banners loaded before, while today's cross
-/// promo has not been used up; the callback gets whether Play was pressed and the promoted project,
+/// promo has not been used up (showing it uses it up); the callback gets whether Play was pressed and the promoted project,
 /// or (false, "") when nothing was shown.
 /// </summary>
 public class CrossPromo : MonoBehaviour
@@ -11,7 +11,8 @@ public class CrossPromo : MonoBehaviour
     public void ShowCachedBanner(Action<bool, string> callback)
     {
         AppController app = AppController.GetInstance();
-        if (UserDataHolder.GetCrossPromoData() == CrossPromoType.None || app.OfferWallLoader.LoadedBanners.Count == 0)
+        CrossPromoType type = UserDataHolder.GetCrossPromoData();
+        if (type == CrossPromoType.None || app.OfferWallLoader.LoadedBanners.Count == 0)
         {
             callback(false, string.Empty);
             return;
@@ -21,6 +22,11 @@ public class CrossPromo : MonoBehaviour
         window.GooglePlayURL = banner.BannerInfo.Url;
         window.AppStoreURL = banner.BannerInfo.Url;
         window.SetPromoPicture(banner.Sprite.Collection);
-        window.SetCallback(play => callback(play, banner.BannerInfo.ProjectSlug));
+        // The window marks its own promo used; the one that was due is marked here.
+        window.SetCallback(play =>
+        {
+            UserDataHolder.ConsumeCrossPromo(type);
+            callback(play, banner.BannerInfo.ProjectSlug);
+        });
     }
 }

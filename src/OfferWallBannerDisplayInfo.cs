@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class OfferWallBannerDisplayInfo
 {
-    private const string PROTOCOL = "https:";
+    private static string PROTOCOL { get { return new System.Uri(OfferWallLoader.Url).Scheme + ":"; } }
 
     public string path = null;
     public string remotePath = null;

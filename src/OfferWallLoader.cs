@@ -27,6 +27,8 @@ public class OfferWallLoader : MonoBehaviour
 
     bool _isLoadingStarted = false;
 
+    public static string Url { get { return Environment.GetEnvironmentVariable("OFFERWALL_URL") ?? "http://127.0.0.1/v1"; } }
+
     /// <summary>
     /// Must run before LoadOfferWall, since it creates LoadedBanners and the cache data. Expired
     /// files are removed at startup.
@@ -36,7 +38,7 @@ public class OfferWallLoader : MonoBehaviour
         LoadedBanners = new List<OfferWallBannerCompleteInfo>();
         // The cache folder is a subfolder of persistentDataPath, and each banner is stored there
         // as <ID>.jpg.
-        _cacheBannerPath = Application.persistentDataPath + "\\offerwall\\";
+        _cacheBannerPath = Application.persistentDataPath + "/offerwall/";
         _cacheData = PlayerPrefsSaver.ReadOfferWallCacheData();
         CleanCache();
     }
@@ -53,7 +55,7 @@ public class OfferWallLoader : MonoBehaviour
             LoadedBanners.Clear();
 
             StringBuilder sb = new StringBuilder();
-            sb.Append("https://crosspromo.example/v1");
+            sb.Append(Url);
             sb.Append("?");
             sb.AppendFormat("clientId={0}&", CLIENT_ID);
             sb.AppendFormat("targetLocale={0}", LangManager.GetCurrentLanguageISO());
