@@ -4,6 +4,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+    // The level: the field (FieldController with its generator and tile pool) first, so that it starts before the GUI.
     static void Game()
     {
         FieldController field = Root("Field").AddComponent<FieldController>();
@@ -17,12 +18,13 @@ public static partial class Scenes
 
         FieldGenerator generator = field.FieldGenerator = field.gameObject.AddComponent<FieldGenerator>();
         field.PoolController = generator.PoolController = field.gameObject.AddComponent<TilePoolController>();
+        field.PoolController.TilePrefab = FieldPrefab("Tile");
         generator.FieldController = field;
         field.TaskController = task;
         field.TutorialsContoller = tutorials;
+        field.Sounds = Enum.GetValues<SoundType>().Select(type => new SoundData { Type = type, Clip = new AudioClip() }).ToArray();
         PlayerLoop.KeepNull(field, "_firstSwapItem", "_secondSwapItem");
         PlayerLoop.Deserialize(field);
-        field.PoolController.TilePrefab = FieldPrefab("Tile");
         FieldParticlesController effects = field.ParticlesController;
         effects.Jar1 = Many<ParticleSystem>(effects, "Jar1", 3);
         effects.Jar2 = Many<ParticleSystem>(effects, "Jar2", 3);
@@ -35,12 +37,9 @@ public static partial class Scenes
         generator.BackgroundLines = new BackgroundCellLine[8];
         for (int j = 0; j < 8; j++)
         {
-            generator.BackgroundLines[j] = new BackgroundCellLine { Item = new GameObject[8] };
+            generator.BackgroundLines[j] = new BackgroundCellLine { Item = Objects(generator.FieldBackgroundParent, "Cell", 8) };
             for (int i = 0; i < 8; i++)
-            {
-                GameObject cell = generator.BackgroundLines[j].Item[i] = Child(generator.FieldBackgroundParent, "Cell");
-                cell.transform.localPosition = new Vector3(i * 80, j * -80);
-            }
+                generator.BackgroundLines[j].Item[i].transform.localPosition = new Vector3(i * 80, j * -80);
         }
         foreach (string name in new[] { "Hole", "Boot", "Jar", "Locust", "Nest", "TileBreaker", "Breaked", "Spider", "Mole", "Cannon", "WormFly", "Rock", "Cabbage", "CabbageButterfly", "SnailLair" })
             typeof(FieldGenerator).GetField(name + "Prefab").SetValue(generator, FieldPrefab(name));
@@ -60,7 +59,6 @@ public static partial class Scenes
         Set(task, "progressBar", progress);
         PlayerLoop.Deserialize(task);
         task.BuyTenMovesButton.gameObject.SetActive(false);
-
         Set(panel, "nodes", Many<TaskPanelNode>(panel, "Task", 4));
         Set(fieldGui, "taskPanelController", panel);
 
@@ -74,7 +72,6 @@ public static partial class Scenes
         Set(bonuses, "buttons", new[] { BonusTypes.SingleTile, BonusTypes.LineVertical, BonusTypes.Mixer }.Select(type => BonusButton(bonuses, type)).ToArray());
         BonusDescriptionController description = Add<BonusDescriptionController>(bonuses, "Description");
         Set(bonuses, "_descriptionController", description);
-        PlayerLoop.Deserialize(description);
         description.gameObject.SetActive(false);
 
         tutorials.BonusesController = bonuses;
@@ -90,6 +87,8 @@ public static partial class Scenes
         BonusButtonController button = Add<BonusButtonController>(bonuses, type.ToString());
         button.Type = type;
         Set(button, "bonusButton", button.gameObject.AddComponent<tk2dUIItem>());
+        Set(button, "lockedIcon", Add<tk2dSprite>(button, "lockedIcon").gameObject);
+        button.GetComponentInChildren<tk2dSprite>().SetSprite("gameview_buster_lock");
         return button;
     }
 
@@ -118,14 +117,12 @@ public static partial class Scenes
         FieldItem<Tile>("Tile", null, tile =>
         {
             tile.UpperLayer.AddComponent<tk2dSprite>();
-            tile.UpperLayer.AddComponent<MeshRenderer>();
-            tile.UpperLock.gameObject.AddComponent<MeshRenderer>();
             tile.NetGraphics.AddComponent<Animator>();
             tile.SnailShellSprite.transform.SetParent(tile.SnailGraphics.transform, false);
             tile.SelectionIndicator.SetActive(false);
             tile.CocoonDeathAnimation = FieldPrefab("CocoonDeath");
             Set(tile, "starIndictaionPositions", new Vector3[2]);
-        });
+        }, "CocoonDeathAnimation");
         FieldItem<Hole>("Hole");
         FieldItem<BottomItem>("Boot", "down");
         FieldItem<BackItem>("Jar");
@@ -144,7 +141,7 @@ public static partial class Scenes
         {
             butterfly.DeathAnimationPrefab = FieldPrefab("CocoonDeath");
             butterfly.BoomPrefab = FieldPrefab("CabbageButterflyBoom");
-        });
+        }, "DeathAnimationPrefab", "BoomPrefab");
         FieldObject<TaskParticle>("TaskParticle");
         FieldObject<TaskParticlePoints>("TaskParticlePoints", points => points.Numbers = Many<tk2dSprite>(points.NumbersParent, "Number", 5));
         FieldObject<EmmitedStar>("Star");
@@ -152,17 +149,16 @@ public static partial class Scenes
         FieldObject<CabbageButterflyBoom>("CabbageButterflyBoom", boom => boom.gameObject.AddComponent<tk2dSpriteAnimator>());
     }
 
-    // A field item's prefab: its graphics under MainGraphicsTransform; the field controller is given at run time.
-    static void FieldItem<T>(string name, string sprite = null, Action<T> wire = null) where T : BaseItem
+    // A field item: its sprite under MainGraphicsTransform (the hint's bob); the field controller and a worm fly's target come at run time.
+    static void FieldItem<T>(string name, string sprite = null, Action<T> wire = null, params string[] prefabFields) where T : BaseItem
     {
         FieldObject<T>(name, item =>
         {
             item.MainSprite.transform.SetParent(item.MainGraphicsTransform, false);
-            item.MainSprite.gameObject.AddComponent<MeshRenderer>();
             if (sprite != null)
                 item.MainSprite.SetSprite(sprite);
             wire?.Invoke(item);
-        }, "MyFieldController", "target");
+        }, prefabFields.Concat(new[] { "MyFieldController", "target" }).ToArray());
     }
 
     static void FieldObject<T>(string name, Action<T> wire = null, params string[] keepNull) where T : Component

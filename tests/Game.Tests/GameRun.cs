@@ -27,6 +27,13 @@ public sealed class GameRun : IDisposable
         return output.ToString();
     }
 
+    /// <summary>Closes the windows that are open, the top one first.</summary>
+    public void CloseWindows()
+    {
+        for (int i = 0; i < 10 && AppController.GetInstance().WindowsController.WindowsCount() > 0; i++)
+            Do("click CloseButton", "wait 1");
+    }
+
     public static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType(typeof(T)) as T;

@@ -1,0 +1,26 @@
+using OnePF;
+
+public class BankTests
+{
+    [Fact]
+    public void ACoinPackageFailsUnpaidAndIsGrantedWhenTheBillingAnswersPaid()
+    {
+        using (GameRun game = new GameRun())
+        {
+            UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Stars = 3, Points = 9000 });
+            game.Do("click PlayButton", "wait 1");
+            game.CloseWindows();
+            int coins = UserDataHolder.GetCoins();
+
+            Assert.Contains("BankWindow(Clone)/Package1/_coinsTextMesh (0, 0) 700", game.Do("click CoinsButton", "wait 1", "screen"));
+            string failed = game.Do("click Package1/_button", "wait 1", "screen");
+            Assert.Contains("InfoWindow(Clone)/Message (0, 0) The purchase failed.", failed);
+            Assert.Equal(coins, UserDataHolder.GetCoins());
+            game.CloseWindows();
+
+            OpenIAB.TestSetNextPurchasePaid();
+            game.Do("click CoinsButton", "wait 1", "click Package1/_button", "wait 1");
+            Assert.Equal(coins + 700, UserDataHolder.GetCoins());
+        }
+    }
+}
