@@ -87,8 +87,9 @@ public static partial class Scenes
         BonusButtonController button = Add<BonusButtonController>(bonuses, type.ToString());
         button.Type = type;
         Set(button, "bonusButton", button.gameObject.AddComponent<tk2dUIItem>());
-        Set(button, "lockedIcon", Add<tk2dSprite>(button, "lockedIcon").gameObject);
-        button.GetComponentInChildren<tk2dSprite>().SetSprite("gameview_buster_lock");
+        tk2dSprite locked = Add<tk2dSprite>(button, "lockedIcon");
+        locked.SetSprite("gameview_buster_lock");
+        Set(button, "lockedIcon", locked.gameObject);
         return button;
     }
 
