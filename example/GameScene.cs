@@ -118,14 +118,23 @@ public static partial class Scenes
         FieldItem<Tile>("Tile", null, tile =>
         {
             tile.UpperLayer.AddComponent<tk2dSprite>();
+            tile.SpriteSuperIndicatior.gameObject.AddComponent<tk2dSprite>();
             tile.NetGraphics.AddComponent<Animator>();
+            Cover(tile, "CocoonGraphics", "cocoon");
+            Cover(tile, "SpreadGraphics", "sand");
+            Cover(tile, "NetGraphics", "net");
+            Cover(tile, "starIndication", "star");
             tile.SnailShellSprite.transform.SetParent(tile.SnailGraphics.transform, false);
             tile.SelectionIndicator.SetActive(false);
             tile.CocoonDeathAnimation = FieldPrefab("CocoonDeath");
             Set(tile, "starIndictaionPositions", new Vector3[2]);
         }, "CocoonDeathAnimation");
         FieldItem<Hole>("Hole");
-        FieldItem<BottomItem>("Boot", "down");
+        FieldItem<BottomItem>("Boot", "down", item =>
+        {
+            Cover(item, "SpreadGraphics", "sand");
+            Cover(item, "NetGraphics", "net");
+        });
         FieldItem<BackItem>("Jar");
         FieldItem<Locust>("Locust");
         FieldItem<Nest>("Nest", "locust_nest_0");
@@ -160,6 +169,14 @@ public static partial class Scenes
                 item.MainSprite.SetSprite(sprite);
             wire?.Invoke(item);
         }, prefabFields.Concat(new[] { "MyFieldController", "target" }).ToArray());
+    }
+
+    // A cover the code shows and hides: hidden in the prefab.
+    static void Cover(Component item, string child, string sprite)
+    {
+        GameObject cover = item.transform.Find(child).gameObject;
+        (cover.GetComponent<tk2dSprite>() ?? cover.AddComponent<tk2dSprite>()).SetSprite(sprite);
+        cover.SetActive(false);
     }
 
     static void FieldObject<T>(string name, Action<T> wire = null, params string[] keepNull) where T : Component

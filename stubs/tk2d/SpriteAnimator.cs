@@ -17,7 +17,16 @@ public class tk2dSpriteAnimator : MonoBehaviour
     private bool _played;
     private float _timeLeft;
 
+    // A clip shows its frames on the object's sprite: the sprite takes the clip's name.
     public void Play(string name)
+    {
+        tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
+        if (sprite != null)
+            sprite.SetSprite(name);
+        Run(name);
+    }
+
+    private void Run(string name)
     {
         _playing = new tk2dSpriteAnimationClip { name = name };
         _played = true;
@@ -27,7 +36,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
     private void Start()
     {
         if (!_played)
-            Play("default");
+            Run("default");
     }
 
     private void Update()
