@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 /// <summary>
@@ -17,6 +18,12 @@ public class Board
     }
 
     public int Count { get { return _cells.Count; } }
+
+    /// <summary>The colours cell by cell, column after column.</summary>
+    public string Colours()
+    {
+        return string.Join(" ", _cells.OrderBy(c => c.Key).Select(c => c.Value.colour));
+    }
 
     string Colour(int column, int row, (int, int) a, (int, int) b)
     {

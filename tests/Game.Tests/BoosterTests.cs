@@ -1,0 +1,52 @@
+public class BoosterTests
+{
+    static string StartLevelTwelve(GameRun game)
+    {
+        AppController.GetInstance().currentLevel = 11;
+        AppController.GetInstance().StartBattle();
+        return game.Do("wait 2", "screen");
+    }
+
+    [Fact]
+    public void ThePitchforkIsPaidOnlyOnceATileIsPickedAndRemovesThatTile()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string screen = StartLevelTwelve(game);
+            Assert.Contains("1 Field/FieldParent/Tile(Clone) (0, 0)  [click]", screen);
+            Assert.Contains("Bonuses/SingleTile/quantityTextMesh (0, 0) 1", game.Do("click SingleTile", "wait 1", "click _cancelButton", "wait 1", "screen"));
+            Assert.Equal(1, UserDataHolder.GetBonus(BonusTypes.SingleTile));
+
+            screen = game.Do("click SingleTile", "wait 1", "click 1", "wait 3", "screen");
+            Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.SingleTile));
+            Assert.Contains("Bonuses/SingleTile/quantityTextMesh (0, 0) +", screen);
+            Assert.Contains("GUI/StepsText (0, 0) 30", screen);
+            Assert.DoesNotContain("pointsText (0, 0) 0\n", screen);
+        }
+    }
+
+    [Fact]
+    public void TheTornadoMixesTheBoardForOneFromStock()
+    {
+        using (GameRun game = new GameRun())
+        {
+            Board before = new Board(StartLevelTwelve(game));
+            string screen = game.Do("click Mixer", "wait 1", "click 1", "wait 8", "screen");
+            Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.Mixer));
+            Assert.NotEqual(before.Colours(), new Board(screen).Colours());
+        }
+    }
+
+    [Fact]
+    public void ThePloughClearsTheChosenColumn()
+    {
+        using (GameRun game = new GameRun())
+        {
+            StartLevelTwelve(game);
+            string screen = game.Do("click LineVertical", "wait 1", "click 1", "wait 4", "screen");
+            Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.LineVertical));
+            Assert.Contains("GUI/Task1/taskText (0, 0) 44", screen);
+            Assert.Contains("GUI/StepsText (0, 0) 30", screen);
+        }
+    }
+}
