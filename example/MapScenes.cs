@@ -28,6 +28,11 @@ public static partial class Scenes
         tk2dUIItem invite = Child(map, "InviteButton").AddComponent<tk2dUIItem>();
         Set(map, "_inviteButton", invite);
         PlayerLoop.Deserialize(map);
+        // The cheat buttons are hidden until the panel's button has been tapped 48 times.
+        GameObject cheats = Get<GameObject>(PlayerLoop.Deserialize(Add<HiddenObjects>(map, "HiddenObjects")), "_hiddenObjects");
+        foreach (tk2dUIItem cheat in new[] { map.CheatButton, map.CheatButton2, map.CheatButton3 })
+            Under(cheat, cheats.transform);
+        cheats.SetActive(false);
         map.SeasonDecreaseButton.transform.localPosition = new Vector3(-400, 0, 0);
         map.SeasonIncreaseButton.transform.localPosition = new Vector3(400, 0, 0);
         map.SeasonIncreaseButton.gameObject.AddComponent<Animator>();

@@ -17,6 +17,7 @@ public static partial class Scenes
         PlayerLoop.RegisterScene("collection", Collection);
         RegisterWindows();
         RegisterFieldPrefabs();
+        RegisterDebugScenes();
     }
 
     static GameObject Root(string name)
@@ -48,7 +49,11 @@ public static partial class Scenes
     {
         PreloaderController preloader = Root<PreloaderController>("Preloader");
         preloader.TestLabel.gameObject.SetActive(false);
-        Root("AppController").AddComponent<AppController>();
+        AnalyticsSender analytics = Root<AnalyticsSender>("AppController");
+        analytics.bundle_version = "1.0";
+        analytics.AdjustAndroidToken = analytics.AdjustIosToken = "adjust-app-token";
+        analytics.EventTrackerAppAndroid = analytics.EventTrackerAppIOS = "match3";
+        analytics.gameObject.AddComponent<AppController>();
         ShopController shop = Root<ShopController>("ShopController");
         Set(shop, "Items", Array.ConvertAll((ShopTypes[])Enum.GetValues(typeof(ShopTypes)),
             type => new ShopItem { Type = type, Name = type.ToString().ToLowerInvariant() }));

@@ -4,8 +4,8 @@ using Ads;
 /// <summary>
 /// The rewarded-video flow. The ad SDK starts once the map has opened; a play session (a level
 /// started) is counted and saved, and the video is offered once there has been one. A watched
-/// video pays what UserDataHolder.videoResult asked for when it was shown; a coins reward also
-/// raises OnRewardToken.
+/// video pays what UserDataHolder.videoResult asked for when it was shown; a coins reward then
+/// raises OnRewardToken, a life or moves reward shows the video reward window.
 /// </summary>
 public static class AdHelper
 {
@@ -56,7 +56,11 @@ public static class AdHelper
             return;
         }
         UserDataHolder.GiveAdReward(AdSessions());
-        if (UserDataHolder.expectedVideoResult == AdRewardResults.Coins && OnRewardToken != null)
+        if (UserDataHolder.expectedVideoResult != AdRewardResults.Coins)
+        {
+            AppController.GetInstance().WindowsController.ShowWindow<RewardWindow>(WindowType.Reward).VideoRewardInit(UserDataHolder.expectedVideoResult);
+        }
+        else if (OnRewardToken != null)
         {
             OnRewardToken();
         }

@@ -103,7 +103,8 @@ public class AppController : MonoBehaviour
         LoadingIndicator.SetActive(false);
         _music = CreateChild("Music").AddComponent<AudioSource>();
 
-        AnalyticsSender = gameObject.AddComponent<AnalyticsSender>();
+        // The analytics sender is set up in the scene, with its store tokens, app ids and version.
+        AnalyticsSender = GetComponent<AnalyticsSender>();
         AnalyticsSender.IdBridge = gameObject.AddComponent<DeviceIdBridge>();
         AnalyticsSender.Init();
 
@@ -118,6 +119,7 @@ public class AppController : MonoBehaviour
         OfferWallLoader = gameObject.AddComponent<OfferWallLoader>();
         OfferWallLoader.Init();
         gameObject.AddComponent<BackgroundHelper>();
+        gameObject.AddComponent<NotificationSender>();
         CreateChild("CrossPromoLoader").AddComponent<CrossPromo>();
     }
 

@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// Loads avatar pictures by URL and reports each through OnAvatarLoaded with the id it was asked
 /// for; a failed load reports a null texture. Pictures asked with cache = true are kept by id and
-/// reported from memory the next time.
+/// reported from memory the next time. Every report comes on a later frame, also from memory, as
+/// MiniTopStart asks before it sets up its items.
 /// </summary>
 public class AvatarLoader : MonoBehaviour
 {
@@ -16,25 +17,25 @@ public class AvatarLoader : MonoBehaviour
 
     public void LoadAvatar(string url, string id, bool cache)
     {
-        Texture2D texture;
-        if (_cache.TryGetValue(id, out texture))
-        {
-            Report(id, texture);
-        }
-        else
-        {
-            StartCoroutine(Load(url, id, cache));
-        }
+        StartCoroutine(Load(url, id, cache));
     }
 
     private IEnumerator Load(string url, string id, bool cache)
     {
-        WWW www = new WWW(url);
-        yield return www;
-        Texture2D texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
-        if (cache && texture != null)
+        Texture2D texture;
+        if (_cache.TryGetValue(id, out texture))
         {
-            _cache[id] = texture;
+            yield return null;
+        }
+        else
+        {
+            WWW www = new WWW(url);
+            yield return www;
+            texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
+            if (cache && texture != null)
+            {
+                _cache[id] = texture;
+            }
         }
         Report(id, texture);
     }

@@ -460,9 +460,6 @@ public class InviteWindow : BaseWindow
 
     private void OnRequestWindowClosed(bool b)
     {
-        // CloseWindow invokes _callback again, so on this path the callback runs twice, and the
-        // first call throws if no callback was given.
-        _callback(b);
         CloseWindow(b);
     }
 

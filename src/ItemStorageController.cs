@@ -84,12 +84,12 @@ public class ItemStorageController : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Steps toward the page holding openedSeason, at twelve seasons per page and capped at
+    /// Steps toward the page holding openedSeason (one-based), at twelve seasons per page and capped at
     /// MAX_PAGE. For example, openedSeason 30 gives index 2, which is page 2.
     /// </summary>
     private void FindSeasonPage() {
-        int index = UserDataHolder.openedSeason / 12;
-        if (index > 1) {
+        int index = (UserDataHolder.openedSeason - 1) / 12;
+        if (index > 0) {
             for (int i = 0; i < index; i++) {
                 if (_screenIndex < MAX_PAGE) {
                     _screenIndex++;

@@ -95,6 +95,9 @@ public class MapGUIController : MonoBehaviour
             UserDataHolder.seasonFromCollection = 0;
         }
 
+        // Only the preview of a locked season (past the opened one) sends level taps to the paywall.
+        mustShowPayWall = _seasonIndex > _openSeason;
+
         // _seasonIndex must be within tempData.Conches here, or this indexing throws.
         _conches = tempData.Conches[_seasonIndex];
 

@@ -103,6 +103,10 @@ public class PaymentController : MonoBehaviour
 		UserDataHolder.ReportPurchaseForAction(GetDefaultPrice(purchaseTypeFromShopType), purchaseTypeFromShopType);
 		RewardWindow rewardWindow = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Reward) as RewardWindow;
 		rewardWindow.Init(new RewardData(UserDataHolder.GetCoinsFromPurchaseType(purchaseTypeFromShopType)), null);
+		if (purchaseTypeFromShopType == PurchaseType.Unlimited)
+		{
+			rewardWindow.InitUnlimLives();
+		}
 	}
 
 	private void SendSuccessTransactionAnalytics(PurchaseData obj)

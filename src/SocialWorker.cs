@@ -190,6 +190,7 @@ public class SocialWorker : MonoBehaviour
         _data.AccessToken = string.Empty;
         PlayerPrefsSaver.WriteSocialData(_data);
         _profile = null;
+        AppController.GetInstance().AnalyticsSender.AddSocialData(null, 0, 0);
         _appFriends.Clear();
         _invitableFriends.Clear();
         _scores.Clear();
@@ -212,6 +213,7 @@ public class SocialWorker : MonoBehaviour
         Integration.GetFriends(options, (FriendsListResponse response) => _appFriends = response.FriendsList);
         options.InApp = false;
         Integration.GetFriends(options, (FriendsListResponse response) => _invitableFriends = response.FriendsList);
+        AppController.GetInstance().AnalyticsSender.AddSocialData(_profile, _appFriends.Count, _invitableFriends.Count);
         if (_appFriends.Count >= 3)
         {
             ViralController.Report3FriendsInGame();

@@ -1,7 +1,7 @@
 // Stand-in for the Unity enums the game names (values as in Unity).
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 

@@ -13,6 +13,12 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == keyDown; }
         public static bool GetKeyUp(KeyCode key) { return key != KeyCode.None && key == keyUp; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
+        // The arrow keys drive the axes, as in Unity's default input settings.
+        public static float GetAxisRaw(string axisName)
+        {
+            KeyCode minus = axisName == "Vertical" ? KeyCode.DownArrow : KeyCode.LeftArrow;
+            KeyCode plus = axisName == "Vertical" ? KeyCode.UpArrow : KeyCode.RightArrow;
+            return keyDown == plus ? 1f : keyDown == minus ? -1f : 0f;
+        }
     }
 }

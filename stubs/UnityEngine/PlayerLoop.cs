@@ -634,6 +634,10 @@ namespace UnityEngine
                     bool paused = w[0] == "pause";
                     Frame(() => Broadcast("OnApplicationPause", paused));
                     break;
+                case "load":
+                    if (!scenes.ContainsKey(rest)) { Out.WriteLine("no scene: " + rest); break; }
+                    Frame(() => LoadScene(rest));
+                    break;
                 case "quit":
                     Quit();
                     break;
