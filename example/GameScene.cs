@@ -15,6 +15,7 @@ public static partial class Scenes
         FieldWindowsHelper windows = gui.gameObject.AddComponent<FieldWindowsHelper>();
         BonusesController bonuses = Add<BonusesController>(gui, "Bonuses");
         FieldTutorialsContoller tutorials = Add<FieldTutorialsContoller>(gui, "Tutorials");
+        Add<CoinsPanelController>(gui, "CoinsPanel");
 
         FieldGenerator generator = field.FieldGenerator = field.gameObject.AddComponent<FieldGenerator>();
         field.PoolController = generator.PoolController = field.gameObject.AddComponent<TilePoolController>();
@@ -55,7 +56,7 @@ public static partial class Scenes
         particles.ParticlePointsPrefab = FieldPrefab("TaskParticlePoints");
         particles.PoolParent = generator.FieldTaskParticlesParent = Child(field.FieldParent, "TaskParticles").transform;
         ProgressBarController progress = Add<ProgressBarController>(gui, "ProgressBar");
-        Set(progress, "EnabledStars", Objects(progress, "Star", 3));
+        Set(progress, "EnabledStars", Many<tk2dSprite>(progress, "Star", 3).Select(star => { star.SetSprite("star"); return star.gameObject; }).ToArray());
         Set(task, "progressBar", progress);
         PlayerLoop.Deserialize(task);
         task.BuyTenMovesButton.gameObject.SetActive(false);
