@@ -1083,7 +1083,7 @@ public class FieldController : MonoBehaviour
     /// Drives the creature phase of a turn. Each stage sets reasonOffiledMovement and ends by
     /// letting the board settle. OnItemsGenerated then copies that reason into
     /// resultReasonOffiledMovement and starts this coroutine again, and exactly one branch below
-    /// runs per call. The order is: explosives and the snail threat, then Destroying leads to snail
+    /// runs per call. The order is: explosives and the snail threat, then SnailsDestruction leads to snail
     /// moves, SnailsMove to lairs, SnailsLair to locusts, Locust to nests, LocustNest to
     /// butterflies, CabbageButterfly to tile breakers, and TileBreakerFinished to spiders, cannons,
     /// spread and moles. The closing branch comes last. Every stage branch ends in yield break, so
