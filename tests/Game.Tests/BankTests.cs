@@ -7,7 +7,7 @@ public class BankTests
     {
         using (GameRun game = new GameRun())
         {
-            UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Stars = 3, Points = 9000 });
+            GameRun.Win(0, 0, 3);
             game.Do("click PlayButton", "wait 1");
             game.CloseWindows();
             int coins = UserDataHolder.GetCoins();

@@ -1,80 +1,103 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Run = System.Collections.Generic.List<(int c, int r)>;
 
 /// <summary>
-/// The level's tiles as `screen` shows them: each tile's number and colour by cell, from the positions
-/// (80 units a cell, row 0 at the top).
+/// The tiles as `screen` shows them by cell (80 units a cell, row 0 at the top): colour (empty when it can't
+/// match: under sand, a crate, a root, a cocoon or a snail), special, covers, and whether the hint bobs it.
 /// </summary>
 public class Board
 {
-    readonly Dictionary<(int, int), (int number, string colour)> _cells = new Dictionary<(int, int), (int, string)>();
+    public class Tile
+    {
+        public int Number;
+        public string Colour, Special;
+        public bool Fixed, Bobs;
+        public List<string> Covers = new List<string>();
+        public bool Has(string cover) { return Covers.Any(c => c.StartsWith(cover)); }
+    }
+    public readonly Dictionary<(int c, int r), Tile> Tiles = new Dictionary<(int, int), Tile>();
 
     public Board(string screen)
     {
-        MatchCollection tiles = Regex.Matches(screen, @"^(\d+) Field/FieldParent/Tile\(Clone\) \((-?\d+), (-?\d+)\)  \[click\]\r?\n\d+ \S+/MainSprite \S+ \S+ (\w+)$", RegexOptions.Multiline);
-        foreach (Match m in tiles)
-            _cells[(int.Parse(m.Groups[2].Value) / 80, -int.Parse(m.Groups[3].Value) / 80)] = (int.Parse(m.Groups[1].Value), m.Groups[4].Value);
-    }
-
-    public int Count { get { return _cells.Count; } }
-
-    /// <summary>The colours cell by cell, column after column.</summary>
-    public string Colours()
-    {
-        return string.Join(" ", _cells.OrderBy(c => c.Key).Select(c => c.Value.colour));
-    }
-
-    string Colour(int column, int row, (int, int) a, (int, int) b)
-    {
-        (int, int) cell = (column, row);
-        if (cell == a) cell = b;
-        else if (cell == b) cell = a;
-        return _cells.TryGetValue(cell, out var tile) ? tile.colour : null;
-    }
-
-    bool Matches(int column, int row, (int, int) a, (int, int) b)
-    {
-        string colour = Colour(column, row, a, b);
-        for (int d = -2; d <= 0; d++)
+        Tile tile = null;
+        foreach (Match m in Regex.Matches(screen, @"^(\d+) Field/FieldParent/Tile\(Clone\)(\S*) \((-?\d+), (-?\d+)\)  ?(.*?)\r?$", RegexOptions.Multiline))
         {
-            if (colour == Colour(column + d, row, a, b) && colour == Colour(column + d + 1, row, a, b) && colour == Colour(column + d + 2, row, a, b)) return true;
-            if (colour == Colour(column, row + d, a, b) && colour == Colour(column, row + d + 1, a, b) && colour == Colour(column, row + d + 2, a, b)) return true;
+            string part = m.Groups[2].Value, text = m.Groups[5].Value;
+            int y = int.Parse(m.Groups[4].Value);
+            if (part == "")
+                Tiles[(int.Parse(m.Groups[3].Value) / 80, -y / 80)] = tile = new Tile { Number = int.Parse(m.Groups[1].Value) };
+            else if (part.EndsWith("/MainSprite"))
+                (tile.Colour, tile.Bobs) = (tile.Colour ?? text.Replace("explosive_", ""), y % 80 != 0);
+            else if (part == "/SpriteSuperIndicatior")
+                tile.Special = text;
+            else
+            {
+                tile.Covers.Add(text);
+                bool carried = Regex.IsMatch(part, "UpperLayer|star|Explosive");
+                tile.Fixed |= !carried;
+                if (!carried && !Regex.IsMatch(part, "UpperLock|Net"))
+                    tile.Colour = "";
+            }
         }
-        return false;
+    }
+
+    /// <summary>Covers counted by level (a sprite's last digit).</summary>
+    public int Covers(string sprite)
+    {
+        return Tiles.Values.SelectMany(t => t.Covers).Where(c => c.StartsWith(sprite)).Sum(c => char.IsDigit(c[^1]) ? c[^1] - '0' : 1);
+    }
+
+    public bool Touches(Run run, string cover, bool beside)
+    {
+        return run.Any(p => new[] { (0, 0), (1, 0), (-1, 0), (0, 1), (0, -1) }.Take(beside ? 5 : 1)
+            .Any(d => Tiles.TryGetValue((p.c + d.Item1, p.r + d.Item2), out Tile t) && t.Has(cover)));
+    }
+
+    public string Colour((int, int) cell) { return Tiles.TryGetValue(cell, out Tile t) && t.Colour != "" ? t.Colour : null; }
+
+    Run Line((int c, int r) cell, (int, int) a, (int, int) b, int dc, int dr)
+    {
+        (int, int) At(int d) { (int, int) p = (cell.c + d * dc, cell.r + d * dr); return p == a ? b : p == b ? a : p; }
+        string colour = Colour(At(0));
+        int lo = 0, hi = 0;
+        while (colour != null && Colour(At(lo - 1)) == colour) lo--;
+        while (colour != null && Colour(At(hi + 1)) == colour) hi++;
+        return Enumerable.Range(lo, colour == null ? 0 : hi - lo + 1).Select(d => (cell.c + d * dc, cell.r + d * dr)).ToList();
     }
 
     /// <summary>
-    /// The numbers of two neighbouring tiles whose swap makes a line of three, as a drag command: a
-    /// line of the given colour when there is one.
+    /// A drag of two free neighbours whose runs across and down (a and b swapped) pass the test for either tile
+    /// (or both), trying the cells column by column (or in the screen's order).
     /// </summary>
-    public string ScoringSwap(string colour = null)
+    public string Swap(Func<Run, Run, bool> runs, bool both = false, bool shown = false)
     {
-        string any = null;
-        foreach ((int column, int row) a in _cells.Keys)
-            foreach ((int, int) b in new[] { (a.column + 1, a.row), (a.column, a.row + 1) })
+        foreach ((int c, int r) a in shown ? Tiles.Keys.AsEnumerable() : Tiles.Keys.OrderBy(k => k))
+            foreach ((int, int) b in new[] { (a.c + 1, a.r), (a.c, a.r + 1) })
             {
-                if (!_cells.ContainsKey(b)) continue;
-                foreach ((int, int) c in new[] { a, b })
-                    if (Matches(c.Item1, c.Item2, a, b))
-                    {
-                        string drag = "drag " + _cells[a].number + " " + _cells[b].number;
-                        if (colour == null || Colour(c.Item1, c.Item2, a, b) == colour) return drag;
-                        any = any ?? drag;
-                    }
+                Func<(int, int), bool> passes = cell => runs(Line(cell, a, b, 1, 0), Line(cell, a, b, 0, 1));
+                if (Tiles.ContainsKey(b) && !Tiles[a].Fixed && !Tiles[b].Fixed && Colour(a) != null && Colour(b) != null
+                    && (both ? new[] { a, b }.All(passes) : new[] { a, b }.Any(passes)))
+                    return "drag " + Tiles[a].Number + " " + Tiles[b].Number;
             }
-        return any;
-    }
-
-    /// <summary>Two neighbouring tiles whose swap makes no line, as a drag command.</summary>
-    public string NonScoringSwap()
-    {
-        foreach ((int column, int row) a in _cells.Keys)
-        {
-            (int, int) b = (a.column + 1, a.row);
-            if (_cells.ContainsKey(b) && _cells[a].colour != _cells[b].colour && !Matches(a.column, a.row, a, b) && !Matches(b.Item1, b.Item2, a, b))
-                return "drag " + _cells[a].number + " " + _cells[b].number;
-        }
         return null;
     }
+
+    public static bool Scores(Run across, Run down) { return across.Count >= 3 || down.Count >= 3; }
+
+    /// <summary>The first swap in the screen's order of uncovered tiles that makes a line: of the colour when there is one.</summary>
+    public string ScoringSwap(string colour = null)
+    {
+        foreach (Tile covered in Tiles.Values.Where(t => t.Covers.Count > 0))
+            covered.Colour = "";
+        return Swap((h, v) => new[] { h, v }.Any(run => run.Count >= 3 && run.Count(p => Colour(p) == colour) > 1), shown: true)
+            ?? Swap(Scores, shown: true);
+    }
+
+    public string NonScoringSwap() { return Swap((h, v) => !Scores(h, v), true); }
+
+    /// <summary>The colours of the tiles that can match, column after column.</summary>
+    public string Colours() { return string.Join(" ", Tiles.Keys.OrderBy(k => k).Select(Colour).Where(c => c != null)); }
 }

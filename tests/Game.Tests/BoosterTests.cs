@@ -1,18 +1,11 @@
 public class BoosterTests
 {
-    static string StartLevelTwelve(GameRun game)
-    {
-        AppController.GetInstance().currentLevel = 11;
-        AppController.GetInstance().StartBattle();
-        return game.Do("wait 2", "screen");
-    }
-
     [Fact]
     public void ThePitchforkIsPaidOnlyOnceATileIsPickedAndRemovesThatTile()
     {
         using (GameRun game = new GameRun())
         {
-            string screen = StartLevelTwelve(game);
+            string screen = game.StartLevel(0, 11);
             Assert.Contains("1 Field/FieldParent/Tile(Clone) (0, 0)  [click]", screen);
             Assert.Contains("Bonuses/SingleTile/quantityTextMesh (0, 0) 1", game.Do("click SingleTile", "wait 1", "click _cancelButton", "wait 1", "screen"));
             Assert.Equal(1, UserDataHolder.GetBonus(BonusTypes.SingleTile));
@@ -30,7 +23,7 @@ public class BoosterTests
     {
         using (GameRun game = new GameRun())
         {
-            Board before = new Board(StartLevelTwelve(game));
+            Board before = new Board(game.StartLevel(0, 11));
             string screen = game.Do("click Mixer", "wait 1", "click 1", "wait 8", "screen");
             Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.Mixer));
             Assert.NotEqual(before.Colours(), new Board(screen).Colours());
@@ -42,7 +35,7 @@ public class BoosterTests
     {
         using (GameRun game = new GameRun())
         {
-            StartLevelTwelve(game);
+            game.StartLevel(0, 11);
             string screen = game.Do("click LineVertical", "wait 1", "click 1", "wait 4", "screen");
             Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.LineVertical));
             Assert.Contains("GUI/Task1/taskText (0, 0) 44", screen);

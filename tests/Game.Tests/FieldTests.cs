@@ -10,14 +10,14 @@ public class FieldTests
             string screen = game.Do("click PlayButton", "wait 2", "screen");
             Assert.Equal("game", Application.loadedLevelName);
             Board board = new Board(screen);
-            Assert.Equal(49, board.Count);
+            Assert.Equal(49, board.Tiles.Count);
             Assert.Contains("GUI/StepsText (0, 0) 20", screen);
             Assert.Contains("GUI/Task1/taskText (0, 0) 12", screen);
 
             screen = game.Do(board.ScoringSwap(), "wait 3", "screen");
             Assert.Contains("GUI/StepsText (0, 0) 19", screen);
             Assert.DoesNotContain("pointsText (0, 0) 0\n", screen);
-            Assert.Equal(49, new Board(screen).Count);
+            Assert.Equal(49, new Board(screen).Tiles.Count);
         }
     }
 

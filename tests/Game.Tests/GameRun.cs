@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -25,6 +26,29 @@ public sealed class GameRun : IDisposable
         StringWriter output = new StringWriter();
         PlayerLoop.Run(new StringReader(string.Join("\n", commands)), output);
         return output.ToString();
+    }
+
+    /// <summary>Starts the level and returns its first screen.</summary>
+    public string StartLevel(int season, int level)
+    {
+        AppController app = AppController.GetInstance();
+        (app.currentSeason, app.currentLevel) = (season, level);
+        app.StartBattle();
+        return Do("wait 2", "screen");
+    }
+
+    public static EndBattleResult Win(int season, int level, int stars, int points = 9000)
+    {
+        return UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Season = season, LevelNumber = level, Stars = stars, Points = points });
+    }
+
+    /// <summary>Level 1 won with 3 stars, then the commands and from the menu to the map with the windows closed.</summary>
+    public GameRun OnMap(params string[] first)
+    {
+        Win(0, 0, 3);
+        Do(first.Concat(new[] { "click PlayButton", "wait 2" }).ToArray());
+        CloseWindows();
+        return this;
     }
 
     /// <summary>Closes the windows that are open, the top one first.</summary>

@@ -5,16 +5,6 @@ public class LivesTests
 {
     const string PlayAndLeave = "click Level1\nwait 1\nclick playButton\nwait 3\nclick ExitButton\nwait 1\nclick ConfirmButton\nwait 1\nclick BackButton\nwait 3";
 
-    // Level 1 won, on the map with the start-up windows closed (the day's gift taken: 160 coins, 5 lives).
-    static GameRun OnMap()
-    {
-        GameRun game = new GameRun();
-        UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Stars = 3, Points = 9000 });
-        game.Do("click PlayButton", "wait 2");
-        game.CloseWindows();
-        return game;
-    }
-
     // Rewrites the saved progress, as a clock that moved on would find it at the next start.
     static void Save(Action<UserData> change)
     {
@@ -31,7 +21,7 @@ public class LivesTests
     [Fact]
     public void WithNoLivesLeftTheStoreRestoresFiveForThreeHundredCoinsElseOpensTheBank()
     {
-        using (GameRun game = OnMap())
+        using (GameRun game = new GameRun().OnMap())
         {
             for (int i = 0; i < 5; i++)
                 game.Do(PlayAndLeave);
@@ -76,7 +66,7 @@ public class LivesTests
     [Fact]
     public void UnlimitedLivesKeepFiveLivesAndTheStoreShut()
     {
-        using (GameRun game = OnMap())
+        using (GameRun game = new GameRun().OnMap())
         {
             game.Do(PlayAndLeave);
             OpenIAB.TestSetNextPurchasePaid();
@@ -93,7 +83,7 @@ public class LivesTests
     [Fact]
     public void AFreeLifeComesFromAVideoOnceADay()
     {
-        using (GameRun game = OnMap())
+        using (GameRun game = new GameRun().OnMap())
         {
             game.Do(PlayAndLeave);
             Assert.Contains("AdWindow(Clone)/headerText (0, 0) Free life", game.Do("click BuyLivesButton", "wait 1", "click FreeButton/_button", "wait 1", "screen"));
@@ -114,7 +104,7 @@ public class LivesTests
         using (GameRun game = new GameRun())
         {
             data = game.Data;
-            UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Stars = 3, Points = 9000 });
+            GameRun.Win(0, 0, 3);
             int coins = UserDataHolder.GetCoins();
             Assert.Contains("EverydayGiftWindow(Clone)/Day1/_dayTextMesh (0, 0) Today", game.Do("click PlayButton", "wait 3", "screen"));
             game.Do("click _takeButton", "wait 1");
@@ -137,14 +127,14 @@ public class LivesTests
     [Fact]
     public void TheQuestPaysSevenHundredOnceLevelTenIsPassedAndThreeFriendsPlay()
     {
-        using (GameRun game = OnMap())
+        using (GameRun game = new GameRun().OnMap())
         {
             int coins = UserDataHolder.GetCoins();
             Assert.Contains("GetButtonGraphics (0, 0) btnGrey", game.Do("click CrabButton", "wait 1", "click GetButton", "wait 1", "screen"));
             Assert.Equal(coins, UserDataHolder.GetCoins());
             game.CloseWindows();
             for (int level = 1; level < 10; level++)
-                UserDataHolder.EndBattle(new LevelEndData { IsWin = true, LevelNumber = level, Stars = 1, Points = 1000 });
+                GameRun.Win(0, level, 1, 1000);
             game.Do("click InviteButton", "wait 1");
             game.CloseWindows();
             coins = UserDataHolder.GetCoins();
@@ -159,7 +149,7 @@ public class LivesTests
     [Fact]
     public void AVideoFromTheMapPaysFiftyCoins()
     {
-        using (GameRun game = OnMap())
+        using (GameRun game = new GameRun().OnMap())
         {
             game.Do(PlayAndLeave);
             int coins = UserDataHolder.GetCoins();
@@ -172,7 +162,7 @@ public class LivesTests
     [Fact]
     public void TheFifthPlayOfALevelOffersThreeMovesForAVideoAndThePlayGoesOn()
     {
-        using (GameRun game = OnMap())
+        using (GameRun game = new GameRun().OnMap())
         {
             string screen = game.Do("click Level1", "wait 1", "click playButton", "wait 3");
             for (int play = 1; play <= 5; play++)

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using OnePF;
 using UnityEngine;
+using static GameRun;
 
 public class MapTests : IDisposable
 {
@@ -15,11 +16,6 @@ public class MapTests : IDisposable
     public void Dispose()
     {
         UserDataHolder.PreviousSeason = -1;
-    }
-
-    static void Win(int season, int level, int stars, int points = 9000)
-    {
-        UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Season = season, LevelNumber = level, Stars = stars, Points = points });
     }
 
     // On the map, start-up windows closed: level 1 won with 2 stars, or (the map's cheat) seasons 1-88 passed with 2 stars a level.

@@ -1,13 +1,9 @@
 using System;
 using UnityEngine;
+using static GameRun;
 
 public class ProgressTests
 {
-    static EndBattleResult Win(int season, int level, int stars, int points)
-    {
-        return UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Season = season, LevelNumber = level, Stars = stars, Points = points });
-    }
-
     [Fact]
     public void AWinIsSavedAndReadBackAfterARestart()
     {

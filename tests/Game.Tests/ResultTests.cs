@@ -4,13 +4,6 @@ using UnityEngine;
 
 public class ResultTests
 {
-    static string StartLevel(GameRun game, int level)
-    {
-        AppController.GetInstance().currentLevel = level;
-        AppController.GetInstance().StartBattle();
-        return game.Do("wait 2", "screen");
-    }
-
     // Level 1 down to its last move, then that move: the out-of-moves offer.
     static string RunOutOfMoves(GameRun game)
     {
@@ -97,9 +90,9 @@ public class ResultTests
         {
             UserDataHolder.gameSessionCounter = 0;
             for (int level = 0; level < 19; level++)
-                UserDataHolder.EndBattle(new LevelEndData { IsWin = true, LevelNumber = level, Stars = level < 4 ? 3 : 1, Points = 9000 });
+                GameRun.Win(0, level, level < 4 ? 3 : 1);
             int coins = UserDataHolder.GetCoins();
-            Assert.DoesNotContain("ProgressBar/Star1", StartLevel(game, 19));
+            Assert.DoesNotContain("ProgressBar/Star1", game.StartLevel(0, 19));
 
             string screen = game.Do("click WinButton", "wait 10", "screen");
             Assert.Contains("GUI/ProgressBar/Star3 (0, 0) star", screen);
@@ -118,7 +111,7 @@ public class ResultTests
     {
         using (GameRun game = new GameRun())
         {
-            string screen = PlayUntil(game, StartLevel(game, 13), "BribeExplosivesWindow");
+            string screen = PlayUntil(game, game.StartLevel(0, 13), "BribeExplosivesWindow");
             Assert.Contains("BribeExplosivesWindow(Clone)/buyButton/AmountText (0, 0) 500", screen);
             Assert.Contains("BankWindow(Clone)", game.Do("click buyButton", "wait 1", "screen"));
             game.Do("click BankWindow(Clone)/CloseButton", "wait 1");
@@ -135,7 +128,7 @@ public class ResultTests
     {
         using (GameRun game = new GameRun())
         {
-            PlayUntil(game, StartLevel(game, 18), "BribeSnailsWindow");
+            PlayUntil(game, game.StartLevel(0, 18), "BribeSnailsWindow");
             Assert.Contains("LooseLevelWindow(Clone)/ReplayButton", game.Do("click replayButton", "wait 3", "screen"));
         }
     }
@@ -177,7 +170,7 @@ public class ResultTests
     {
         using (GameRun game = new GameRun())
         {
-            UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Stars = 1, Points = 1000 });
+            GameRun.Win(0, 0, 1, 1000);
             game.Do("click PlayButton", "wait 2");
             game.CloseWindows();
             Assert.DoesNotContain("CheatButton", game.Do(Enumerable.Repeat("click HiddenObjects/_button", 47).Append("screen").ToArray()));

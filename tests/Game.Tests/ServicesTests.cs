@@ -2,15 +2,11 @@ using System;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using static GameRun;
 
 public class ServicesTests
 {
     const string PROMO = "CrossPromoWindow(Clone)/PlayButton";
-
-    static void Win(int level, int stars, int points)
-    {
-        UserDataHolder.EndBattle(new LevelEndData { IsWin = true, LevelNumber = level, Stars = stars, Points = points });
-    }
 
     // The game server answers on another thread: frames run, with real time between them, till the sync ends.
     static bool? Sync(GameRun game, params string[] commands)
@@ -67,14 +63,14 @@ public class ServicesTests
             using (GameRun game = new GameRun())
             {
                 Assert.True(Sync(game, "click FacebookButton", "wait 1"));
-                Win(0, 3, 9000);
-                Win(1, 2, 5000);
+                Win(0, 0, 3);
+                Win(0, 1, 2, 5000);
                 game.Do("click CloseButton", "click PlayButton", "wait 2");
                 Assert.True(Sync(game, "pause", "resume"));
             }
             using (GameRun game = new GameRun())
             {
-                Win(0, 1, 20000);
+                Win(0, 0, 1, 20000);
                 Assert.True(Sync(game, "click FacebookButton"));
                 Assert.Equal(3, UserDataHolder.GetStarsForLevel(0, 0));
                 Assert.Equal(20000, UserDataHolder.GetScoreForLevel(0, 0));
@@ -92,7 +88,7 @@ public class ServicesTests
         Environment.SetEnvironmentVariable("GAME_SERVER_PORT", server.Port.ToString());
         using (GameRun game = new GameRun())
         {
-            Win(0, 2, 4000);
+            Win(0, 0, 2, 4000);
             Assert.False(Sync(game, "click FacebookButton"));
             Assert.Equal(4000, UserDataHolder.GetScoreForLevel(0, 0));
             Assert.False(Sync(game, "key Space"));
@@ -106,7 +102,7 @@ public class ServicesTests
         using (OfferWallServer server = new OfferWallServer())
         using (GameRun game = StartWithOfferWall(server.Url))
         {
-            Win(0, 3, 9000);
+            Win(0, 0, 3);
             Assert.Contains("Map/OfferWallButton", game.Do("click PlayButton", "wait 2", "screen"));
             game.CloseWindows();
 
@@ -125,7 +121,7 @@ public class ServicesTests
         using (GameRun game = StartWithOfferWall(server.Url))
         {
             for (int level = 0; level < 5; level++)
-                Win(level, 3, 9000);
+                Win(0, level, 3);
             game.Do("click PlayButton", "wait 2");
             game.CloseWindows();
             string[] opened = new string[3];
@@ -148,7 +144,7 @@ public class ServicesTests
         using (GameRun game = StartWithOfferWall(server.Url))
         {
             for (int level = 0; level < 5; level++)
-                Win(level, 3, 9000);
+                Win(0, level, 3);
             Assert.DoesNotContain("OfferWallButton", game.Do("click PlayButton", "wait 2", "screen"));
             game.CloseWindows();
             Assert.DoesNotContain(PROMO, game.Do("click BuyLivesButton", "wait 1", "screen"));

@@ -20,11 +20,7 @@ public class SocialJobsTests
     // Logged in, level 1 won with 9000 points, on the map with the start-up windows closed.
     static GameRun OnMap(string network = null)
     {
-        GameRun game = InSettings(network);
-        UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Stars = 3, Points = 9000 });
-        game.Do("click _closeButton", "wait 1", "click PlayButton", "wait 2");
-        game.CloseWindows();
-        return game;
+        return InSettings(network).OnMap("click _closeButton", "wait 1");
     }
 
     [Fact]
@@ -153,11 +149,8 @@ public class SocialJobsTests
     [Fact]
     public void ALogInFromTheMapLogsNobodyInWhenTheChoiceIsClosedOrThereIsNoInternet()
     {
-        using (GameRun game = new GameRun())
+        using (GameRun game = new GameRun().OnMap())
         {
-            UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Stars = 3, Points = 9000 });
-            game.Do("click PlayButton", "wait 2");
-            game.CloseWindows();
             List<bool> results = new List<bool>();
             Social.OnLoginFinished += results.Add;
             LangManager.ChangeLanguage(LangType.RU);
