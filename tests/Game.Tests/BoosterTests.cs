@@ -42,4 +42,22 @@ public class BoosterTests
             Assert.Contains("GUI/StepsText (0, 0) 30", screen);
         }
     }
+
+    [Fact]
+    public void WithNoneInStockABoosterIsBoughtForCoinsElseTheBankOpens()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.StartLevel(0, 11);
+            game.Do("click SingleTile", "wait 1", "click 1", "wait 3");
+            Assert.Contains("BankWindow(Clone)", game.Do("click SingleTile", "wait 1", "screen"));
+            game.CloseWindows();
+
+            UserDataHolder.CoinsCheat();
+            int coins = UserDataHolder.GetCoins();
+            game.Do("click SingleTile", "wait 1", "click 1", "wait 3");
+            Assert.Equal(coins - UserDataHolder.GetBonusPrice(BonusTypes.SingleTile), UserDataHolder.GetCoins());
+            Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.SingleTile));
+        }
+    }
 }
