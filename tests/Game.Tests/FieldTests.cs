@@ -67,4 +67,19 @@ public class FieldTests
             Assert.Equal(screen, after);
         }
     }
+
+    [Fact]
+    public void GoalsShowInTheLevelsOrderAndEachCountsDownItsOwnColour()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string screen = game.StartLevel(0, 1);
+            Assert.Contains("GUI/Task1/taskIcon (0, 0) task_tile_green", screen);
+            Assert.Contains("GUI/Task2/taskIcon (0, 0) task_tile_blue", screen);
+
+            screen = game.Do(new Board(screen).ScoringSwap("green"), "wait 3", "screen");
+            Assert.DoesNotContain("GUI/Task1/taskText (0, 0) 15\n", screen);
+            Assert.Contains("GUI/Task2/taskText (0, 0) 15\n", screen);
+        }
+    }
 }
