@@ -13,10 +13,7 @@ public static class AdHelper
 
     public static void TryInitAfterStart()
     {
-        if (!AdStandIn.IsInitialized)
-        {
-            AdStandIn.Initialize();
-        }
+        AdStandIn.Initialize();
     }
 
     public static bool IsAdReady()

@@ -9,9 +9,6 @@ public class FriendsLevelScore
     public int Level;
     public List<FriendProgress> Friends = new List<FriendProgress>();
 
-    /// <summary>
-    /// One mini-top entry per friend, in the order of Friends.
-    /// </summary>
     public List<MiniTopPersonData> GetMiniTopPersonData()
     {
         List<MiniTopPersonData> result = new List<MiniTopPersonData>();

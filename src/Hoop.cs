@@ -33,16 +33,10 @@ public class Hoop : MonoBehaviour
         }
         if (item == null)
         {
-            if (onEndUse != null)
-            {
-                onEndUse();
-            }
+            onEndUse();
             return;
         }
-        if (onStartUse != null)
-        {
-            onStartUse();
-        }
+        onStartUse();
         _isUsing = true;
         _onEndUse = onEndUse;
         SoundManager.PlaySound(SoundType.Pithchfork);
@@ -54,9 +48,6 @@ public class Hoop : MonoBehaviour
     {
         _isUsing = false;
         FieldController.EndHoop();
-        if (_onEndUse != null)
-        {
-            _onEndUse();
-        }
+        _onEndUse();
     }
 }

@@ -128,10 +128,7 @@ public class SocialWorker : MonoBehaviour
             ViralController.SelectHelperFriends(_appFriends);
             StartSyncroinzation();
         }
-        if (callback != null)
-        {
-            callback(response);
-        }
+        callback(response);
         if (OnLoginFinished != null)
         {
             OnLoginFinished(success);
@@ -239,9 +236,6 @@ public class SocialWorker : MonoBehaviour
         return new List<SocialProfile>(_invitableFriends);
     }
 
-    /// <summary>
-    /// The app friends, each with no score.
-    /// </summary>
     public List<FriendProgress> GetFriendsProgress()
     {
         return _appFriends.ConvertAll(profile => new FriendProgress { profile = profile });

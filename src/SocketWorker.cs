@@ -14,11 +14,7 @@ public class SocketWorker : MonoBehaviour
     {
         if (_connector == null)
         {
-            _connector = GetComponent<SocketConnector>();
-            if (_connector == null)
-            {
-                _connector = gameObject.AddComponent<SocketConnector>();
-            }
+            _connector = gameObject.AddComponent<SocketConnector>();
             _connector.Init();
         }
         _connector.Send(message.ToJsonString(), (string result) =>

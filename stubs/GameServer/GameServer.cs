@@ -38,9 +38,6 @@ public class GameServer : IDisposable
         get { return ((IPEndPoint)_listener.LocalEndpoint).Port; }
     }
 
-    /// <summary>
-    /// Stops listening and closes the open connections.
-    /// </summary>
     public void Dispose()
     {
         _listener.Stop();

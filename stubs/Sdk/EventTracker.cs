@@ -14,16 +14,7 @@ namespace MobileEventTracker
         public bool IsDebug;
         public bool IsSecurityModeEnabled;
 
-        public Configuration(string appName, string appVersion, int sessionDuration, int maxPackageSize, bool useSyncWebRequests, string packetUrl, string singleUrl, bool isDebug)
-        {
-            AppName = appName;
-            SessionDuration = sessionDuration;
-            MaxPackageSize = maxPackageSize;
-            UseSyncWebRequests = useSyncWebRequests;
-            PacketUrl = packetUrl;
-            SingleUrl = singleUrl;
-            IsDebug = isDebug;
-        }
+        public Configuration(string appName, string appVersion, int sessionDuration, int maxPackageSize, bool useSyncWebRequests, string packetUrl, string singleUrl, bool isDebug) { }
     }
 }
 

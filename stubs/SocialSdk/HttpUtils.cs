@@ -6,7 +6,7 @@ namespace IntegrationData
 {
     public static class HttpUtils
     {
-        public enum HttpResponseType { Success, Error }
+        public enum HttpResponseType { Success }
 
         public class HttpResponse
         {

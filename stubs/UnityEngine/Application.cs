@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application: the host sets the folders and device facts; scenes load through the PlayerLoop.
+// Stand-in for UnityEngine.Application: the host sets the data folder and the reachability; scenes load through the PlayerLoop.
 using System;
 using System.IO;
 
@@ -7,10 +7,10 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-persistent");
-        public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static string streamingAssetsPath { get; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static RuntimePlatform platform { get; } = RuntimePlatform.Android;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
         public static bool isEditor { get { return false; } }
         public static string loadedLevelName { get; internal set; }
         public static int loadedLevel { get; internal set; }

@@ -12,15 +12,12 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform();
             Attach(transform);
             PlayerLoop.Created(this);
-            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform { get; private set; }

@@ -21,7 +21,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return Alive(o); }
         public override bool Equals(object o) { return (o == null || o is Object) && this == (Object)o; }
         public override int GetHashCode() { return base.GetHashCode(); }
 

@@ -228,7 +228,7 @@ namespace UnityEngine
             if (live == mb.live) return;
             mb.live = live;
             if (live && !mb.started) toStart.Add(mb);
-            if (!mb.go.activeInHierarchy) StopCoroutines(mb, null, true);
+            if (!mb.go.activeInHierarchy) StopCoroutines(mb);
             Send(mb, live ? "OnEnable" : "OnDisable");
         }
 
@@ -307,8 +307,8 @@ namespace UnityEngine
                     Send(mb, "OnDisable");
                 }
                 if (mb.awoken) Send(mb, "OnDestroy");
-                StopCoroutines(mb, null, true);
-                CancelInvoke(mb, null);
+                StopCoroutines(mb);
+                CancelInvoke(mb);
             }
             c.destroyed = true;
         }
@@ -413,7 +413,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = mb, routine = routine };
+            Coroutine co = new Coroutine { owner = mb };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
@@ -474,10 +474,10 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
-        internal static void StopCoroutines(MonoBehaviour mb, object which, bool all)
+        static void StopCoroutines(MonoBehaviour mb)
         {
             foreach (Coroutine co in coroutines)
-                if (ReferenceEquals(co.owner, mb) && (all || (which != null && (which == co || which == co.routine)))) co.done = true;
+                if (ReferenceEquals(co.owner, mb)) co.done = true;
         }
 
         internal static void Invoke(MonoBehaviour mb, string name, float time, float rate)
@@ -485,9 +485,9 @@ namespace UnityEngine
             invokes.Add(new Invocation { mb = mb, name = name, time = Time.time + time, rate = rate });
         }
 
-        internal static void CancelInvoke(MonoBehaviour mb, string name)
+        static void CancelInvoke(MonoBehaviour mb)
         {
-            invokes.RemoveAll(i => ReferenceEquals(i.mb, mb) && (name == null || i.name == name));
+            invokes.RemoveAll(i => ReferenceEquals(i.mb, mb));
         }
 
         static void RunInvokes()

@@ -19,16 +19,15 @@ namespace UnityEngine
                 if (_values == null || _folder != Application.persistentDataPath)
                 {
                     _folder = Application.persistentDataPath;
-                    string file = FilePath;
-                    _values = file != null && File.Exists(file)
-                        ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file))
+                    _values = File.Exists(FilePath)
+                        ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
                         : new Dictionary<string, string>();
                 }
                 return _values;
             }
         }
 
-        static string FilePath { get { return string.IsNullOrEmpty(_folder) ? null : Path.Combine(_folder, "PlayerPrefs.json"); } }
+        static string FilePath { get { return Path.Combine(_folder, "PlayerPrefs.json"); } }
 
         // Each value is kept with its kind in front ("i:" or "s:"), so a Get of another kind gives the default.
         static string Get(string key, char kind)
@@ -43,15 +42,15 @@ namespace UnityEngine
             Save();
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
+        public static int GetInt(string key)
         {
             string v = Get(key, 'i');
-            return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
+            return v == null ? 0 : int.Parse(v, CultureInfo.InvariantCulture);
         }
 
-        public static string GetString(string key, string defaultValue = "")
+        public static string GetString(string key)
         {
-            return Get(key, 's') ?? defaultValue;
+            return Get(key, 's') ?? "";
         }
 
         public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
@@ -66,10 +65,8 @@ namespace UnityEngine
         public static void Save()
         {
             Dictionary<string, string> values = Values;
-            string file = FilePath;
-            if (file == null) return;
             Directory.CreateDirectory(_folder);
-            File.WriteAllText(file, JsonSerializer.Serialize(values));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
         }
     }
 }

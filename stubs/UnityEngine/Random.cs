@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) { _rng = new System.Random(seed); }
 
-
         public static int Range(int min, int max)
         {
             return min + (int)(_rng.NextDouble() * (max - min));

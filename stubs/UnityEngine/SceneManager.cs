@@ -8,7 +8,7 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {
@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded { add { loaded += value; } remove { loaded -= value; } }
 
-        public static void LoadScene(string sceneName) { PlayerLoop.LoadScene(sceneName); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return PlayerLoop.LoadSceneAsync(sceneName); }
     }
 }
