@@ -27,11 +27,11 @@ public static partial class Scenes
         PlayerLoop.KeepNull(field, "_firstSwapItem", "_secondSwapItem");
         PlayerLoop.Deserialize(field);
         FieldParticlesController effects = field.ParticlesController;
-        effects.Jar1 = Many<ParticleSystem>(effects, "Jar1", 3);
-        effects.Jar2 = Many<ParticleSystem>(effects, "Jar2", 3);
-        effects.Aquarium1 = Many<ParticleSystem>(effects, "Aquarium1", 4);
-        effects.Conch = Many<ParticleSystem>(effects, "Conch", 6);
-        effects.Spread = Many<ParticleSystem>(effects, "Spread", 4);
+        effects.Jar1 = Components<ParticleSystem>(effects, "Jar1", 3);
+        effects.Jar2 = Components<ParticleSystem>(effects, "Jar2", 3);
+        effects.Aquarium1 = Components<ParticleSystem>(effects, "Aquarium1", 4);
+        effects.Conch = Components<ParticleSystem>(effects, "Conch", 6);
+        effects.Spread = Components<ParticleSystem>(effects, "Spread", 4);
 
         generator.FieldParent = field.FieldParent;
         generator.FieldBackgroundParent = Child(field.FieldParent, "Back").transform;
@@ -56,11 +56,11 @@ public static partial class Scenes
         particles.ParticlePointsPrefab = FieldPrefab("TaskParticlePoints");
         particles.PoolParent = generator.FieldTaskParticlesParent = Child(field.FieldParent, "TaskParticles").transform;
         ProgressBarController progress = Add<ProgressBarController>(gui, "ProgressBar");
-        Set(progress, "EnabledStars", Many<tk2dSprite>(progress, "Star", 3).Select(star => { star.SetSprite("star"); return star.gameObject; }).ToArray());
+        Set(progress, "EnabledStars", Components<tk2dSprite>(progress, "Star", 3).Select(star => { star.SetSprite("star"); return star.gameObject; }).ToArray());
         Set(task, "progressBar", progress);
         PlayerLoop.Deserialize(task);
         task.BuyTenMovesButton.gameObject.SetActive(false);
-        Set(panel, "nodes", Many<TaskPanelNode>(panel, "Task", 4));
+        Set(panel, "nodes", Components<TaskPanelNode>(panel, "Task", 4));
         Set(fieldGui, "taskPanelController", panel);
 
         bonuses.FieldController = field;
@@ -104,10 +104,6 @@ public static partial class Scenes
         return Enumerable.Range(1, count).Select(i => Child(parent, name + i)).ToArray();
     }
 
-    static T[] Many<T>(Component parent, string name, int count) where T : Component
-    {
-        return Objects(parent, name, count).Select(go => go.AddComponent<T>()).ToArray();
-    }
 
     static GameObject FieldPrefab(string name)
     {
@@ -154,7 +150,7 @@ public static partial class Scenes
             butterfly.BoomPrefab = FieldPrefab("CabbageButterflyBoom");
         }, "DeathAnimationPrefab", "BoomPrefab");
         FieldObject<TaskParticle>("TaskParticle");
-        FieldObject<TaskParticlePoints>("TaskParticlePoints", points => points.Numbers = Many<tk2dSprite>(points.NumbersParent, "Number", 5));
+        FieldObject<TaskParticlePoints>("TaskParticlePoints", points => points.Numbers = Components<tk2dSprite>(points.NumbersParent, "Number", 5));
         FieldObject<EmmitedStar>("Star");
         FieldObject<CocoonDeath>("CocoonDeath", death => death.gameObject.AddComponent<tk2dSpriteAnimator>());
         FieldObject<CabbageButterflyBoom>("CabbageButterflyBoom", boom => boom.gameObject.AddComponent<tk2dSpriteAnimator>());

@@ -38,8 +38,8 @@ public static partial class Scenes
         map.SeasonIncreaseButton.gameObject.AddComponent<Animator>();
         map.MermaidIndicator.gameObject.AddComponent<tk2dSprite>().SetSprite("mermaid");
         map.SeasonChangeSpinner.AddComponent<tk2dSprite>().SetSprite("spinner");
-        map.windowTexts = new[] { Label(map.ExitButton, LangElement.btn_exit).gameObject, Label(coins.CoinsButton, LangElement.btn_shop).gameObject,
-            Label(invite, LangElement.btn_invite).gameObject };
+        map.windowTexts = new[] { Text(map.ExitButton, LangElement.btn_exit), Text(coins.CoinsButton, LangElement.btn_shop),
+            Text(invite, LangElement.btn_invite) };
         SwipeController swipe = map.gameObject.AddComponent<SwipeController>();
         swipe.mapGUIController = map;
         swipe.PrevButton = map.SeasonDecreaseButton;
@@ -67,7 +67,7 @@ public static partial class Scenes
     static void Collection()
     {
         ItemStorageController storage = Root<ItemStorageController>("Collection");
-        storage.windowTexts = new[] { Label(storage.ExitButton, LangElement.btn_exit).gameObject };
+        storage.windowTexts = new[] { Text(storage.ExitButton, LangElement.btn_exit) };
         storage.LeftButton.transform.localPosition = new Vector3(-400, 0, 0);
         storage.RightButton.transform.localPosition = new Vector3(400, 0, 0);
         StorageShelf[] shelves = new StorageShelf[3];

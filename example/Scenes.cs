@@ -37,14 +37,6 @@ public static partial class Scenes
         return go;
     }
 
-    // A localized label under a button: the text the scene gives it.
-    static GUILocalizedText Label(Component button, LangElement element)
-    {
-        GUILocalizedText text = Child(button, "Label").AddComponent<GUILocalizedText>();
-        text.Element = element;
-        return text;
-    }
-
     static void Preloader()
     {
         PreloaderController preloader = Root<PreloaderController>("Preloader");
@@ -67,7 +59,7 @@ public static partial class Scenes
         menu.PlayButtonTextGO = menu.PlayButtonText.gameObject;
         menu.FacebookButtonText.transform.SetParent(menu.FacebookButton.transform, false);
         menu.FacebookButtonText.AddComponent<GUILocalizedText>().Element = LangElement.btn_enter;
-        menu.LocalizedTexts = new[] { menu.PlayButtonText, Label(menu.ExitButton, LangElement.btn_exit) };
+        menu.LocalizedTexts = new[] { menu.PlayButtonText, Text(menu.ExitButton, LangElement.btn_exit).GetComponent<GUILocalizedText>() };
         PlayerLoop.Deserialize(menu.Indicator.AddComponent<LoadingIndicatorController>());
         menu.Indicator.SetActive(false);
     }
