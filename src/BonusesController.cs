@@ -173,7 +173,13 @@ public class BonusesController : MonoBehaviour
 
 	private void OnTornadoSelectionFinished(BaseItem item, bool coins)
 	{
-		// Charges as soon as the tornado item is selected, before the tornado effect runs.
+		// A null selection means aiming was cancelled: the buttons come back, nothing is charged.
+		// Otherwise it charges as soon as the tornado item is selected, before the effect runs.
+		if (item == null)
+		{
+			this.ShowButtons();
+			return;
+		}
 		this.ConsumeBounsOrCoins(BonusTypes.Mixer, coins);
 		this.FieldController.UseTornado(new Action(this.ShowButtons));
 	}

@@ -413,7 +413,7 @@ public enum BankWindowReason { OpenStore, Attempts, Moves, Season, Items }
 
 public enum BuyLivesReason { Store, Map, Retry }
 
-public enum InviteWindowMode { Invitation, Invite, Request }
+public enum InviteWindowMode { Invitation, Invite = Invitation, Request }
 
 public enum BonusPackageType { Package1, Package2, Package3 }
 

@@ -31,6 +31,26 @@ public class BoosterTests
     }
 
     [Fact]
+    public void ACancelledTornadoCostsNothingAndLeavesTheBoard()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string before = new Board(game.StartLevel(0, 11)).Colours();
+            Assert.Equal(before, new Board(game.Do("click Mixer", "wait 1", "click _cancelButton", "wait 8", "screen")).Colours());
+            Assert.Equal(1, UserDataHolder.GetBonus(BonusTypes.Mixer));
+
+            game.Do("click Mixer", "wait 1", "click 1", "wait 8");
+            UserDataHolder.CoinsCheat();
+            int coins = UserDataHolder.GetCoins();
+            before = new Board(game.Do("screen")).Colours();
+            string screen = game.Do("click Mixer", "wait 1", "click _cancelButton", "wait 8", "screen");
+            Assert.Equal(before, new Board(screen).Colours());
+            Assert.Equal(coins, UserDataHolder.GetCoins());
+            Assert.DoesNotContain("_cancelButton", screen);
+        }
+    }
+
+    [Fact]
     public void ThePloughClearsTheChosenColumn()
     {
         using (GameRun game = new GameRun())

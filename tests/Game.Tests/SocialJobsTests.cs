@@ -78,10 +78,14 @@ public class SocialJobsTests
         using (GameRun game = OnMap())
         {
             InviteData sent = null;
-            Social.OnFriendsRequestFinished += (ok, data) => sent = ok ? data : null;
-            Assert.Contains("FriendInviteNode(Clone)/_nameTextMesh (0, -60) Boris", game.Do("click InviteButton", "wait 1", "screen"));
+            Social.OnFriendsInviteFinished += (ok, data) => sent = ok ? data : null;
+            string screen = game.Do("click InviteButton", "wait 1", "screen");
+            Assert.Contains("FriendInviteNode(Clone)/_nameTextMesh (0, -60) Eva", screen);
+            Assert.DoesNotContain("Boris", screen);
+            int coins = UserDataHolder.GetCoins();
             Assert.DoesNotContain("InviteFriendsWindow", game.Do("click _inviteButton", "wait 3", "screen"));
-            Assert.Equal(new[] { "facebook101", "facebook102", "facebook103" }, sent.UserIds);
+            Assert.Equal(5, sent.UserIds.Length);
+            Assert.Equal(coins, UserDataHolder.GetCoins());
         }
     }
 
