@@ -1,5 +1,6 @@
-// Stand-in for the MobileEventTracker analytics SDK: keeps the configuration and the last sent events in memory, sends nothing (EventTracker is global: CrossPromoAnalytics.cs names it without a using).
+// Stand-in for the MobileEventTracker analytics SDK: keeps the configuration and the last sent events in memory and logs each, sends nothing (EventTracker is global: CrossPromoAnalytics.cs names it without a using).
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace MobileEventTracker
 {
@@ -32,5 +33,6 @@ public class EventTracker
         if (SentEvents.Count == Kept)
             SentEvents.RemoveAt(0);
         SentEvents.Add(json);
+        Debug.Log("event: " + json);
     }
 }

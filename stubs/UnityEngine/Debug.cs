@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        static readonly bool _verbose = Environment.GetEnvironmentVariable("UNITY_LOG") == "1";
+        static bool _verbose { get { return Environment.GetEnvironmentVariable("UNITY_LOG") == "1"; } }
 
         public static void Log(object message) { if (_verbose) Console.Error.WriteLine(message); }
         public static void LogWarning(object message) { if (_verbose) Console.Error.WriteLine("Warning: " + message); }

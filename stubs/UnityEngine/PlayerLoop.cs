@@ -18,6 +18,7 @@ namespace UnityEngine
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         class Invocation { public MonoBehaviour mb; public string name; public float time, rate; }
+        class GuiButton { public GameObject owner; public Rect rect; public string label; }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>(), toStart = new List<MonoBehaviour>();
@@ -33,12 +34,16 @@ namespace UnityEngine
         static readonly HashSet<(object, string)> keepNull = new HashSet<(object, string)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static List<GameObject> building, listing = new List<GameObject>();
+        // The immediate-mode GUI: the buttons drawn in the last OnGUI, those the last screen listed, and the one clicked.
+        static List<GuiButton> guiButtons = new List<GuiButton>(), listedButtons = new List<GuiButton>(), drawing;
+        static MonoBehaviour drawer;
+        static GuiButton pressedButton;
         static bool buildingTemplate, inFrame, quitting;
-        static int frame;
+        static int frame, pendingFrame;
         static string pendingScene;
 
         public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
-        internal static TextWriter Out = Console.Out;
+        public static TextWriter Out { get; private set; } = Console.Out;
 
         public static void RegisterScene(string name, Action build)
         {
@@ -56,13 +61,14 @@ namespace UnityEngine
 
         public static void LoadScene(string name)
         {
-            if (inFrame) pendingScene = name;
+            if (inFrame) (pendingScene, pendingFrame) = (name, frame);
             else DoLoad(name);
         }
 
+        // As in Unity, an async load finishes at the end of the next frame, not the one that asked.
         internal static AsyncOperation LoadSceneAsync(string name)
         {
-            pendingScene = name;
+            (pendingScene, pendingFrame) = (name, frame + 1);
             AsyncOperation op = new AsyncOperation();
             loads.Add(op);
             return op;
@@ -543,7 +549,7 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(false);
             Call("LateUpdate");
-            Call("OnGUI");
+            DrawGui();
             RunCoroutines(true);
             Input.keyDown = Input.keyUp = KeyCode.None;
             while (toDestroy.Count > 0)
@@ -554,12 +560,36 @@ namespace UnityEngine
             }
             Compact();
             inFrame = false;
-            if (pendingScene != null)
+            if (pendingScene != null && frame >= pendingFrame)
             {
                 string name = pendingScene;
                 pendingScene = null;
                 DoLoad(name);
             }
+        }
+
+        // A clicked button answers true once, to its own call in the OnGUI of the next frame.
+        static void DrawGui()
+        {
+            drawing = new List<GuiButton>();
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (mb.live && mb.started && !mb.destroyed) Send(drawer = mb, "OnGUI");
+            (guiButtons, drawing, drawer, pressedButton) = (drawing, null, null, null);
+        }
+
+        internal static bool DrawButton(Rect rect, string label)
+        {
+            if (drawing == null) return false;
+            drawing.Add(new GuiButton { owner = drawer.gameObject, rect = rect, label = label });
+            if (pressedButton == null || pressedButton.owner != drawer.gameObject || pressedButton.label != label) return false;
+            pressedButton = null;
+            return true;
+        }
+
+        static GuiButton GuiTarget(string s)
+        {
+            if (int.TryParse(s, out int n)) return n > listing.Count && n <= listing.Count + listedButtons.Count ? listedButtons[n - listing.Count - 1] : null;
+            return guiButtons.FirstOrDefault(b => b.label == s);
         }
 
         internal static void Quit()
@@ -596,6 +626,8 @@ namespace UnityEngine
                     PrintScreen();
                     break;
                 case "click":
+                    GuiButton button = GuiTarget(rest);
+                    if (button != null) { Frame(() => pressedButton = button); break; }
                     if ((a = Target(rest)) == null) break;
                     if (a.components.Any(c => c is Collider k && !k.enabled)) { Out.WriteLine("not clickable: " + rest); break; }
                     IClickable[] clicks = a.components.OfType<IClickable>().ToArray();
@@ -698,6 +730,9 @@ namespace UnityEngine
                 Vector3 p = go.transform.position;
                 Out.WriteLine("{0} {1} ({2}, {3}) {4}", listing.Count, PathOf(go), (int)Math.Round(p.x), (int)Math.Round(p.y), d.Replace("\n", "\\n"));
             }
+            listedButtons = guiButtons.Where(b => !b.owner.destroyed && b.owner.activeInHierarchy).ToList();
+            for (int i = 0; i < listedButtons.Count; i++)
+                Out.WriteLine("{0} {1} ({2}, {3}) {4} [click]", listing.Count + i + 1, PathOf(listedButtons[i].owner), (int)listedButtons[i].rect.x, (int)listedButtons[i].rect.y, listedButtons[i].label);
         }
 
         static GameObject Target(string s)
@@ -733,6 +768,9 @@ namespace UnityEngine
             templates.Clear();
             keepNull.Clear();
             listing.Clear();
+            guiButtons.Clear();
+            listedButtons.Clear();
+            pressedButton = null;
             building = null;
             pendingScene = null;
             inFrame = quitting = false;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's text types: TextMesh, TextAsset, UI.InputField and the immediate-mode GUI (never pressed).
+// Stand-in for Unity's text types: TextMesh, TextAsset, UI.InputField and the immediate-mode GUI (its buttons are listed on the screen and clicked by the player loop).
 
 namespace UnityEngine
 {
@@ -18,7 +18,7 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static bool Button(Rect position, string text) { return false; }
+        public static bool Button(Rect position, string text) { return PlayerLoop.DrawButton(position, text); }
     }
 }
 

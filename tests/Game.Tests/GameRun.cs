@@ -10,14 +10,16 @@ public sealed class GameRun : IDisposable
 {
     public readonly string Data;
 
-    public GameRun(string dataFolder = null)
+    /// <summary>Opens the first scene; with boot, waits until the menu is up.</summary>
+    public GameRun(string dataFolder = null, bool boot = true)
     {
         PlayerLoop.Reset();
         Data = dataFolder ?? Directory.CreateTempSubdirectory("game-test").FullName;
         Application.persistentDataPath = Data;
         Scenes.Register();
         PlayerLoop.LoadScene(Scenes.First);
-        Do("wait 0.5");
+        if (boot)
+            Do("wait 0.5");
     }
 
     /// <summary>Runs the commands and returns what the loop printed.</summary>

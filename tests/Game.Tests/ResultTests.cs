@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -162,6 +164,29 @@ public class ResultTests
             Assert.Contains("EndMovesWindow(Clone)/Message2 (0, 0) Get more moves for 300 coins", game.Do("click " + button, "wait 1", "screen"));
             game.Do("click EndMovesWindow(Clone)/BackButton", "wait 1", "click _exitButton", "wait 1");
             Assert.Equal("menu", Application.loadedLevelName);
+        }
+    }
+
+    [Fact]
+    public void TheTestScenesButtonsAreListedAndAnswerInTheLog()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string screen = game.Do("load test", "wait 1", "screen");
+            Assert.Contains("1 TestScript (0, 0) Load from local stroage [click]", screen);
+            Assert.Contains("4 TestScript (0, 360) is remote cahces [click]", screen);
+            TextWriter error = Console.Error;
+            string verbose = Environment.GetEnvironmentVariable("UNITY_LOG");
+            StringWriter log = new StringWriter();
+            Console.SetError(log);
+            Environment.SetEnvironmentVariable("UNITY_LOG", "1");
+            try { game.Do("click is local caches", "wait 1"); }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_LOG", verbose);
+                Console.SetError(error);
+            }
+            Assert.Equal("is local cahches: False" + Environment.NewLine, log.ToString());
         }
     }
 

@@ -29,7 +29,12 @@ public class SettingsTests
             Assert.Contains("SettingsWindow(Clone)/Label (0, 0) Настройки", screen);
             Assert.Equal(LangType.RU, LangManager.CurrentLanguage);
         }
-        using (GameRun game = new GameRun(data))
-            Assert.Contains("PlayButtonText (0, 0) Играть как гость", game.Do("screen"));
+        using (GameRun game = new GameRun(data, false))
+        {
+            string screen = game.Do("screen");
+            Assert.Contains("Preloader/LogoSprite (0, 0) logoRu", screen);
+            Assert.Contains("Preloader/LoadingLabel (0, 0) Загрузка...", screen);
+            Assert.Contains("PlayButtonText (0, 0) Играть как гость", game.Do("wait 1", "screen"));
+        }
     }
 }

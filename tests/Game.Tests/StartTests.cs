@@ -5,10 +5,13 @@ public class StartTests
     [Fact]
     public void PreloaderBootsAndOpensTheMenu()
     {
-        using (GameRun game = new GameRun())
+        using (GameRun game = new GameRun(boot: false))
         {
-            Assert.Equal("menu", Application.loadedLevelName);
             string screen = game.Do("screen");
+            Assert.Contains("Preloader/LogoSprite (0, 0) logoEn", screen);
+            Assert.Contains("Preloader/LoadingLabel (0, 0) Loading...", screen);
+            screen = game.Do("wait 1", "screen");
+            Assert.Equal("menu", Application.loadedLevelName);
             Assert.Contains("Menu/PlayButton/PlayButtonText (0, 0) Play as guest", screen);
             Assert.Contains("Menu/LogoSprite (0, 0) logoEn", screen);
         }
