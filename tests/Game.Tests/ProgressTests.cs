@@ -52,20 +52,21 @@ public class ProgressTests
     }
 
     [Fact]
-    public void StartingALevelSpendsALifeAndTheOneSecondTimersReachTheSaveData()
+    public void TheOneSecondTimersTurnTheParentsDayOfferOverAfterFourDaysInTheSaveData()
     {
+        string data;
         using (GameRun game = new GameRun())
+            data = game.Data;
+        UserData saved = PlayerPrefsSaver.ReadUserData();
+        (saved.ParentsDayTimeStart, saved.CanShowParentsDay) = (DateTime.Now.AddDays(-4), true);
+        PlayerPrefsSaver.WriteUserData(saved);
+        using (GameRun game = new GameRun(data))
         {
-            int ticks = 0;
-            Action tick = () => ticks++;
-            UserDataHolder.OnTimersChanged += tick;
-            game.Do("wait 3");
-            UserDataHolder.OnTimersChanged -= tick;
-            Assert.Equal(3, ticks);
-
-            int lives = UserDataHolder.GetLives();
-            UserDataHolder.StartBattle();
-            Assert.Equal(lives - 1, UserDataHolder.GetLives());
+            Assert.True(PlayerPrefsSaver.ReadUserData().CanShowParentsDay);
+            game.Do("wait 1");
+            saved = PlayerPrefsSaver.ReadUserData();
+            Assert.False(saved.CanShowParentsDay);
+            Assert.InRange((DateTime.Now - saved.ParentsDayTimeStart).TotalSeconds, 0, 5);
         }
     }
 }

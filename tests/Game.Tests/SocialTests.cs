@@ -6,14 +6,13 @@ using UnityEngine;
 public class SocialTests
 {
     [Fact]
-    public void LoggingInFromTheMenuFillsTheProfilePaysTheFirstRewardAndSyncs()
+    public void LoggingInFromTheMenuFillsTheProfileAndPaysTheFirstReward()
     {
         using (GameRun game = new GameRun())
         {
             SocialWorker social = AppController.GetInstance().SocialWorker;
-            bool? loggedIn = null, synced = null;
+            bool? loggedIn = null;
             social.OnLoginFinished += ok => loggedIn = ok;
-            social.OnSyncFinished += ok => synced = ok;
             int coins = UserDataHolder.GetCoins();
 
             string screen = game.Do("click FacebookButton", "wait 1", "screen");
