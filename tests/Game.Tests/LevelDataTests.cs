@@ -38,4 +38,20 @@ public class LevelDataTests
             Assert.Equal(ItemType.RandomTile, level.MainField[6, 6]);
         }
     }
+
+    [Fact]
+    public void EverySeasonTheMapOffersLoadsEachOfItsLevels()
+    {
+        using (new GameRun())
+        {
+            AppController app = AppController.GetInstance();
+            for (app.currentSeason = 0; app.currentSeason < Constants.MAX_SEASON_COUNT; app.currentSeason++)
+            {
+                for (app.currentLevel = 0; app.currentLevel < Constants.MAX_LEVEL_IN_SEASON; app.currentLevel++)
+                {
+                    Assert.True(app.LoadCurrentLevel().Task.Terms.Moves > 0);
+                }
+            }
+        }
+    }
 }
