@@ -27,16 +27,16 @@ public class SyncHelper
 			if (userData.Seasons[i].IsOpened)
 			{
 				if (i>0)
-				serverParams.unlocked_levels = AppendToUlocked(serverParams.unlocked_levels, userData.Seasons[i].IsOpened);
+				serverParams.unlocked_levels = AppendToUlocked(serverParams.unlocked_levels, i - 1, userData.Seasons[i].IsOpened);
 			}
 		}
 	}
 
-	private bool[] AppendToUlocked(bool[] source, bool value)
+	private bool[] AppendToUlocked(bool[] source, int index, bool value)
 	{
-		var result = new bool[source.Length + 1];
+		var result = new bool[Math.Max(source.Length, index + 1)];
 		Array.Copy(source, result, source.Length);
-		result[source.Length] = value;
+		result[index] = value;
 		return result;
 	}
 
@@ -144,9 +144,9 @@ public class SyncHelper
 
 			for (int j = 0; j < localData.Seasons[i].OpenedBags.Length; j++)
 			{
-				// Assumes opened_bags has at least as many entries as there are local seasons; a
-				// shorter array throws.
-				if (remoteData.data.player.opened_bags[i] != null
+				// Seasons past the end of a shorter opened_bags keep their local bags.
+				if (remoteData.data.player.opened_bags.Length > i
+				    && remoteData.data.player.opened_bags[i] != null
 				    && remoteData.data.player.opened_bags[i].Opened[j])
 				{
 					localData.Seasons[i].OpenedBags[j] = true;

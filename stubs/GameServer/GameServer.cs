@@ -2,8 +2,7 @@
 // message, both ways, is a 4-byte big-endian length and UTF-8 JSON. Every request is answered as a
 // sync: the params' levels_complete, unlocked_levels and opened_bags are merged into the player's
 // progress kept in memory under params type + ppid (numbers keep the higher value, flags once set
-// stay set), and the reply is {"requestId", "data": {"player": that progress}}, with an opened_bags
-// entry for each of the game's 89 seasons (the client reads one per season).
+// stay set), and the reply is {"requestId", "data": {"player": that progress}}.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,7 +15,6 @@ using Newtonsoft.Json.Linq;
 
 public class GameServer : IDisposable
 {
-    private const int SEASONS = 89;
     private static readonly string[] PROGRESS_KEYS = { "levels_complete", "unlocked_levels", "opened_bags" };
 
     private readonly TcpListener _listener;
@@ -126,14 +124,6 @@ public class GameServer : IDisposable
                 }
             }
             player = (JObject)player.DeepClone();
-        }
-        JObject bags = (JObject)player["opened_bags"];
-        for (int i = 0; i < SEASONS; i++)
-        {
-            if (bags[i.ToString()] == null)
-            {
-                bags[i.ToString()] = new JObject { ["0"] = false, ["1"] = false, ["2"] = false, ["3"] = false };
-            }
         }
         JObject answer = new JObject { ["requestId"] = json["requestId"], ["data"] = new JObject { ["player"] = player } };
         return answer.ToString(Formatting.None);

@@ -65,6 +65,8 @@ public class ServicesTests
                 Assert.True(Sync(game, "click FacebookButton", "wait 1"));
                 Win(0, 0, 3);
                 Win(0, 1, 2, 5000);
+                for (int level = 2; level < 6; level++)
+                    Win(0, level, 3);
                 game.Do("click CloseButton", "click PlayButton", "wait 2");
                 Assert.True(Sync(game, "pause", "resume"));
             }
@@ -75,6 +77,7 @@ public class ServicesTests
                 Assert.Equal(3, UserDataHolder.GetStarsForLevel(0, 0));
                 Assert.Equal(20000, UserDataHolder.GetScoreForLevel(0, 0));
                 Assert.Equal(5000, UserDataHolder.GetScoreForLevel(0, 1));
+                Assert.True(UserDataHolder.GetBagState(0, 0));
             }
             Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
         }
