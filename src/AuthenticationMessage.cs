@@ -97,6 +97,7 @@ public class AuthenticationMessageParams
 				
 				json.fields.Add (SEX_KEY, this.sex);
 				json.fields.Add (TYPE_KEY, this.type);
+				json.fields.Add (TUTORIALS_COMPLETE_KEY, this.tutorials_complete);
 
 
 				// Seasons become an object keyed by index. Null entries are skipped, so keys can

@@ -36,6 +36,7 @@ public class SocketConnector : MonoBehaviour {
 	private IAsyncResult _connectResult;
 	private IAsyncResult _sendResult;
 	private byte[] _lengthBuffer;
+	private int _lengthRead;
 	private byte[] _paketPartBuffer;
 
 	public static string CurrentIp;
@@ -105,6 +106,7 @@ public class SocketConnector : MonoBehaviour {
 				if (_socket.Connected) {
 					callback(true);
 				} else {
+					CloseConnection();
 					callback(false);
 				}
 				yield break;
@@ -115,6 +117,7 @@ public class SocketConnector : MonoBehaviour {
 					if (_socket.Connected) {
 						_socket.EndConnect(_connectResult);
 					}
+					CloseConnection();
 					callback(false);
 					yield break;
 				}
@@ -150,6 +153,7 @@ public class SocketConnector : MonoBehaviour {
 			try {
 				_socket.EndSend(result);
 				_lengthBuffer = new byte[4];
+				_lengthRead = 0;
 				IAsyncResult res2 = _socket.BeginReceive(_lengthBuffer, 0, _lengthBuffer.Length, 0, null, null);
 				StartWaitAsyncResult(res2, OnPacketLengthRecieveFinished);
 			} catch (Exception) {
@@ -157,45 +161,67 @@ public class SocketConnector : MonoBehaviour {
 				FireCallback(NO_CONNECTION_RESULT);
 			}
 		} else {
+			CloseConnection();
 			FireCallback(NO_CONNECTION_RESULT);
 		}
 	}
 
 	private void OnPacketLengthRecieveFinished(bool success, IAsyncResult result) {
 		if (success && _socket != null) {
-			_socket.EndReceive(result);
+			int read = _socket.EndReceive(result);
+			_lengthRead += read;
+			// No bytes means the server closed the connection; a header that came in part reads on.
+			if (read == 0) {
+				CloseConnection();
+				FireCallback(NO_CONNECTION_RESULT);
+				return;
+			}
+			if (_lengthRead < _lengthBuffer.Length) {
+				IAsyncResult rest = _socket.BeginReceive(_lengthBuffer, _lengthRead, _lengthBuffer.Length - _lengthRead, 0, null, null);
+				StartWaitAsyncResult(rest, OnPacketLengthRecieveFinished);
+				return;
+			}
 
 			SwapBytes(_lengthBuffer);
 			// The 4-byte header gives the body length, e.g. bytes 00 00 01 2C give 300.
 			_packetLength = BitConverter.ToUInt32(_lengthBuffer, 0);
 			Debug.Log("packet length: " + _packetLength);
-			// Sized to whatever bytes are already queued. Further rounds read the rest until the
-			// buffer reaches _packetLength.
-			_paketPartBuffer = new byte[_socket.Available];
+			// Sized to the whole body. Further rounds read the rest until the buffer reaches
+			// _packetLength.
+			_paketPartBuffer = new byte[_packetLength];
 			IAsyncResult res2 = _socket.BeginReceive(_paketPartBuffer, 0, _paketPartBuffer.Length, 0, null, null);
 			StartWaitAsyncResult(res2, OnPacketPartRecieveFinished);
 
 		} else {
 			_packetLength = 0;
+			CloseConnection();
 			FireCallback(NO_CONNECTION_RESULT);
 		}
 	}
 
 	private void OnPacketPartRecieveFinished(bool success, IAsyncResult result) {
 		if (success && _socket != null) {
-			_socket.EndReceive(result);
+			int read = _socket.EndReceive(result);
+			// No bytes for a non-empty read means the server closed the connection mid-reply.
+			if (read == 0 && _paketPartBuffer.Length > 0) {
+				CloseConnection();
+				FireCallback(NO_CONNECTION_RESULT);
+				return;
+			}
+			Array.Resize(ref _paketPartBuffer, read);
 			AppendToBuffer(_paketPartBuffer);
 			// A zero-length reply completes after the first part read.
 			if (_buffer.Length < _packetLength) {
-				_paketPartBuffer = new byte[_socket.Available];
+				_paketPartBuffer = new byte[_packetLength - _buffer.Length];
 				IAsyncResult res2 = _socket.BeginReceive(_paketPartBuffer, 0, _paketPartBuffer.Length, 0, null, null);
 				StartWaitAsyncResult(res2, OnPacketPartRecieveFinished);
 			} else {
 				string resultString = Encoding.UTF8.GetString(_buffer);
-				FireCallback(resultString);
 				_requestStarted = false;
+				FireCallback(resultString);
 			}
 		} else {
+			CloseConnection();
 			FireCallback(NO_CONNECTION_RESULT);
 		}
 	}

@@ -59,7 +59,7 @@ public class TestScript : MonoBehaviour
 
     IEnumerator LoadAssetBundle(string host)
     {
-        string path = "http://bundle-host.example/bgs/MapBackground30.unity3d";
+        string path = host + "/bgs/MapBackground30.unity3d";
 		Debug.Log (path);
         // The cache is keyed by URL and version 5, so a cached copy with the same pair is reused
         // instead of downloaded.
@@ -147,9 +147,14 @@ public class TestScript : MonoBehaviour
             yield return null;
             if (_connectionResult.IsCompleted)
             {
-                // EndConnect rethrows a failed connection, so the callback is only reached after a
-                // successful connect.
-                _socket.EndConnect(_connectionResult);
+                // EndConnect rethrows a failed connection; the callback then reports false.
+                try
+                {
+                    _socket.EndConnect(_connectionResult);
+                }
+                catch (SocketException)
+                {
+                }
                 callback(_socket.Connected);
                 break;
             }

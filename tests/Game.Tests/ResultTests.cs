@@ -180,13 +180,14 @@ public class ResultTests
             StringWriter log = new StringWriter();
             Console.SetError(log);
             Environment.SetEnvironmentVariable("UNITY_LOG", "1");
-            try { game.Do("click is local caches", "wait 1"); }
+            try { game.Do("click Load from local stroage", "wait 1", "click is local caches", "wait 1"); }
             finally
             {
                 Environment.SetEnvironmentVariable("UNITY_LOG", verbose);
                 Console.SetError(error);
             }
-            Assert.Equal("is local cahches: False" + Environment.NewLine, log.ToString());
+            Assert.Equal(Application.streamingAssetsPath + "/bgs/MapBackground30.unity3d" + Environment.NewLine
+                + "is local cahches: False" + Environment.NewLine, log.ToString());
         }
     }
 

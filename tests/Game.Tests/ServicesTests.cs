@@ -1,5 +1,12 @@
 using System;
+using System.Buffers.Binary;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using UnityEngine;
 using static GameRun;
@@ -20,6 +27,47 @@ public class ServicesTests
             game.Do("wait 0.1");
         }
         return synced;
+    }
+
+    // A game server of the test's own, set as the game's: serve gets each connection's number and stream, on its own thread.
+    static TcpListener Server(Action<int, NetworkStream> serve)
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_PORT", ((IPEndPoint)listener.LocalEndpoint).Port.ToString());
+        new Thread(() =>
+        {
+            try
+            {
+                for (int n = 0; ; n++)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    int connection = n;
+                    new Thread(() => { using (client) try { serve(connection, client.GetStream()); } catch (IOException) { } }) { IsBackground = true }.Start();
+                }
+            }
+            catch (SocketException) { }
+        }) { IsBackground = true }.Start();
+        return listener;
+    }
+
+    static void ReadRequest(NetworkStream stream)
+    {
+        byte[] header = new byte[4];
+        stream.ReadExactly(header);
+        stream.ReadExactly(new byte[BinaryPrimitives.ReadInt32BigEndian(header)]);
+    }
+
+    // A player with no progress, framed as the server frames it: the first `split` bytes, a pause, then the rest up to `end`.
+    static void Reply(NetworkStream stream, int split, int end = int.MaxValue)
+    {
+        byte[] body = Encoding.UTF8.GetBytes("{\"data\":{\"player\":{\"levels_complete\":{},\"opened_bags\":{},\"unlocked_levels\":{}}}}");
+        byte[] packet = new byte[body.Length + 4];
+        BinaryPrimitives.WriteInt32BigEndian(packet, body.Length);
+        body.CopyTo(packet, 4);
+        stream.Write(packet, 0, split);
+        Thread.Sleep(100);
+        stream.Write(packet, split, Math.Min(end, packet.Length) - split);
     }
 
     // The menu loads the offer wall on a process's first start only, so it is started here as the menu does.
@@ -97,6 +145,79 @@ public class ServicesTests
             Assert.False(Sync(game, "key Space"));
         }
         Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
+    }
+
+    [Fact]
+    public void AReplyWhoseHeaderComesInPiecesIsReadWholeAndOneCutShortEndsTheSyncFalse()
+    {
+        using (GameRun game = new GameRun())
+        {
+            TcpListener server = Server((connection, stream) =>
+            {
+                ReadRequest(stream);
+                Reply(stream, 2);
+                ReadRequest(stream);
+                Reply(stream, 4, 20);
+            });
+            Assert.True(Sync(game, "click FacebookButton"));
+            Assert.False(Sync(game, "key Space"));
+            server.Stop();
+        }
+        Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
+    }
+
+    [Fact]
+    public void ASyncThatTimesOutLeavesTheNextOneItsOwnReply()
+    {
+        using (GameRun game = new GameRun())
+        {
+            TcpListener server = Server((connection, stream) =>
+            {
+                ReadRequest(stream);
+                if (connection == 0)
+                {
+                    ReadRequest(stream);
+                    Reply(stream, 0);
+                }
+                Reply(stream, 0);
+            });
+            Assert.False(Sync(game, "click FacebookButton", "wait 16"));
+            Assert.True(Sync(game, "key Space"));
+            server.Stop();
+        }
+        Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
+    }
+
+    [Fact]
+    public void ARequestSentFromTheLastOnesAnswerGetsItsOwnAnswerAndOneMoreMeanwhileIsTurnedAway()
+    {
+        using (GameServer server = new GameServer(0))
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_PORT", server.Port.ToString());
+            using (GameRun game = new GameRun())
+            {
+                SocketWorker worker = new GameObject("Sync").AddComponent<SocketWorker>();
+                AuthenticationMessage message = new AuthenticationMessage();
+                List<string> answers = new List<string>();
+                IEnumerator OneMore()
+                {
+                    yield return null;
+                    worker.Sync(message, data => answers.Add("third " + (data != null)));
+                }
+                worker.Sync(message, first =>
+                {
+                    worker.Sync(message, data => answers.Add("second " + (data != null)));
+                    worker.StartCoroutine(OneMore());
+                });
+                for (int i = 0; i < 50 && answers.Count < 2; i++)
+                {
+                    Thread.Sleep(20);
+                    game.Do("wait 0.1");
+                }
+                Assert.Equal(new[] { "third False", "second True" }, answers);
+            }
+            Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
+        }
     }
 
     [Fact]
