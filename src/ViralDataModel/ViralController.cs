@@ -66,11 +66,14 @@ public class ViralController
 
     public static void ReportStepsRequestSended()
     {
-        // The daily lock starts only once the count reaches 3, and nothing shown resets the count,
-        // so after the third request every later one re-stamps the time.
+        // The daily lock starts once the count reaches 3, and the count starts again from 0, so
+        // three more requests are allowed once the lock has passed.
         _data.StepsRequestCount++;
         if (_data.StepsRequestCount >= 3)
+        {
             _data.StepsRequest = System.DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss");
+            _data.StepsRequestCount = 0;
+        }
         PlayerPrefsSaver.WriteViralData(_data);
     }
 
@@ -154,8 +157,9 @@ public class ViralController
 
     public static void ClearFriendHelper()
     {
-        // Unlike the constructor this leaves slot 0 null, so the mermaid helper is also removed.
+        // Like the constructor this keeps the built-in mermaid helper in slot 0.
         _data.FriendHelperData = new string[89];
+        _data.FriendHelperData[0] = MERMAID_HELPER;
         PlayerPrefsSaver.WriteViralData(_data);
     }
 

@@ -42,4 +42,31 @@ public class SocialTests
             Assert.Equal(LangType.RU, LangManager.CurrentLanguage);
         }
     }
+
+    [Fact]
+    public void AfterTheDaysThreeMovesRequestsThreeMoreAreAllowedTheNextDay()
+    {
+        using (new GameRun())
+        {
+            for (int i = 0; i < 3; i++)
+                ViralController.ReportStepsRequestSended();
+            Assert.False(ViralController.IsCanSendStepsRequest());
+            ViralDataModel.ViralData data = PlayerPrefsSaver.ReadViralData();
+            data.StepsRequest = System.DateTime.Now.AddDays(-2).ToString("yyyy.MM.dd HH:mm:ss");
+            PlayerPrefsSaver.WriteViralData(data);
+            ViralController.Init();
+            ViralController.ReportStepsRequestSended();
+            Assert.True(ViralController.IsCanSendStepsRequest());
+        }
+    }
+
+    [Fact]
+    public void ClearingTheFriendHelpersKeepsTheMermaid()
+    {
+        using (new GameRun())
+        {
+            ViralController.ClearFriendHelper();
+            Assert.Equal(ViralController.MERMAID_HELPER, ViralController.GetFirendHelper(0));
+        }
+    }
 }
