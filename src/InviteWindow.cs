@@ -186,8 +186,8 @@ public class InviteWindow : BaseWindow
     }
 
     /// <summary>
-    /// OnEnable also subscribes the social worker events, so calling this while enabled adds a
-    /// second handler for the same event.
+    /// OnEnable also subscribes the social worker events, and Init may change the mode after it, so
+    /// the handlers of both modes are taken off before the current mode's is added.
     /// </summary>
     private void Subscribe()
     {
@@ -196,6 +196,8 @@ public class InviteWindow : BaseWindow
             _nodes[i].OnFriendSelected += OnNodeToggleChanged;
         }
 
+        _socialWorker.OnFriendsInviteFinished -= _socialWorker_OnFriendsInviteFinished;
+        _socialWorker.OnFriendsRequestFinished -= _socialWorker_OnFriendsRequestFinished;
         if (_mode == InviteWindowMode.Invitation)
         {
             _socialWorker.OnFriendsInviteFinished += _socialWorker_OnFriendsInviteFinished;
@@ -254,12 +256,15 @@ public class InviteWindow : BaseWindow
         _rightButton.OnClickUIItem += _rightButton_OnClickUIItem;
         _selectAllToggle.OnToggle += _selectAllToggle_OnToggle;
         _inviteButton.OnClickUIItem += OnInviteButtonPressed;
+        // Subscribe above may have added this handler already.
         if (_mode == InviteWindowMode.Invitation)
         {
+            _socialWorker.OnFriendsInviteFinished -= _socialWorker_OnFriendsInviteFinished;
             _socialWorker.OnFriendsInviteFinished += _socialWorker_OnFriendsInviteFinished;
         }
         else
         {
+            _socialWorker.OnFriendsRequestFinished -= _socialWorker_OnFriendsRequestFinished;
             _socialWorker.OnFriendsRequestFinished += _socialWorker_OnFriendsRequestFinished;
         }
         _indication.OnShareAnimationFinished += _indication_OnShareAnimationFinished;
@@ -318,6 +323,7 @@ public class InviteWindow : BaseWindow
     {
         if (_startLogin)
         {
+            _startLogin = false;
             if (success)
             {
                 SelectProfiles();

@@ -174,6 +174,9 @@ public class RequestWindow : BaseWindow
         {
             Debug.Log("request, friends count: " + friendsForRequest.Count);
             shareIndication.StartShare();
+            _inviteData = new InviteData(LangManager.GetText(LangElement.AppRequestText1), "https://apps.facebook.com/exampleapp/");
+            _inviteData.UserIds = friendsForRequest.ToArray();
+            _socialWorker.Request(_inviteData);
         }
         else
         {

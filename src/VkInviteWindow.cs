@@ -92,9 +92,9 @@ public class VkInviteWindow : BaseWindow
         {
             if (!invitedIds.Contains(profile.Uid))
             {
-                // Random.Range with ints excludes the upper bound, so each profile goes before an
-                // existing one; the first always lands at index 0.
-                sortedList.Insert(Random.Range(0, sortedList.Count), profile);
+                // Random.Range with ints excludes the upper bound, so Count + 1 lets a profile also
+                // go after every existing one.
+                sortedList.Insert(Random.Range(0, sortedList.Count + 1), profile);
             }
         }
 
@@ -252,6 +252,7 @@ public class VkInviteWindow : BaseWindow
         // The id is recorded before sending, so the node stays disabled across pages, searches and
         // reopened windows.
         invitedIds.Add(id);
+        _invitedOnce = true;
 
         InviteData data = new InviteData(LangManager.GetText(LangElement.invite_friends_message), "http://vk.com/appYOUR_VK_APP_ID");
         data.UserIds = new string[] { id };

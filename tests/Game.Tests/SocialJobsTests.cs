@@ -90,6 +90,38 @@ public class SocialJobsTests
     }
 
     [Fact]
+    public void TheInviteWindowReportsItsResultOnceAlsoAfterAWindowOnItCloses()
+    {
+        using (GameRun game = OnMap())
+        {
+            List<string> results = new List<string>();
+            WindowsController windows = AppController.GetInstance().WindowsController;
+            foreach (InviteWindowMode mode in new[] { InviteWindowMode.Invitation, InviteWindowMode.Request })
+            {
+                (windows.ShowWindow(WindowType.InviteFriends) as InviteWindow).Init(ok => results.Add(mode + " " + ok), mode);
+                windows.ShowWindow(WindowType.Info);
+                game.Do("wait 1", "click InfoWindow(Clone)/CloseButton", "wait 1", "click _inviteButton", "wait 3");
+            }
+            Assert.Equal(new[] { "Invitation True", "Request True" }, results);
+        }
+    }
+
+    [Fact]
+    public void TheRequestWindowAsksTheChosenFriendsForALife()
+    {
+        using (GameRun game = OnMap())
+        {
+            UserDataHolder.StartBattle();
+            int lives = UserDataHolder.GetLives();
+            RequestWindow window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Request) as RequestWindow;
+            window.Init(Social.Get50AppFriends(), null, RequestWindowReason.Lives);
+            Assert.Contains("request to ", game.Do("wait 1", "click mainButton", "wait 2"));
+            Assert.Equal(lives + 1, UserDataHolder.GetLives());
+            Assert.False(ViralController.IsCanSendLiveRequest());
+        }
+    }
+
+    [Fact]
     public void OnVkTheInviteWindowInvitesOneFriendAtATime()
     {
         using (GameRun game = OnMap("VKButton"))
@@ -99,6 +131,18 @@ public class SocialJobsTests
             string screen = game.Do("click InviteButton", "wait 1", "click VkInviteFriendNode(Clone)/ActionButton", "wait 1", "screen");
             Assert.Single(invited);
             Assert.Contains("VkInviteFriendNode(Clone)/ActionButton (-240, 100) InviteButtonGray\n", screen);
+        }
+    }
+
+    [Fact]
+    public void OnVkTheInviteWindowTellsOnCloseThatAnInviteWasSent()
+    {
+        using (GameRun game = OnMap("VKButton"))
+        {
+            bool? invited = null;
+            (AppController.GetInstance().WindowsController.ShowWindow(WindowType.VkInvite) as VkInviteWindow).Init(ok => invited = ok);
+            game.Do("wait 1", "click VkInviteFriendNode(Clone)/ActionButton", "wait 1", "click VkInviteWindow(Clone)/CloseButton", "wait 1");
+            Assert.True(invited);
         }
     }
 
