@@ -430,7 +430,11 @@ public class SettingsWindow : BaseWindow {
 
     private void _socialWorker_OnLogoutFinished(bool obj) {
         _logoutIndication.SetActive(false);
+        SocialAvatar.SetActive(false);
+        SocialProfileMesh.Text = string.Empty;
+        SocialProfileMesh.Commit();
         RefreshLogoutButton();
+        RefreshIsAuthed();
     }
 
     /// <summary>

@@ -314,8 +314,12 @@ public class VkGroupsWindow : BaseWindow
     private void OnGroupEntered(HttpUtils.HttpResponse res)
     {
         // Re-queries membership so the flags and labels switch to the open-page state after
-        // joining.
+        // joining; the success message shows only for a successful response.
         CheckIsMember();
+        if (res.Type != HttpUtils.HttpResponseType.Success)
+        {
+            return;
+        }
 
         InfoWindow window = _windowsController.ShowWindow(WindowType.Info) as InfoWindow;
         window.Init("Информация", "Вы успешно вступили в группу");
