@@ -16,6 +16,10 @@ public static partial class Scenes
         BonusesController bonuses = Add<BonusesController>(gui, "Bonuses");
         FieldTutorialsContoller tutorials = Add<FieldTutorialsContoller>(gui, "Tutorials");
         Add<CoinsPanelController>(gui, "CoinsPanel");
+        // The level's lives panel shows the lives held at the level's start until the level is lost.
+        LivesPanelController lives = Add<LivesPanelController>(gui, "LivesPanel");
+        lives.FakeInfo = true;
+        lives.TaskController = task;
 
         FieldGenerator generator = field.FieldGenerator = field.gameObject.AddComponent<FieldGenerator>();
         field.PoolController = generator.PoolController = field.gameObject.AddComponent<TilePoolController>();

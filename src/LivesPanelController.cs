@@ -99,7 +99,7 @@ public class LivesPanelController : MonoBehaviour
 		{
 
 		// Only counts from 0 to 5 have sprites. Other values only log a message.
-		switch (UserDataHolder.GetLives()) {
+		switch (GetLivesData ()) {
 				case 0:
 					numberSprite.SetSprite ("0_life");
 						break;
@@ -164,16 +164,15 @@ public class LivesPanelController : MonoBehaviour
 
 				RefreshLives ();
 
-				// The restore sound plays only when lives go up. A drop is not stored in
-				// _prevLives.
+				// The restore sound plays only when lives go up. A drop is stored in _prevLives
+				// too, so the next refill plays it.
 				if (_prevLives < GetLivesData ()) {
-		
-						_prevLives = GetLivesData ();
 		
 						if (UserDataHolder.Options.Sound == true) {
 								tk2dUIAudioManager.Instance.Play (RestoreLifeClip);
 						}
 				}
+				_prevLives = GetLivesData ();
 		}
 
 		private int GetLivesData ()

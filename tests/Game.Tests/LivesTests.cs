@@ -64,6 +64,18 @@ public class LivesTests
     }
 
     [Fact]
+    public void InALevelThePanelShowsTheLivesHeldAtItsStartUntilTheLevelIsLost()
+    {
+        using (GameRun game = new GameRun())
+        {
+            Assert.Contains("GUI/LivesPanel/numberSprite (0, 0) 5_life", game.Do("click PlayButton", "wait 2", "screen"));
+            string screen = game.Do("click LooseButton", "wait 1", "screen");
+            game.Do(new Board(screen).ScoringSwap("green"), "wait 5", "click BackButton", "wait 1");
+            Assert.Contains("GUI/LivesPanel/numberSprite (0, 0) 4_life", game.Do("screen"));
+        }
+    }
+
+    [Fact]
     public void UnlimitedLivesKeepFiveLivesAndTheStoreShut()
     {
         using (GameRun game = new GameRun().OnMap())
