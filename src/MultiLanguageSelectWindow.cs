@@ -9,12 +9,12 @@ public class MultiLanguageSelectWindow : BaseInfoWindow
 		public tk2dUIItem[] buttons;
 
 		/// <summary>
-		/// Pages are numbered from 1, so page N is pairs[N - 1]. Only the first page is hidden
-		/// before the current language's page is shown.
+		/// Pages are numbered from 1, so page N is pairs[N - 1]. The page shown last (the first page
+		/// before any) is hidden before the current language's page is shown.
 		/// </summary>
 		protected override void OnEnable()
 		{
-				pairs[0].SetActive(false);
+				pairs[Mathf.Max(activePair, 1) - 1].SetActive(false);
 				activePair = GetLanguagePage();
 				pairs[activePair - 1].SetActive(true);
 				base.OnEnable();

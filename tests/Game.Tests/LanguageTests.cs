@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+
 public class LanguageTests
 {
     [Fact]
@@ -9,6 +11,20 @@ public class LanguageTests
             LangManager.ChangeLanguage(LangType.DE);
             Assert.Equal("de", LangManager.GetCurrentLanguageISO());
             Assert.Contains("PlayButtonText (0, 0) Play as guest", game.Do("screen"));
+        }
+    }
+
+    [Fact]
+    public void ThePickerShownAgainFromUnderAnotherWindowShowsOnlyTheCurrentLanguagesPage()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string screen = game.Do("load windows_tester", "wait 1", "screen");
+            string Button(string name) => Regex.Match(screen, @"^(\d+) \S+/_button .*\n\d+ \S+ \S+ \S+ " + name + "$", RegexOptions.Multiline).Groups[1].Value;
+            game.Do("click " + Button("MultiLanguageSelect"), "wait 1", "click DownButton", "click " + Button("Info"), "wait 1");
+            screen = game.Do("click InfoWindow(Clone)/CloseButton", "wait 1", "screen");
+            Assert.Contains("MultiLanguageSelectWindow(Clone)/Page1/EN", screen);
+            Assert.DoesNotContain("Page2", screen);
         }
     }
 }
