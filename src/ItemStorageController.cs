@@ -90,6 +90,7 @@ public class ItemStorageController : MonoBehaviour {
     private void FindSeasonPage() {
         int index = (UserDataHolder.openedSeason - 1) / 12;
         if (index > 0) {
+            _screenIndex = 0;
             for (int i = 0; i < index; i++) {
                 if (_screenIndex < MAX_PAGE) {
                     _screenIndex++;

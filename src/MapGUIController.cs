@@ -363,6 +363,7 @@ public class MapGUIController : MonoBehaviour
         _backgroundHelper.OnBackgroundDummyDisplay -= OnDummyDisplay;
         unlimTimerNeedToRun = false;
 
+        OfferWallButton.OnClickUIItem -= OfferWindowPressed;
         SeasonIncreaseButton.OnClickUIItem -= IncreaseSeason;        
         SeasonDecreaseButton.OnClickUIItem -= DecreaseSeason;
         ExitButton.OnClickUIItem -= OnExitButtonPressed;

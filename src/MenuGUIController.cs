@@ -317,6 +317,7 @@ public class MenuGUIController : PreloaderController
     
     void LangManager_OnLanuageChanged (LangType obj) {
         RefreshMenuWithLocalization();
+        UpdateLocaleLoginButton();
         for(int i = 0; i < LocalizedTexts.Length; i ++) {
             LocalizedTexts[i].UpdateText(null);
         }

@@ -882,13 +882,14 @@ public class UserDataHolder
     public static void RestoreLives()
     {
         // Refills to 5 for 300 coins. CalcualteLives saves before the coins are deducted, so the
-        // deduction stays unsaved until a later write.
+        // deduction is saved after it.
         _userData.Lives = 5;
 
         CalcualteLives();
 
         _userData.Coins -= 300;
         BonusesForCoinsUpdateCoins(300);
+        WriteUserData();
         FireOnCoinsChangedEvent();
     }
     /// <summary>
@@ -2202,7 +2203,7 @@ public class UserDataHolder
 
     public static RewardData BonusesForCoinsConsumeGift(int giftNumber)
     {
-        _canPlantTreeSaleShowCheckpoint = false;
+        _canBonusesForCoinsShowCheckpoint = false;
         IsBonusesForCoinsPurchased = true;
 
         _userData.BonusesForCoinsPreviousCoinsAmount = 0;
