@@ -87,8 +87,8 @@ public class MapGUIController : MonoBehaviour
             _seasonIndex = UserDataHolder.PreviousSeason;                        
         }
 
-        // seasonFromCollection is 1-based (0 means none), the reverse of OnSeafriendsButtonPressed
-        // storing _seasonIndex + 1. It is cleared so it applies to one map load only.
+        // seasonFromCollection is 1-based (0 means none), set by a collection item that leads back
+        // to its season. It is cleared so it applies to one map load only.
         if (UserDataHolder.seasonFromCollection != 0)
         {
             _seasonIndex = UserDataHolder.seasonFromCollection - 1;
@@ -1079,7 +1079,7 @@ public class MapGUIController : MonoBehaviour
 
     void OnSeafriendsButtonPressed(tk2dUIItem obj)
     {
-        // Stored 1-based; read back on the map as seasonFromCollection - 1.
+        // Stored 1-based; the collection opens on the page holding this season.
         UserDataHolder.openedSeason = _seasonIndex + 1;
         AppController.GetInstance().LoadSceneAsync("collection");
     }
