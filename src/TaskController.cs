@@ -273,7 +273,7 @@ public class TaskController : MonoBehaviour
 		}
 		
 		//Проверяем есть ли задание найти значенный тайл
-		if (_currentTask.HasTaskItem(TaskType.UpperItem) && item.GetUpperLayerLevel() == 1) 
+		if (_currentTask.HasTaskItem(TaskType.UpperItem) && _taskValues.Tasks[TaskType.UpperItem] > 0 && item.GetUpperLayerLevel() == 1) 
 		{
 			_taskValues.Tasks[TaskType.UpperItem]--;
 			point += 1000;
@@ -281,7 +281,7 @@ public class TaskController : MonoBehaviour
 		}
 		
 		//Проверяем есть ли задание найти второй (покрепче) значенный тайл
-		if (_currentTask.HasTaskItem(TaskType.UpperItem2)&& item.GetUpperLayerLevel() == 2) 
+		if (_currentTask.HasTaskItem(TaskType.UpperItem2) && _taskValues.Tasks[TaskType.UpperItem2] > 0 && item.GetUpperLayerLevel() == 2) 
 		{
 			_taskValues.Tasks[TaskType.UpperItem2]--;
 			point += 1000;
@@ -840,6 +840,7 @@ public class TaskController : MonoBehaviour
             TryLooseNormalMode();
         else
         {
+            _isLoose = true;
             FireOnLevelLooseEvent();
             _windowsHelper.ShowLooseWindows();
         }

@@ -126,6 +126,19 @@ public class ResultTests
     }
 
     [Fact]
+    public void ABombThatGoesOffUnbribedLosesTheLevelAndTheFieldTakesNoMoreMoves()
+    {
+        using (GameRun game = new GameRun())
+        {
+            PlayUntil(game, game.StartLevel(0, 13), "BribeExplosivesWindow");
+            string screen = game.Do("click replayButton", "wait 3", "screen");
+            Assert.Contains("LooseLevelWindow(Clone)/ReplayButton", screen);
+            string steps = Regex.Match(screen, "StepsText .*\n").Value;
+            Assert.Contains(steps, game.Do(new Board(screen).ScoringSwap(), "wait 3", "screen"));
+        }
+    }
+
+    [Fact]
     public void TooManySnailsWithoutABribeLoseTheLevel()
     {
         using (GameRun game = new GameRun())
