@@ -278,7 +278,7 @@ public class TilesDestroyer
         for (int j = centerCoords.J; j < 8; j++)
         {
             // With isRockCalc, a WormFly cell stops the walk in that direction and is not taken.
-            if (isRockCalc && _mainField[centerCoords.I, j].Type == ItemType.WormFly)
+            if (isRockCalc && _mainField[centerCoords.I, j] != null && _mainField[centerCoords.I, j].Type == ItemType.WormFly)
             {
                 break;
             }
@@ -297,7 +297,7 @@ public class TilesDestroyer
         }
         for (int j = centerCoords.J - 1; j >= 0; j--)
         {
-            if (isRockCalc && _mainField[centerCoords.I, j].Type == ItemType.WormFly)
+            if (isRockCalc && _mainField[centerCoords.I, j] != null && _mainField[centerCoords.I, j].Type == ItemType.WormFly)
             {
                 break;
             }
@@ -323,7 +323,7 @@ public class TilesDestroyer
         int runCount = 0;
         for (int i = centerCoords.I; i < 8; i++)
         {
-            if (isRockCalc && _mainField[i, centerCoords.J].Type == ItemType.WormFly)
+            if (isRockCalc && _mainField[i, centerCoords.J] != null && _mainField[i, centerCoords.J].Type == ItemType.WormFly)
             {
                 break;
             }
@@ -339,7 +339,7 @@ public class TilesDestroyer
         }
         for (int i = centerCoords.I - 1; i >= 0; i--)
         {
-            if (isRockCalc && _mainField[i, centerCoords.J].Type == ItemType.WormFly)
+            if (isRockCalc && _mainField[i, centerCoords.J] != null && _mainField[i, centerCoords.J].Type == ItemType.WormFly)
             {
                 break;
             }
