@@ -26,6 +26,7 @@ public class TaskStarEmmiter : MonoBehaviour {
     public void StartEmmision(int starsConut, float timeDelta, Action callback) {
         this._callback = callback;
         this._starsCounter = starsConut;
+        this._isEnded = false;
         base.StartCoroutine(this.EmmitStars(starsConut, timeDelta));
     }
 
@@ -50,8 +51,8 @@ public class TaskStarEmmiter : MonoBehaviour {
         // Passes true when the finishing star is the final one expected.
         this.TaskController.ReportStarDeleted(this._starsCounter == 1);
         this._starsCounter--;
-        // _isEnded keeps the callback to a single call; a zero star count never fires it, because
-        // nothing reports a finish.
+        // _isEnded keeps the callback to a single call per emission; a zero star count never fires
+        // it, because nothing reports a finish.
         if (this._starsCounter == 0 && !this._isEnded) {
             this._callback();
             this._isEnded = true;
