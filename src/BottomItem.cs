@@ -81,10 +81,12 @@ public class BottomItem : SelectableItem {
     /// </summary>
     public override void DamageAsNearItem(TilesDestroyer destroyer)
     {
-        if (IsOnRoot() && _canDamage) {
-            _canDamage = false;
-            DecreaseRootLevel();
-            StartCoroutine(DamageCooldown());
+        if (IsOnRoot()) {
+            if (_canDamage) {
+                _canDamage = false;
+                DecreaseRootLevel();
+                StartCoroutine(DamageCooldown());
+            }
         }
         else if (IsOnSpread()) {
             SetSpreadState(false);
