@@ -67,12 +67,14 @@ public class EhinusExpodeEffect : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Calling this again during a shake would record ShakePoint as the saved parent, so objects
-	/// would not return to their original parents.
+	/// Calling this again during a shake keeps the parents saved when the shake began.
 	/// </summary>
 	public void ShowEffect()
 	{
-		this.PrepareTransforms();
+		if (!this._isShake)
+		{
+			this.PrepareTransforms();
+		}
 		this._isShake = true;
 		this.Explode.Emit(2);
 		this.Bubbles.Emit(80);

@@ -122,12 +122,12 @@ public class FieldParticlesController : MonoBehaviour
 
     /// <summary>
     /// Plays a large burst with a board shake, and invokes the callback after SHAKE_TIME. Calling
-    /// it again during a shake reparents the objects a second time and overwrites the saved parents
-    /// with ShakePoint.
+    /// it again during a shake keeps the parents saved when the shake began.
     /// </summary>
     public void ShowEchinusEffect(ItemCoords coords, Action callback)
     {
-        PrepareTransforms();
+        if (!_isShake)
+            PrepareTransforms();
         _isShake = true;
         var point = GetPostitionByItemCoords(coords);
         // Moves the effect 50 units toward the camera on z so it draws in front of the tiles.
