@@ -337,14 +337,18 @@ public class LightingEffect : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ignored while the effect is already playing. New meshes are created so that geometry from
-	/// the previous run is dropped.
+	/// Ignored while the effect is already playing. The previous run's meshes are destroyed and new
+	/// ones created, so that geometry from the previous run is dropped.
 	/// </summary>
 	public void Play()
 	{
 		if (!this._isPlayed)
 		{
 			this._isPlayed = true;
+			Destroy(this.LeftBeam.mesh);
+			Destroy(this.RightBeam.mesh);
+			Destroy(this.MainBeam.mesh);
+			Destroy(this.Back.mesh);
 			this.LeftBeam.mesh = new Mesh();
 			this.RightBeam.mesh = new Mesh();
 			this.MainBeam.mesh = new Mesh();
