@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System;
+using System.Globalization;
 using OnePF;
 
 /// <summary>
@@ -53,7 +54,7 @@ public class PurchaseData
 	public ShopTypes Type;
 	
 	public string CurrencyCode;
-	public int PriceInMicros;
+	public long PriceInMicros;
 	
 	public string TransactionID;
 	
@@ -114,7 +115,12 @@ public class ShopController : MonoBehaviour
   private void Awake()
   {
     // Kept across scene loads so the OpenIAB handlers hooked below stay alive for purchases that
-    // finish after a scene change.
+    // finish after a scene change; a copy from the scene loaded again goes, so they are hooked once.
+    if (_singletone != null)
+    {
+      Destroy(gameObject);
+      return;
+    }
     DontDestroyOnLoad(gameObject);
     _singletone = this;
     
@@ -133,6 +139,10 @@ public class ShopController : MonoBehaviour
   
   private void OnDestroy()
   {
+    if (_singletone != this)
+    {
+      return;
+    }
     OpenIABEventManager.billingSupportedEvent -= onBillingSupported;
     OpenIABEventManager.billingNotSupportedEvent -= onBillingNotSupported;
     OpenIABEventManager.queryInventorySucceededEvent -= onQueryInventorySucceeded;
@@ -419,11 +429,10 @@ public class ShopController : MonoBehaviour
               else
               {
                 data.CurrencyCode = skuDetails.CurrencyCode;
-                int priceInt = 0;
-                if (int.TryParse(skuDetails.PriceValue, out priceInt)) {
-                  // A whole-number price such as "2" becomes 2000000 micros; a decimal price like
-                  // "1.99" fails int parsing and leaves PriceInMicros at 0.
-                  data.PriceInMicros = priceInt * 1000000;
+                double priceValue = 0;
+                if (double.TryParse(skuDetails.PriceValue, NumberStyles.Float, CultureInfo.InvariantCulture, out priceValue)) {
+                  // A price such as "1.99" becomes 1990000 micros.
+                  data.PriceInMicros = (long)Math.Round(priceValue * 1000000);
                 }
               }
             }

@@ -1,3 +1,4 @@
+using System;
 using OnePF;
 
 public class BankTests
@@ -21,6 +22,25 @@ public class BankTests
             OpenIAB.TestSetNextPurchasePaid();
             game.Do("click CoinsButton", "wait 1", "click Package1/_button", "wait 1");
             Assert.Equal(coins + 700, UserDataHolder.GetCoins());
+        }
+    }
+
+    [Fact]
+    public void WithTheFirstSceneLoadedAgainAPaidPurchaseIsConsumedAndReportedOnce()
+    {
+        using (GameRun game = new GameRun())
+        {
+            int reported = 0;
+            Action<PurchaseData> count = data => reported++;
+            GameRun.Win(0, 0, 3);
+            game.Do("load preloader", "wait 1", "click PlayButton", "wait 1");
+            game.CloseWindows();
+
+            ShopController.OnItemPurchaseSucceded += count;
+            OpenIAB.TestSetNextPurchasePaid();
+            game.Do("click CoinsButton", "wait 1", "click Package1/_button", "wait 1");
+            ShopController.OnItemPurchaseSucceded -= count;
+            Assert.Equal(1, reported);
         }
     }
 }
