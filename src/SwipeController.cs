@@ -182,6 +182,8 @@ public class SwipeController : MonoBehaviour
 
             if (couldBeSwipe)
             {
+                // One swipe a touch: a change made mid-drag is not made again on release.
+                couldBeSwipe = false;
                 // Zero or negative limits disable the time and distance checks respectively.
                 if (maxSwipeTime <= 0 || deltaTime <= maxSwipeTime)
                 {

@@ -642,9 +642,14 @@ namespace UnityEngine
                     });
                     break;
                 case "drag":
+                    // A last word that is a number is the seconds the button is held on the second object.
+                    string[] to = args.Length < 2 ? args : args[1].Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+                    float held = 0;
+                    if (to.Length > 1 && float.TryParse(to[1], NumberStyles.Float, CultureInfo.InvariantCulture, out held)) args[1] = to[0];
                     if (args.Length < 2 || (a = Target(args[0])) == null || (b = Target(args[1])) == null) break;
                     Frame(() => { Press(a); SendAll(a, "OnMouseDown"); });
                     Frame(() => { Press(b); SendAll(b, "OnMouseEnter"); });
+                    for (int i = 0; i < Math.Round(held * 30) && !quitting; i++) Step();
                     Frame(() => { Input.mouseHeld = false; SendAll(a, "OnMouseUp"); });
                     break;
                 case "key":

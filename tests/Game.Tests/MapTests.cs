@@ -102,6 +102,9 @@ public class MapTests : IDisposable
             Assert.Contains("Map/Level1/LevelNumberTextMesh (-285, 0) 1761", game.Do("screen"));
             Assert.Contains("Map/Level1/LevelNumberTextMesh (-285, 0) 1741", game.Do("drag Level1 Level20", "wait 2", "screen"));
             Assert.Contains("Map/Level1/LevelNumberTextMesh (-285, 0) 1761", game.Do("drag Level20 Level1", "wait 2", "screen"));
+            // With moving buttons the season changes mid-drag, and the finger held there and lifted changes it no more.
+            Find<SwipeController>().moveButons = true;
+            Assert.Contains("Map/Level1/LevelNumberTextMesh (-285, 0) 1741", game.Do("drag Level20 Level1 0.4", "wait 2", "screen"));
         }
     }
 
