@@ -80,8 +80,8 @@ public class OfferWallCacheData {
             OfferWallCacheItem nItem = new OfferWallCacheItem();
             nItem.ExpirationDate = expirationDate.ToString("yyyy.MM.dd HH:mm:ss");
             nItem.ID = bannerId;
-            // Cache file path is the base path plus id and .jpg, e.g. id 7 gives base + "7.jpg".
-            nItem.Path = _cacheBannerPath + bannerId.ToString() + ".jpg";
+            // The path given is the banner's cache file: the cache folder plus id and .jpg.
+            nItem.Path = path;
 
             Items.Add(nItem);
         }

@@ -124,6 +124,7 @@ public class OfferWallLoader : MonoBehaviour
                 {
                     tex = www.texture;
                 }
+                www.Dispose();
             }
             if (tex != null)
             {
@@ -308,11 +309,11 @@ public class OfferWallLoader : MonoBehaviour
 
     private void CleanCache()
     {
-        // Only the files are deleted here. Whether the expired entries leave the cache data
-        // depends on OfferWallCacheData.
+        // The expired entries leave the cache data with their files, so those banners load again.
         List<OfferWallCacheItem> toClean = _cacheData.GetExpiredBanners(DateTime.Now);
         foreach (OfferWallCacheItem item in toClean)
         {
+            _cacheData.Items.Remove(item);
             try
             {
                 File.Delete(item.Path);

@@ -71,10 +71,10 @@ public class ServicesTests
     }
 
     // The menu loads the offer wall on a process's first start only, so it is started here as the menu does.
-    static GameRun StartWithOfferWall(string url)
+    static GameRun StartWithOfferWall(string url, string data = null)
     {
         Environment.SetEnvironmentVariable("OFFERWALL_URL", url);
-        GameRun game = new GameRun();
+        GameRun game = new GameRun(data);
         AppController app = AppController.GetInstance();
         app.StartCoroutine(app.OfferWallLoader.LoadOfferWall());
         game.Do("wait 1");
@@ -235,6 +235,31 @@ public class ServicesTests
             Assert.Contains("open url: market://details?id=com.example.funnyfarm", game.Do("click OfferWallBanner(Clone)/_button", "wait 1"));
             Assert.Contains("\"event\":\"click\"", LastEvent());
             Assert.Contains("\"ad_project\":\"funny-farm\"", LastEvent());
+        }
+    }
+
+    [Fact]
+    public void TheBannersAreCachedInTheGamesFolderAndLoadAgainOnceTheirCacheHasExpired()
+    {
+        using (OfferWallServer server = new OfferWallServer())
+        {
+            string data;
+            using (GameRun game = StartWithOfferWall(server.Url))
+            {
+                data = game.Data;
+                OfferWallCacheData cache = PlayerPrefsSaver.ReadOfferWallCacheData();
+                Assert.NotEmpty(cache.Items);
+                Assert.All(cache.Items, item => Assert.True(item.Path.StartsWith(data) && File.Exists(item.Path)));
+                // The player comes back after the cache's 30 days.
+                cache.Items.ForEach(item => item.ExpirationDate = DateTime.Now.AddDays(-1).ToString("yyyy.MM.dd HH:mm:ss"));
+                PlayerPrefsSaver.WriteOfferWallCacheData(cache);
+            }
+            using (GameRun game = StartWithOfferWall(server.Url, data))
+            {
+                Win(0, 0, 3);
+                Assert.Contains("Map/OfferWallButton", game.Do("click PlayButton", "wait 2", "screen"));
+                Assert.All(PlayerPrefsSaver.ReadOfferWallCacheData().Items, item => Assert.True(File.Exists(item.Path)));
+            }
         }
     }
 
