@@ -72,7 +72,7 @@ public class ActionParentsDayWindow : BaseWindow
 
         PaymentController payment = AppController.GetInstance().PaymentController;
         Buy3kLabel.Text = string.Format(LangManager.GetText(LangElement.ActionParentsDayButton), payment.GetPriceValueForPackage(PurchaseType.ParentsDay3k) + " " + payment.GetCurrencyForPackage(PurchaseType.ParentsDay3k));
-        Buy12kLabel.Text = string.Format(LangManager.GetText(LangElement.ActionParentsDayButton), payment.GetPriceValueForPackage(PurchaseType.ParentsDay12k) + " " + payment.GetCurrencyForPackage(PurchaseType.ParentsDay3k));
+        Buy12kLabel.Text = string.Format(LangManager.GetText(LangElement.ActionParentsDayButton), payment.GetPriceValueForPackage(PurchaseType.ParentsDay12k) + " " + payment.GetCurrencyForPackage(PurchaseType.ParentsDay12k));
         Buy3kLabel.Commit();
         Buy12kLabel.Commit();
         // The saving scales with the local price, e.g. a 3k package at 14 shows 14 / 7 * 3 = 6.

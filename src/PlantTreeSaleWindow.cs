@@ -151,9 +151,8 @@ public class PlantTreeSaleWindow : BaseInfoWindow
 		{
 			analyticsEvent.value3 = UserDataHolder.GetCoinsFromPurchaseType(type);
 		}
-		// The cast applies to the price before the multiply, so a fractional price loses its
-		// fraction first: 1.99 gives 100 here. SendViewStoreData multiplies first and gives 199.
-		analyticsEvent.event_value = (int) aController.PaymentController.GetDefaultPrice(type) * 100;
+		// The price in cents, as SendViewStoreData reports it.
+		analyticsEvent.event_value = (int) (aController.PaymentController.GetDefaultPrice(type) * 100);
 		if (AnalyticsSender.Reason == TransactionReason.Item)
 		{
 			analyticsEvent.value6 = AnalyticsSender.GetPriceOpenItem(AnalyticsSender.Item);

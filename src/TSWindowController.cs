@@ -69,9 +69,8 @@ public class TSWindowController : BaseInfoWindow {
             string subject = "Funny Farm";
             string messageE = LangManager.GetText(LangElement.TSDescribeProblem);
             // The localized prompt is joined into the format string, so any braces in that
-            // translation would make string.Format throw. The id always comes from the Android
-            // bridge, even on iOS.
-            string body = string.Format("Id: {0}\nVersion: {1}\nDevice: {2}\n" + messageE + ":\n", AppController.GetInstance().AnalyticsSender.IdBridge.GetAndroidID(), AppController.GetInstance().AnalyticsSender.bundle_version, SystemInfo.deviceModel);
+            // translation would make string.Format throw. The id is the one the window shows.
+            string body = string.Format("Id: {0}\nVersion: {1}\nDevice: {2}\n" + messageE + ":\n", Application.platform == RuntimePlatform.Android ? AppController.GetInstance().AnalyticsSender.IdBridge.GetAndroidID() : SystemInfo.deviceUniqueIdentifier, AppController.GetInstance().AnalyticsSender.bundle_version, SystemInfo.deviceModel);
             AppController.SendEmail(sendAddr, subject, body);
         }
         else {
