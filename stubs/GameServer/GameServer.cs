@@ -65,6 +65,10 @@ public class GameServer : IDisposable
         catch (ObjectDisposedException)
         {
         }
+        catch (InvalidOperationException)
+        {
+            // Stopped before the loop first waited.
+        }
     }
 
     private void Serve(TcpClient client)

@@ -47,6 +47,7 @@ public class ServicesTests
                 }
             }
             catch (SocketException) { }
+            catch (InvalidOperationException) { }
         }) { IsBackground = true }.Start();
         return listener;
     }
