@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 /// <summary>
@@ -58,6 +59,12 @@ public sealed class GameRun : IDisposable
     {
         for (int i = 0; i < 10 && AppController.GetInstance().WindowsController.WindowsCount() > 0; i++)
             Do("click CloseButton", "wait 1");
+    }
+
+    /// <summary>The number of the windows tester's button for the window, on that screen.</summary>
+    public static string TesterButton(string screen, string window)
+    {
+        return Regex.Match(screen, @"^(\d+) \S+/_button .*\n\d+ \S+ \S+ \S+ " + window + "$", RegexOptions.Multiline).Groups[1].Value;
     }
 
     public static T Find<T>() where T : UnityEngine.Object

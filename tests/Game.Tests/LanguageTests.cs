@@ -1,5 +1,3 @@
-using System.Text.RegularExpressions;
-
 public class LanguageTests
 {
     [Fact]
@@ -20,8 +18,7 @@ public class LanguageTests
         using (GameRun game = new GameRun())
         {
             string screen = game.Do("load windows_tester", "wait 1", "screen");
-            string Button(string name) => Regex.Match(screen, @"^(\d+) \S+/_button .*\n\d+ \S+ \S+ \S+ " + name + "$", RegexOptions.Multiline).Groups[1].Value;
-            game.Do("click " + Button("MultiLanguageSelect"), "wait 1", "click DownButton", "click " + Button("Info"), "wait 1");
+            game.Do("click " + GameRun.TesterButton(screen, "MultiLanguageSelect"), "wait 1", "click DownButton", "click " + GameRun.TesterButton(screen, "Info"), "wait 1");
             screen = game.Do("click InfoWindow(Clone)/CloseButton", "wait 1", "screen");
             Assert.Contains("MultiLanguageSelectWindow(Clone)/Page1/EN", screen);
             Assert.DoesNotContain("Page2", screen);

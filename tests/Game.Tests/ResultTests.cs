@@ -173,7 +173,7 @@ public class ResultTests
         {
             PlayerLoop.LoadScene("windows_tester");
             string screen = game.Do("wait 1", "screen");
-            string button = Regex.Match(screen, @"^(\d+) \S+/_button .*\n\d+ \S+ \S+ \S+ EndMoves$", RegexOptions.Multiline).Groups[1].Value;
+            string button = GameRun.TesterButton(screen, "EndMoves");
             Assert.Contains("EndMovesWindow(Clone)/Message2 (0, 0) Get more moves for 300 coins", game.Do("click " + button, "wait 1", "screen"));
             game.Do("click EndMovesWindow(Clone)/BackButton", "wait 1", "click _exitButton", "wait 1");
             Assert.Equal("menu", Application.loadedLevelName);
