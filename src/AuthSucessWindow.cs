@@ -13,20 +13,20 @@ public class AuthSucessWindow : BaseInfoWindow
     [SerializeField]
     private tk2dUIItem _mainButton;
 
-    public void Init(bool fistTimeLogin)
+    public void Init(bool firstTimeLogin)
     {
         // Index 1 is the first-login layout that leaves room for the reward icon; index 0 is used
         // otherwise.
-        if (fistTimeLogin)
+        if (firstTimeLogin)
             Message.localPosition = _mainMessagePosition[1];
         else
             Message.localPosition = _mainMessagePosition[0];
 
-        _rewardIcon.SetActive(fistTimeLogin);
+        _rewardIcon.SetActive(firstTimeLogin);
 
-        foreach (GameObject text in windowTexts)
+        foreach (GameObject windowText in windowTexts)
         {
-            text.GetComponent<TextMeshController>().ChangeFontOfText();
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
     }
 

@@ -52,15 +52,13 @@ public class ChampionWindow : BaseInfoWindow
 
 	private void Start()
 	{
-		string text = LangManager.GetText(LangElement.championLevelDialogTitle);
+		string titleFormat = LangManager.GetText(LangElement.championLevelDialogTitle);
 		// The level enumeration is zero-based, so 1 is added for the title.
-		string text2 = string.Format(text, AppController.GetInstance().GetCurrentLevelEnumeration() + 1);
-		Header.Text = text2;
+		Header.Text = string.Format(titleFormat, AppController.GetInstance().GetCurrentLevelEnumeration() + 1);
 		Header.Commit();
-		GameObject[] array = windowTexts;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject windowText in windowTexts)
 		{
-			gameObject.GetComponent<TextMeshController>().ChangeFontOfText();
+			windowText.GetComponent<TextMeshController>().ChangeFontOfText();
 		}
 	}
 
@@ -90,19 +88,19 @@ public class ChampionWindow : BaseInfoWindow
 
 	private void OnShareButtonPressed(tk2dUIItem obj)
 	{
-		SocialWorker instance = AppController.GetInstance().SocialWorker;
-		string text = LangManager.GetText(LangElement.post_champion);
-		string text2 = string.Format(text, AppController.GetInstance().GetCurrentReadableLevelNubmer());
-		string championPicture = PostWallPictures.GetChampionPicture(instance.GetCurrentType());
+		SocialWorker socialWorker = AppController.GetInstance().SocialWorker;
+		string messageFormat = LangManager.GetText(LangElement.post_champion);
+		string message = string.Format(messageFormat, AppController.GetInstance().GetCurrentReadableLevelNubmer());
+		string championPicture = PostWallPictures.GetChampionPicture(socialWorker.GetCurrentType());
 		// The top-level link and picture follow the current network; the sets below carry
 		// per-network variants.
-		_postWallData = new PostWallData(text2, "https://apps.facebook.com/YOUR_FB_APP_NAMESPACE/", championPicture);
+		_postWallData = new PostWallData(message, "https://apps.facebook.com/YOUR_FB_APP_NAMESPACE/", championPicture);
 		_postWallData.LinkSet.Add(SocialNetworkType.Facebook, "https://apps.facebook.com/YOUR_FB_APP_NAMESPACE/");
 		_postWallData.LinkSet.Add(SocialNetworkType.OK, "http://ok.ru/game/YOUR_OK_APP_NAME");
 		_postWallData.LinkSet.Add(SocialNetworkType.VK, "http://vk.com/appYOUR_VK_APP_ID");
-		_postWallData.MessageSet.Add(SocialNetworkType.Facebook, text2);
-		_postWallData.MessageSet.Add(SocialNetworkType.OK, text2);
-		_postWallData.MessageSet.Add(SocialNetworkType.VK, text2);
+		_postWallData.MessageSet.Add(SocialNetworkType.Facebook, message);
+		_postWallData.MessageSet.Add(SocialNetworkType.OK, message);
+		_postWallData.MessageSet.Add(SocialNetworkType.VK, message);
 		_postWallData.PictureSet.Add(SocialNetworkType.Facebook, PostWallPictures.GetChampionPicture(SocialNetworkType.Facebook));
 		_postWallData.PictureSet.Add(SocialNetworkType.OK, PostWallPictures.GetChampionPicture(SocialNetworkType.OK));
 		_postWallData.PictureSet.Add(SocialNetworkType.VK, PostWallPictures.GetChampionPicture(SocialNetworkType.VK));
@@ -110,7 +108,7 @@ public class ChampionWindow : BaseInfoWindow
 		_postWallData.AdditionalData.Add(AdditionalPostDataType.AppTitle, LangManager.GetText(LangElement.appTitle));
 		// The post reference is kept so OnPostWallFinished can ignore results of other posts.
 		_data = _postWallData;
-		instance.PostWall(_postWallData);
+		socialWorker.PostWall(_postWallData);
 		SendShareData();
 		ShareProgressIndicator.StartShare();
 	}
@@ -123,15 +121,15 @@ public class ChampionWindow : BaseInfoWindow
 
 	private void SendShareData()
 	{
-		AppController instance = AppController.GetInstance();
+		AppController appController = AppController.GetInstance();
 		AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 		analyticsEvent.event_name = "level champion";
 		analyticsEvent.event_category = "wall post";
 		analyticsEvent.screen = "level champion";
 		analyticsEvent.event_id = "7.3";
-		analyticsEvent.event_count = instance.AnalyticsSender.GetViralId();
-		instance.AnalyticsSender.IncreaseViralId();
-		instance.AnalyticsSender.SendEvent(analyticsEvent);
+		analyticsEvent.event_count = appController.AnalyticsSender.GetViralId();
+		appController.AnalyticsSender.IncreaseViralId();
+		appController.AnalyticsSender.SendEvent(analyticsEvent);
 	}
 
 	public void OnPostWallFinished(bool result, PostWallData data)
@@ -153,14 +151,14 @@ public class ChampionWindow : BaseInfoWindow
 		OnWindowClose();
 	}
 
-	protected void OnAvatarLoaded(LoadedAvatarData obj)
+	protected void OnAvatarLoaded(LoadedAvatarData data)
 	{
 	}
 
-	private void ShareProgressIndicator_OnShareAnimationFinished(bool obj)
+	private void ShareProgressIndicator_OnShareAnimationFinished(bool success)
 	{
 		// The window closes only after a successful share animation; a failed one leaves it open.
-		if (obj)
+		if (success)
 		{
 			CloseWindow();
 		}

@@ -104,7 +104,7 @@ public class InviteWindow : BaseWindow
         }
         // One page spans _maxItemsPerScreen columns, for example an x offset of 150 with 2 columns
         // per screen gives a page of 300.
-        _pageLength = new Vector3(_nodesOffset.x * (float)_maxItemsPerScreen, 0, 0);
+        _pageLength = new Vector3(_nodesOffset.x * _maxItemsPerScreen, 0, 0);
         // Captured once so every page target is measured from the unscrolled position.
         _contentDefautPostition = ContentParent.localPosition;
         _selectedIds = new List<string>();
@@ -213,10 +213,9 @@ public class InviteWindow : BaseWindow
         if (_isAnmaitionEnabled)
         {
 
-            // Despite its name this is the plain distance, not the squared one; slides snap to the
-            // target once within one unit.
-            float sqrLength = (ContentParent.localPosition - _contentTargetPosition).magnitude;
-            if (sqrLength > 1)
+            // Slides snap to the target once within one unit.
+            float distance = (ContentParent.localPosition - _contentTargetPosition).magnitude;
+            if (distance > 1)
             {
                 ContentParent.localPosition = Vector3.MoveTowards(ContentParent.localPosition, _contentTargetPosition, Time.deltaTime * _slideSpeed);
             }
@@ -339,9 +338,9 @@ public class InviteWindow : BaseWindow
         }
     }
 
-    private void _indication_OnShareAnimationFinished(bool obj)
+    private void _indication_OnShareAnimationFinished(bool success)
     {
-        if (obj)
+        if (success)
         {
             CloseWindow(true);
         }
@@ -464,23 +463,23 @@ public class InviteWindow : BaseWindow
 
     }
 
-    private void OnRequestWindowClosed(bool b)
+    private void OnRequestWindowClosed(bool result)
     {
-        CloseWindow(b);
+        CloseWindow(result);
     }
 
     private void EnableAnimation()
     {
         // Pages scroll left: page 2 with a page length of 300 moves content 600 units left of the
         // default.
-        _contentTargetPosition = _contentDefautPostition - _pageLength * (float)_pageNumber;
+        _contentTargetPosition = _contentDefautPostition - _pageLength * _pageNumber;
         _isAnmaitionEnabled = true;
     }
 
     private FriendInviteNode GenerateNode(int index, SocialProfile profile)
     {
-        GameObject obj = GameObject.Instantiate(InviteNodePrefab);
-        FriendInviteNode node = obj.GetComponent<FriendInviteNode>();
+        GameObject nodeObject = GameObject.Instantiate(InviteNodePrefab);
+        FriendInviteNode node = nodeObject.GetComponent<FriendInviteNode>();
 
         node.Load(profile);
 

@@ -38,12 +38,12 @@ public class VkInviteFriendNode : MonoBehaviour {
         AppController.GetInstance().AvatarLoader.OnAvatarLoaded -= AvatarLoader_OnAvatarLoaded;
     }
 
-    void AvatarLoader_OnAvatarLoaded(LoadedAvatarData obj)
+    void AvatarLoader_OnAvatarLoaded(LoadedAvatarData data)
     {
-        if(obj.Texture != null)
-            if(_id == obj.Id)
+        if(data.Texture != null)
+            if(_id == data.Id)
             {
-                PersonPicture.GetComponent<Renderer>().material.mainTexture = obj.Texture;
+                PersonPicture.GetComponent<Renderer>().material.mainTexture = data.Texture;
                 // The textured picture is shown half a second after assignment rather than
                 // immediately.
                 Invoke("ShowAv", 0.5f);

@@ -227,8 +227,8 @@ public class VkInviteWindow : BaseWindow
 
     private VkInviteFriendNode GenerateNode(SocialProfile profile, int countOnPage)
     {
-        GameObject node =  Instantiate(InviteNodePrefab);
-        VkInviteFriendNode friendNode = node.GetComponent<VkInviteFriendNode>();
+        GameObject nodeObject =  Instantiate(InviteNodePrefab);
+        VkInviteFriendNode friendNode = nodeObject.GetComponent<VkInviteFriendNode>();
         friendNode.Load(profile);
 
         countOnPage *= -1;
