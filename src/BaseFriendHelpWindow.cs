@@ -29,9 +29,7 @@ public class BaseFriendHelpWindow : BaseInfoWindow
             }
             else
             {
-                var sw = AppController.GetInstance().SocialWorker;
-                var list = sw.GetFriendsProgress();
-                foreach(var curFriend in list)
+                foreach(var curFriend in AppController.GetInstance().SocialWorker.GetFriendsProgress())
                 {
                     if(curFriend.profile.Uid == id)
                     {

@@ -85,9 +85,9 @@ public class RequestWindow : BaseWindow
         trans.parent = contentParent;
         trans.localPosition = offest;
 
-        var itemsPerGorizont = 3;
-        var count = index % itemsPerGorizont;
-        var verticalCount = index / itemsPerGorizont;
+        var itemsPerColumn = 3;
+        var count = index % itemsPerColumn;
+        var verticalCount = index / itemsPerColumn;
         trans.localPosition += verticalDelta * count + horizontalDelta * verticalCount;
 
         // Each node overwrites the length, so the last node sets it to horizontalDelta.x times its

@@ -154,8 +154,8 @@ public class SocketConnector : MonoBehaviour {
 				_socket.EndSend(result);
 				_lengthBuffer = new byte[4];
 				_lengthRead = 0;
-				IAsyncResult res2 = _socket.BeginReceive(_lengthBuffer, 0, _lengthBuffer.Length, 0, null, null);
-				StartWaitAsyncResult(res2, OnPacketLengthRecieveFinished);
+				IAsyncResult receiveResult = _socket.BeginReceive(_lengthBuffer, 0, _lengthBuffer.Length, 0, null, null);
+				StartWaitAsyncResult(receiveResult, OnPacketLengthRecieveFinished);
 			} catch (Exception) {
 				CloseConnection();
 				FireCallback(NO_CONNECTION_RESULT);
@@ -189,8 +189,8 @@ public class SocketConnector : MonoBehaviour {
 			// Sized to the whole body. Further rounds read the rest until the buffer reaches
 			// _packetLength.
 			_paketPartBuffer = new byte[_packetLength];
-			IAsyncResult res2 = _socket.BeginReceive(_paketPartBuffer, 0, _paketPartBuffer.Length, 0, null, null);
-			StartWaitAsyncResult(res2, OnPacketPartRecieveFinished);
+			IAsyncResult receiveResult = _socket.BeginReceive(_paketPartBuffer, 0, _paketPartBuffer.Length, 0, null, null);
+			StartWaitAsyncResult(receiveResult, OnPacketPartRecieveFinished);
 
 		} else {
 			_packetLength = 0;
@@ -213,8 +213,8 @@ public class SocketConnector : MonoBehaviour {
 			// A zero-length reply completes after the first part read.
 			if (_buffer.Length < _packetLength) {
 				_paketPartBuffer = new byte[_packetLength - _buffer.Length];
-				IAsyncResult res2 = _socket.BeginReceive(_paketPartBuffer, 0, _paketPartBuffer.Length, 0, null, null);
-				StartWaitAsyncResult(res2, OnPacketPartRecieveFinished);
+				IAsyncResult receiveResult = _socket.BeginReceive(_paketPartBuffer, 0, _paketPartBuffer.Length, 0, null, null);
+				StartWaitAsyncResult(receiveResult, OnPacketPartRecieveFinished);
 			} else {
 				string resultString = Encoding.UTF8.GetString(_buffer);
 				_requestStarted = false;
@@ -242,8 +242,7 @@ public class SocketConnector : MonoBehaviour {
 	private byte[] PrepareMessage(string message) {
 		byte[] stringBytes = Encoding.UTF8.GetBytes(message);
 		byte[] prepared = new byte[stringBytes.Length + 4];
-		uint strLength = (uint) stringBytes.Length;
-		byte[] uint32Bytes = BitConverter.GetBytes(strLength);
+		byte[] uint32Bytes = BitConverter.GetBytes((uint) stringBytes.Length);
 		SwapBytes(uint32Bytes);
 		for (int i = 0; i < uint32Bytes.Length; i++) {
 			prepared[i] = uint32Bytes[i];

@@ -71,14 +71,14 @@ public class TestScript : MonoBehaviour
                 var bundle = www.assetBundle;
                 if (bundle != null)
                 {
-                    var Data = bundle.LoadAsset("MapBackground30");
-                    if (Data != null)
+                    var asset = bundle.LoadAsset("MapBackground30");
+                    if (asset != null)
                     {
-                        var spritedata = (Data as GameObject).GetComponent<tk2dSpriteCollectionData>();
+                        var spritedata = (asset as GameObject).GetComponent<tk2dSpriteCollectionData>();
                         // The shader is set on the collection's material before the sprite uses
                         // it.
                         spritedata.materials[0].shader = Shader.Find("tk2d/BlendVertexColor");
-                        Instantiate(Data);
+                        Instantiate(asset);
                         TST.SetSprite(spritedata, 0);
                     }
                 }
@@ -257,11 +257,10 @@ public class TestScript : MonoBehaviour
                 // to bytes, then those bytes to UTF-8 text. Non-Base64 content makes
                 // FromBase64String throw.
                 var bytes = new byte[file.Length];
-                file.Read(bytes, 0, (int)bytes.Length);
+                file.Read(bytes, 0, bytes.Length);
                 string base64 = Encoding.UTF8.GetString(bytes);
                 var fileBytes = Convert.FromBase64String(base64);
-                string content = Encoding.UTF8.GetString(fileBytes);
-                return content;
+                return Encoding.UTF8.GetString(fileBytes);
             }
         }
         else
@@ -280,7 +279,7 @@ public class TestScript : MonoBehaviour
             using (FileStream file = File.OpenRead(path))
             {
                 var bytes = new byte[file.Length];
-                file.Read(bytes, 0, (int)bytes.Length);
+                file.Read(bytes, 0, bytes.Length);
                 string content = Encoding.UTF8.GetString(bytes);
                 message += string.Format("file: {0}\n", content);
 			}

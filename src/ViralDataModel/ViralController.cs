@@ -213,12 +213,12 @@ namespace ViralDataModel
             JsonObject.JSON json = new JsonObject.JSON();
             json.fields.Add(QUEST_COMPLETED_KEY, QuestCompleted);
 
-            JsonObject.JSON[] obj = new JsonObject.JSON[FriendsRequests.Count];
-            for (int i = 0; i < obj.Length; i++)
+            JsonObject.JSON[] friendRequests = new JsonObject.JSON[FriendsRequests.Count];
+            for (int i = 0; i < friendRequests.Length; i++)
             {
-                obj[i] = new JsonObject.JSON(FriendsRequests[i].ToJsonString());
+                friendRequests[i] = new JsonObject.JSON(FriendsRequests[i].ToJsonString());
             }
-            json.fields.Add(FRIEND_REQUESTS_KEY, obj);
+            json.fields.Add(FRIEND_REQUESTS_KEY, friendRequests);
             json.fields.Add(FRIEND_REQUEST_TIME_KEY, FriendRequestTime);
             json.fields.Add(FRIEND_HELPER, FriendHelperData);
             json.fields.Add(APP_RATE_PRESSED, IsAppRatePressed);
