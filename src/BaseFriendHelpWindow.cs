@@ -19,7 +19,7 @@ public class BaseFriendHelpWindow : BaseInfoWindow
     /// </summary>
     protected bool GetHelperFriend(int season)
     {
-        var id = ViralController.GetFirendHelper(season);
+        var id = ViralController.GetFriendHelper(season);
         Debug.Log(id);
         if (!string.IsNullOrEmpty(id))
         {

@@ -1094,7 +1094,7 @@ public class MapGUIController : MonoBehaviour
             if (!AppController.GetInstance().SocialWorker.IsSyncStarted())
             {
                 Debug.Log("syncronisation started!");
-                AppController.GetInstance().SocialWorker.StartSyncroinzation();
+                AppController.GetInstance().SocialWorker.StartSynchronization();
                 SyncIndicator.ShowIndicator();
             }
         }

@@ -288,7 +288,7 @@ public class MenuGUIController : PreloaderController
         // Space key starts a manual sync unless one is already running.
         if(Input.GetKeyDown(KeyCode.Space) && !_socialWorker.IsSyncStarted()) {
             Debug.Log("sync started");
-            _socialWorker.StartSyncroinzation();   
+            _socialWorker.StartSynchronization();   
         }
     }
 

@@ -126,7 +126,7 @@ public class SocialWorker : MonoBehaviour
             }
             LoadProfileAndFriends();
             ViralController.SelectHelperFriends(_appFriends);
-            StartSyncroinzation();
+            StartSynchronization();
         }
         callback(response);
         if (OnLoginFinished != null)
@@ -350,7 +350,7 @@ public class SocialWorker : MonoBehaviour
     /// Sends the local progress with the player's ids to the game server; its answer is merged
     /// into the progress (never lowering it) before OnSyncFinished reports the result.
     /// </summary>
-    public void StartSyncroinzation()
+    public void StartSynchronization()
     {
         if (_isSyncStarted)
         {

@@ -103,7 +103,7 @@ public class ViralController
             return true;
     }
 
-    public static string GetFirendHelper(int season)
+    public static string GetFriendHelper(int season)
     {
         // Negative seasons are not guarded and throw; seasons past the array end yield an empty
         // id.

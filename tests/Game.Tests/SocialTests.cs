@@ -66,7 +66,7 @@ public class SocialTests
         using (new GameRun())
         {
             ViralController.ClearFriendHelper();
-            Assert.Equal(ViralController.MERMAID_HELPER, ViralController.GetFirendHelper(0));
+            Assert.Equal(ViralController.MERMAID_HELPER, ViralController.GetFriendHelper(0));
         }
     }
 }
