@@ -35,14 +35,14 @@ public class InviteWindow : BaseWindow
     private int _maxPageNumber = 0;
 
     private Vector3 _pageLength;
-    private Vector3 _contentDefautPostition;
+    private Vector3 _contentDefaultPosition;
 
     [SerializeField]
     private tk2dUIItem _leftButton;
     [SerializeField]
     private tk2dUIItem _rightButton;
 
-    private bool _isAnmaitionEnabled;
+    private bool _isAnimationEnabled;
     private Vector3 _contentTargetPosition;
 
     private System.Action<bool> _callback;
@@ -106,7 +106,7 @@ public class InviteWindow : BaseWindow
         // per screen gives a page of 300.
         _pageLength = new Vector3(_nodesOffset.x * _maxItemsPerScreen, 0, 0);
         // Captured once so every page target is measured from the unscrolled position.
-        _contentDefautPostition = ContentParent.localPosition;
+        _contentDefaultPosition = ContentParent.localPosition;
         _selectedIds = new List<string>();
         // Profiles are only loaded without a login prompt when a session existed before; otherwise
         // _profiles stays null and the login group is shown.
@@ -210,7 +210,7 @@ public class InviteWindow : BaseWindow
 
     private void Update()
     {
-        if (_isAnmaitionEnabled)
+        if (_isAnimationEnabled)
         {
 
             // Slides snap to the target once within one unit.
@@ -221,7 +221,7 @@ public class InviteWindow : BaseWindow
             }
             else
             {
-                _isAnmaitionEnabled = false;
+                _isAnimationEnabled = false;
                 ContentParent.localPosition = _contentTargetPosition;
             }
         }
@@ -394,7 +394,7 @@ public class InviteWindow : BaseWindow
 
 	private void _leftButton_OnClickUIItem(tk2dUIItem obj)
 	{
-        if (!_isAnmaitionEnabled)
+        if (!_isAnimationEnabled)
         {
             if (_pageNumber > 0)
             {
@@ -407,7 +407,7 @@ public class InviteWindow : BaseWindow
 
 	private void _rightButton_OnClickUIItem(tk2dUIItem obj)
 	{
-        if (!_isAnmaitionEnabled)
+        if (!_isAnimationEnabled)
         {
             if (_pageNumber < _maxPageNumber)
             {
@@ -472,8 +472,8 @@ public class InviteWindow : BaseWindow
     {
         // Pages scroll left: page 2 with a page length of 300 moves content 600 units left of the
         // default.
-        _contentTargetPosition = _contentDefautPostition - _pageLength * _pageNumber;
-        _isAnmaitionEnabled = true;
+        _contentTargetPosition = _contentDefaultPosition - _pageLength * _pageNumber;
+        _isAnimationEnabled = true;
     }
 
     private FriendInviteNode GenerateNode(int index, SocialProfile profile)

@@ -37,7 +37,7 @@ public class SocketConnector : MonoBehaviour {
 	private IAsyncResult _sendResult;
 	private byte[] _lengthBuffer;
 	private int _lengthRead;
-	private byte[] _paketPartBuffer;
+	private byte[] _packetPartBuffer;
 
 	public static string CurrentIp;
 
@@ -145,10 +145,10 @@ public class SocketConnector : MonoBehaviour {
 		_requestStarted = true;
 
 		IAsyncResult result = _socket.BeginSend(msg, 0, msg.Length, 0, null, null);
-		StartWaitAsyncResult(result, OnSendAyncFinished);
+		StartWaitAsyncResult(result, OnSendAsyncFinished);
 	}
 
-	private void OnSendAyncFinished(bool success, IAsyncResult result) {
+	private void OnSendAsyncFinished(bool success, IAsyncResult result) {
 		if (success) {
 			try {
 				_socket.EndSend(result);
@@ -188,8 +188,8 @@ public class SocketConnector : MonoBehaviour {
 			Debug.Log("packet length: " + _packetLength);
 			// Sized to the whole body. Further rounds read the rest until the buffer reaches
 			// _packetLength.
-			_paketPartBuffer = new byte[_packetLength];
-			IAsyncResult receiveResult = _socket.BeginReceive(_paketPartBuffer, 0, _paketPartBuffer.Length, 0, null, null);
+			_packetPartBuffer = new byte[_packetLength];
+			IAsyncResult receiveResult = _socket.BeginReceive(_packetPartBuffer, 0, _packetPartBuffer.Length, 0, null, null);
 			StartWaitAsyncResult(receiveResult, OnPacketPartRecieveFinished);
 
 		} else {
@@ -203,17 +203,17 @@ public class SocketConnector : MonoBehaviour {
 		if (success && _socket != null) {
 			int read = _socket.EndReceive(result);
 			// No bytes for a non-empty read means the server closed the connection mid-reply.
-			if (read == 0 && _paketPartBuffer.Length > 0) {
+			if (read == 0 && _packetPartBuffer.Length > 0) {
 				CloseConnection();
 				FireCallback(NO_CONNECTION_RESULT);
 				return;
 			}
-			Array.Resize(ref _paketPartBuffer, read);
-			AppendToBuffer(_paketPartBuffer);
+			Array.Resize(ref _packetPartBuffer, read);
+			AppendToBuffer(_packetPartBuffer);
 			// A zero-length reply completes after the first part read.
 			if (_buffer.Length < _packetLength) {
-				_paketPartBuffer = new byte[_packetLength - _buffer.Length];
-				IAsyncResult receiveResult = _socket.BeginReceive(_paketPartBuffer, 0, _paketPartBuffer.Length, 0, null, null);
+				_packetPartBuffer = new byte[_packetLength - _buffer.Length];
+				IAsyncResult receiveResult = _socket.BeginReceive(_packetPartBuffer, 0, _packetPartBuffer.Length, 0, null, null);
 				StartWaitAsyncResult(receiveResult, OnPacketPartRecieveFinished);
 			} else {
 				string resultString = Encoding.UTF8.GetString(_buffer);

@@ -27,12 +27,12 @@ public class SyncHelper
 			if (userData.Seasons[i].IsOpened)
 			{
 				if (i>0)
-				serverParams.unlocked_levels = AppendToUlocked(serverParams.unlocked_levels, i - 1, userData.Seasons[i].IsOpened);
+				serverParams.unlocked_levels = AppendToUnlocked(serverParams.unlocked_levels, i - 1, userData.Seasons[i].IsOpened);
 			}
 		}
 	}
 
-	private bool[] AppendToUlocked(bool[] source, int index, bool value)
+	private bool[] AppendToUnlocked(bool[] source, int index, bool value)
 	{
 		var result = new bool[Math.Max(source.Length, index + 1)];
 		Array.Copy(source, result, source.Length);

@@ -184,7 +184,7 @@ public class VkGroupsWindow : BaseWindow
                 // Two independent requests; each callback refreshes both labels, so their arrival
                 // order does not matter.
                 adapter.PerformIsMember(VK_GAMES_ID, OnVkGamesMemberFinished);
-                adapter.PerformIsMember(VK_FUNNYFARM_ID, OnVkFunnyFarmMebmerFinished);
+                adapter.PerformIsMember(VK_FUNNYFARM_ID, OnVkFunnyFarmMemberFinished);
             }
             else
             {
@@ -224,7 +224,7 @@ public class VkGroupsWindow : BaseWindow
         UpdateButtonText();
     }
 
-    private void OnVkFunnyFarmMebmerFinished(HttpUtils.HttpResponse res)
+    private void OnVkFunnyFarmMemberFinished(HttpUtils.HttpResponse res)
     {
         switch (res.Type)
         {
