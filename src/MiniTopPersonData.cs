@@ -51,7 +51,7 @@ public class MiniTopPersonData : System.IComparable
 		case 2:
 			Name = LangManager.GetText(LangElement.bot_name2);
 			SpriteName = "Ava_2";
-			Score = 6000;
+			Score = Constants.DUMMY2_SCORE;
 			break;
 		default:
 			Score = 3000;

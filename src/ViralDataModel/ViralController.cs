@@ -69,7 +69,7 @@ public class ViralController
         // The daily lock starts once the count reaches 3, and the count starts again from 0, so
         // three more requests are allowed once the lock has passed.
         _data.StepsRequestCount++;
-        if (_data.StepsRequestCount >= 3)
+        if (_data.StepsRequestCount >= Constants.STEPS_REQUEST_MAX)
         {
             _data.StepsRequest = System.DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss");
             _data.StepsRequestCount = 0;
@@ -86,7 +86,7 @@ public class ViralController
             System.DateTime date = System.DateTime.Parse(_data.LivesRequest);
             // Strictly more than 24 hours, e.g. a request at 10:00 allows the next one after 10:00
             // on the following day.
-            return (System.DateTime.Now - date).TotalHours > 24;
+            return (System.DateTime.Now - date).TotalHours > Constants.APP_REQUEST_TIMEOUT;
         }
         else
             return true;
@@ -97,7 +97,7 @@ public class ViralController
         if (!string.IsNullOrEmpty(_data.StepsRequest))
         {
             System.DateTime date = System.DateTime.Parse(_data.StepsRequest);
-            return (System.DateTime.Now - date).TotalHours > 24;
+            return (System.DateTime.Now - date).TotalHours > Constants.APP_REQUEST_TIMEOUT;
         }
         else
             return true;
@@ -158,7 +158,7 @@ public class ViralController
     public static void ClearFriendHelper()
     {
         // Like the constructor this keeps the built-in mermaid helper in slot 0.
-        _data.FriendHelperData = new string[89];
+        _data.FriendHelperData = new string[Constants.MAX_SEASON_COUNT];
         _data.FriendHelperData[0] = MERMAID_HELPER;
         PlayerPrefsSaver.WriteViralData(_data);
     }
@@ -204,7 +204,7 @@ namespace ViralDataModel
         public ViralData()
         {
             FriendsRequests = new List<FriendRequestData>();
-            FriendHelperData = new string[89];
+            FriendHelperData = new string[Constants.MAX_SEASON_COUNT];
             FriendHelperData[0] = ViralController.MERMAID_HELPER;
         }
 
@@ -248,7 +248,7 @@ namespace ViralDataModel
                 string[] helpers = jsonObject.ToArray<string>(FRIEND_HELPER);
                 // A shorter saved array overwrites only its first entries and keeps the rest of
                 // the 89 defaults; a longer one replaces the array and its own length rules.
-                if (helpers.Length < 89)
+                if (helpers.Length < Constants.MAX_SEASON_COUNT)
                 {
                     System.Array.Copy(helpers, FriendHelperData, helpers.Length);
                 }
