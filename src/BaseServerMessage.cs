@@ -16,10 +16,10 @@ public class BaseServerMessage
 
 	protected JsonObject.JSON ToJsonObject()
 	{
-        JsonObject.JSON JSONData = new JsonObject.JSON();
+        JsonObject.JSON json = new JsonObject.JSON();
 		// Literal keys must match METHOD_KEY and REQUEST_ID_KEY; no params entry is added here.
-		JSONData.fields.Add("method", method);
-		JSONData.fields.Add("requestId", requestId);
-		return JSONData;
+		json.fields.Add("method", method);
+		json.fields.Add("requestId", requestId);
+		return json;
 	}
 }

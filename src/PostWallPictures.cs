@@ -37,7 +37,7 @@ public class PostPictureData {
 }
 
 public class PostWallPictures {
-	private const string LEVEL_COMPETE_PATTERN = "https://cdn.example/storage/social{0}LevUp{1}.jpg";
+	private const string LEVEL_COMPLETE_PATTERN = "https://cdn.example/storage/social{0}LevUp{1}.jpg";
 	private const string CHAMPION_PATTERN = "https://cdn.example/storage/social{0}Camp.jpg";
 	private const string COINS_PRIZE_PATTERN = "https://cdn.example/storage/social{0}BagOpen.jpg";
 	
@@ -122,7 +122,7 @@ public class PostWallPictures {
 			lang = "/";
 			postfix = "_old";
 		}
-		return string.Format(LEVEL_COMPETE_PATTERN, lang, postfix);
+		return string.Format(LEVEL_COMPLETE_PATTERN, lang, postfix);
 	}
 	
 	public static string GetChampionPicture(SocialNetworkType type) {
