@@ -71,7 +71,7 @@ public static class PlayerPrefsSaver
 		{
 			// A stored value that is not valid Base64 makes Convert.FromBase64String throw here;
 			// it is not caught.
-			userData.ReadFormJson(Decrypt(PlayerPrefs.GetString(USER_DATA_KEY)));
+			userData.ReadFromJson(Decrypt(PlayerPrefs.GetString(USER_DATA_KEY)));
 		}
 
 		return userData;
@@ -90,8 +90,8 @@ public static class PlayerPrefsSaver
 
 		if(PlayerPrefs.HasKey(SOCIAL_DATA_KEY))
 		{
-			var host = Decrypt(PlayerPrefs.GetString(SOCIAL_DATA_KEY));
-			var dataJson = new JSON(host);
+			var decrypted = Decrypt(PlayerPrefs.GetString(SOCIAL_DATA_KEY));
+			var dataJson = new JSON(decrypted);
 			data.ReadFromJson(dataJson);
 		}
 
@@ -100,15 +100,15 @@ public static class PlayerPrefsSaver
 
 	public static UserOptions ReadUserOptions()
 	{
-		UserOptions userData = new UserOptions();
+		UserOptions userOptions = new UserOptions();
 		
 		if(PlayerPrefs.HasKey(USER_OPTIONS_KEY))
 		{
-			var userOptionsHost = Decrypt(PlayerPrefs.GetString(USER_OPTIONS_KEY));
-			userData.ReadFromJson(new JSON(userOptionsHost));
+			var decrypted = Decrypt(PlayerPrefs.GetString(USER_OPTIONS_KEY));
+			userOptions.ReadFromJson(new JSON(decrypted));
 		}
 		
-		return userData;	
+		return userOptions;	
 	}
 
 	public static void WriteUserOptions(UserOptions options)

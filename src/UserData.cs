@@ -11,7 +11,7 @@ public class UserData
 	private const string LAST_LIVE_TIME_KEY = "live_time";
 	private const string COINS_KEY = "coins";
 	private const string PITCHFORK_KEY = "pitchfork";
-	private const string PLOW_LEY = "plow";
+	private const string PLOW_KEY = "plow";
 	private const string TORNADOS_KEY = "tornados";
 	private const string VISIT_TIME_KEY = "visit_time";
 	private const string CROSSPROMO_TIME_KEY = "crosspromo_time";
@@ -86,7 +86,7 @@ public class UserData
     /// </summary>
     public UserData()
 	{
-		Lives = 5;
+		Lives = Constants.MAX_LIVES;
 		Pitchfork = 1;
         Plow = 1;
         Tornados = 1;
@@ -94,7 +94,7 @@ public class UserData
 		VisitTime = string.Empty;
 		SpecialActionTime = DateTime.Now.ToString(TIME_PATTERN);
 		ExtraMovesGift = 0;
-		Seasons = new Season[89];
+		Seasons = new Season[Constants.MAX_SEASON_COUNT];
 		LiveTime = DateTime.Now.ToString(TIME_PATTERN);
         // Set 4 days in the past, so a rule that measures time since the last purchase already
         // counts 4 days for a new player.
@@ -104,7 +104,7 @@ public class UserData
         BonusesForCoinsCoinsAmount = 0;
         BonusesForCoinsPreviousCoinsAmount = 0;
         BonusesForCoinsLastGift = 2;
-        Coins = 150;
+        Coins = Constants.DEFAULT_COINS;
 		DayGift = 0;
 		CrossPromoToken = false;
 		CrossPromoTime = string.Empty;
@@ -127,7 +127,7 @@ public class UserData
     /// Every field is overwritten, so a key missing from an older save takes whatever the JSON
     /// reader returns for it, not the constructor default.
     /// </summary>
-    public void ReadFormJson(string inputJson)
+    public void ReadFromJson(string inputJson)
     {
 		JSON json = new JSON(inputJson);
 
@@ -138,7 +138,7 @@ public class UserData
         VisitTime = json.ToString(VISIT_TIME_KEY);
 	    CrossPromoTime = json.ToString(CROSSPROMO_TIME_KEY);
         Pitchfork = json.ToInt(PITCHFORK_KEY);
-        Plow = json.ToInt(PLOW_LEY);
+        Plow = json.ToInt(PLOW_KEY);
         Tornados = json.ToInt(TORNADOS_KEY);
 		DayGift = json.ToInt(DAY_GIFT_KEY);
 	    GiftToken = json.ToBoolean(GIFT_TOKEN_KEY);
@@ -177,14 +177,14 @@ public class UserData
 			if (i + 1 > Seasons.Length)
 				break;
 
-			Seasons[i].ReadFormJson(jsonSeasons[i]);
+			Seasons[i].ReadFromJson(jsonSeasons[i]);
 		}
 
 		CrossPromoGoodiesToken = json.ToBoolean(CROSSPROMO_GOODIES_TOKEN_KEY);
     }
 	
 	/// <summary>
-	/// Keys must match those in ReadFormJson. Dictionary.Add throws on a duplicate key, so each key
+	/// Keys must match those in ReadFromJson. Dictionary.Add throws on a duplicate key, so each key
 	/// must be unique.
 	/// </summary>
 	public string ToJsonString()
@@ -204,7 +204,7 @@ public class UserData
         json.fields.Add(COINS_KEY, Coins);
         json.fields.Add(UNLIMITED_KEY, Unlimited);
         json.fields.Add(PITCHFORK_KEY, Pitchfork);
-        json.fields.Add(PLOW_LEY, Plow);
+        json.fields.Add(PLOW_KEY, Plow);
         json.fields.Add(TORNADOS_KEY, Tornados);
         json.fields.Add(VISIT_TIME_KEY, VisitTime);
 	    json.fields.Add(CROSSPROMO_TIME_KEY, CrossPromoTime);

@@ -38,10 +38,10 @@ public class UserOptions
 	/// </summary>
 	public string ToJsonString()
 	{
-		JsonObject.JSON jSON = new JsonObject.JSON();
-		jSON.fields.Add(LANGUAGE_KEY, (int)this.Language);
-		jSON.fields.Add(SOUND_KEY, this.Sound);
-		jSON.fields.Add(MUSIC_KEY, this.Music);
-		return jSON.serialized;
+		JsonObject.JSON json = new JsonObject.JSON();
+		json.fields.Add(LANGUAGE_KEY, (int)this.Language);
+		json.fields.Add(SOUND_KEY, this.Sound);
+		json.fields.Add(MUSIC_KEY, this.Music);
+		return json.serialized;
 	}
 }

@@ -18,15 +18,15 @@ namespace PlayerData
 
 		public Season()
 		{
-			Levels = new Level[20];
-			OpenedBags = new bool[4];
+			Levels = new Level[Constants.MAX_LEVEL_IN_SEASON];
+			OpenedBags = new bool[Constants.MAX_BAGS_COUNT];
 			for (int i = 0; i < Levels.Length; i++)
 			{
 				Levels[i] = new Level();
 			}
 		}
 
-		public void ReadFormJson(JSON inputJson)
+		public void ReadFromJson(JSON inputJson)
 		{
 			var jsonLevels = inputJson.ToArray<JSON>(LEVELS_KEY);
 			// Replaces the array with whatever length is stored, so the 4-flag length is kept only
@@ -43,7 +43,7 @@ namespace PlayerData
 
 		public JSON ToJsonObject()
 		{
-			JSON inputJson = new JSON();
+			JSON json = new JSON();
 
 			var jsonLevels = new JSON[Levels.Length];
 
@@ -52,11 +52,11 @@ namespace PlayerData
 				jsonLevels[i] = Levels[i].ToJsonObject();
 			}
 
-			inputJson.fields.Add(OPENED_KEY, IsOpened);
-			inputJson.fields.Add(LEVELS_KEY, jsonLevels);
-			inputJson.fields.Add(OPENED_BAGS_KEY, OpenedBags);
+			json.fields.Add(OPENED_KEY, IsOpened);
+			json.fields.Add(LEVELS_KEY, jsonLevels);
+			json.fields.Add(OPENED_BAGS_KEY, OpenedBags);
 
-			return inputJson;
+			return json;
 		}
 	}
 }
