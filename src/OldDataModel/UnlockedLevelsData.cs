@@ -24,12 +24,12 @@ namespace OldDataModel
 
             foreach (KeyValuePair<string, object> pair in json.fields)
             {
-                int result = -1;
-                if (int.TryParse(pair.Key, out result))
+                int seasonIndex = -1;
+                if (int.TryParse(pair.Key, out seasonIndex))
                 {
                     UnlockedSeasonData seasonData = new UnlockedSeasonData();
                     seasonData.ReadFromJson(json.ToJSON(pair.Key));
-                    seasons.Add(result, seasonData);
+                    seasons.Add(seasonIndex, seasonData);
                 }
             }
         }
@@ -68,12 +68,12 @@ namespace OldDataModel
 
             foreach (KeyValuePair<string, object> pair in json.fields)
             {
-                int result = -1;
-                if (int.TryParse(pair.Key, out result))
+                int seasonIndex = -1;
+                if (int.TryParse(pair.Key, out seasonIndex))
                 {
                     OpenedBagsSeasonData seasonData = new OpenedBagsSeasonData();
                     seasonData.ReadFromJson(json.ToJSON(pair.Key));
-                    seasons.Add(result, seasonData);
+                    seasons.Add(seasonIndex, seasonData);
                 }
             }
         }
@@ -89,7 +89,7 @@ namespace OldDataModel
 
         public OpenedBagsSeasonData()
         {
-            opened = new bool[4];
+            opened = new bool[Constants.MAX_BAGS_COUNT];
         }
 
         public void ReadFromJson(JsonObject.JSON json)
