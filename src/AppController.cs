@@ -209,7 +209,7 @@ public class AppController : MonoBehaviour
         return currentSeason * Constants.MAX_LEVEL_IN_SEASON + currentLevel;
     }
 
-    public int GetCurrentReadableLevelNubmer()
+    public int GetCurrentReadableLevelNumber()
     {
         return GetCurrentLevelEnumeration() + 1;
     }
@@ -245,9 +245,9 @@ public class AppController : MonoBehaviour
         Factor f = level.factor;
         data.Chances = new float[] { f.red, f.green, f.blue, f.yellow, f.purple, f.orange, f.white };
         TaskData task = data.Task;
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 LevelItem item = j < level.items.Length && i < level.items[j].Length ? level.items[j][i] : null;
                 data.MainField[i, j] = GetMainType(item);

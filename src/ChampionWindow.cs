@@ -90,7 +90,7 @@ public class ChampionWindow : BaseInfoWindow
 	{
 		SocialWorker socialWorker = AppController.GetInstance().SocialWorker;
 		string messageFormat = LangManager.GetText(LangElement.post_champion);
-		string message = string.Format(messageFormat, AppController.GetInstance().GetCurrentReadableLevelNubmer());
+		string message = string.Format(messageFormat, AppController.GetInstance().GetCurrentReadableLevelNumber());
 		string championPicture = PostWallPictures.GetChampionPicture(socialWorker.GetCurrentType());
 		// The top-level link and picture follow the current network; the sets below carry
 		// per-network variants.

@@ -14,7 +14,7 @@ public class FieldGUIController : MonoBehaviour {
     void Start () {
         // The window point must be set before any window, such as the exit window, can open.
         AppController.GetInstance().WindowsController.SetWindowPoint(WindowPoint.position);
-        LevelNumber.text = AppController.GetInstance().GetCurrentReadableLevelNubmer().ToString();
+        LevelNumber.text = AppController.GetInstance().GetCurrentReadableLevelNumber().ToString();
         // The offer action button is only enabled when some offer is available at level start.
         taskPanelController.ReportActionEnabled(UserDataHolder.IsAnyOfferAvaliable());
         _windowsHelper = GetComponent<FieldWindowsHelper>();

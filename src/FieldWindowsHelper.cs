@@ -277,7 +277,7 @@ public class FieldWindowsHelper : MonoBehaviour {
 		analyticsEvent.value2 = UserDataHolder.IsLevelPassed(app.currentSeason,app.currentLevel)?1:0;
 	// The season is sent one-based, so season index 0 is reported as 1.
 	analyticsEvent.value5 = (app.currentSeason + 1);
-		analyticsEvent.level = AppController.GetInstance().GetCurrentReadableLevelNubmer ();
+		analyticsEvent.level = AppController.GetInstance().GetCurrentReadableLevelNumber ();
 		app.AnalyticsSender.SendEvent (analyticsEvent);
 	}
 }

@@ -29,7 +29,7 @@ public class LevelStartWindow : BaseLevelWindow
     private void RefreshTexts()
     {
         string header = LangManager.GetText(LangElement.victoryDialogTitleStart);
-        _headerTextMesh.Text = string.Format(header, AppController.GetInstance().GetCurrentReadableLevelNubmer());
+        _headerTextMesh.Text = string.Format(header, AppController.GetInstance().GetCurrentReadableLevelNumber());
         _headerTextMesh.Commit();
 
         scoreText.Text = UserDataHolder.GetScoreForLevel(_season, _level).ToString();
@@ -115,7 +115,7 @@ public class LevelStartWindow : BaseLevelWindow
             analEvent.value2 = UserDataHolder.IsLevelPassed(appController.currentSeason, appController.currentLevel) ? 1 : 0; // 1 - уровень пройден ранее, 0 - не пройден ранее
             analEvent.value5 = appController.currentSeason + 1;
         }
-        analEvent.level = AppController.GetInstance().GetCurrentReadableLevelNubmer();
+        analEvent.level = AppController.GetInstance().GetCurrentReadableLevelNumber();
         appController.AnalyticsSender.SendEvent(analEvent);
         
     }

@@ -37,7 +37,7 @@ public class WinLevelWindow : BaseLevelWindow
     private void RefreshText(EndBattleResult result)
     {
         string caption = LangManager.GetText(LangElement.victoryDialogTitle);
-        _headerTextMesh.Text = string.Format(caption, AppController.GetInstance().GetCurrentReadableLevelNubmer());
+        _headerTextMesh.Text = string.Format(caption, AppController.GetInstance().GetCurrentReadableLevelNumber());
         _headerTextMesh.Commit();
 
         scoreText.Text = result.levelWinData.Points.ToString();
@@ -115,7 +115,7 @@ public class WinLevelWindow : BaseLevelWindow
         string message = LangManager.GetText(LangElement.post_level_complete);
         string pic = PostWallPictures.GetLevelCompleteCommonPicture(SocialNetworkType.Facebook);
         string link =  "https://apps.facebook.com/funnyfarmgame/";
-        string levelmessage = string.Format(message, AppController.GetInstance().GetCurrentReadableLevelNubmer());
+        string levelmessage = string.Format(message, AppController.GetInstance().GetCurrentReadableLevelNumber());
 
 
         _postWallData = new PostWallData(levelmessage, link, pic);

@@ -18,7 +18,7 @@ public class LevelDataTests
             Assert.Equal(0, level.Chances[5]);
             Assert.Equal(25, level.Task.Tasks[TaskType.TileYellow]);
             Assert.Equal(25, level.Task.Terms.Moves);
-            Assert.Equal(4, app.GetCurrentReadableLevelNubmer());
+            Assert.Equal(4, app.GetCurrentReadableLevelNumber());
         }
     }
 
