@@ -190,7 +190,7 @@ public class FieldController : MonoBehaviour
 
         SoundManager.PlaySound(SoundType.LevelStart);
         SendStartLevelAnalytics(data);
-        UserDataHolder.IncreaseAttemtps();
+        UserDataHolder.IncreaseAttempts();
         AppController.GetAnalyticsSender().IncreaseGamesCount();
         _isWasStepByPlayer = false;
 

@@ -39,9 +39,9 @@ public class LivesPanelController : MonoBehaviour
 		{
 				if (FakeInfo) {
 						// With fake info, lives are recalculated before the first draw.
-						UserDataHolder.CalcualteLives ();
+						UserDataHolder.CalculateLives ();
 				}
-				UserDataHolder.CalcualteTimeOffer ();
+				UserDataHolder.CalculateTimeOffer ();
 
 				_prevLives = GetLivesData ();
 				RefreshGraphics ();
@@ -72,7 +72,7 @@ public class LivesPanelController : MonoBehaviour
 		{
 				// Once the timer passes 1800 s (30 min), lives are recalculated.
 				if (UserDataHolder.GetTimer() > 30 * 60) {
-						UserDataHolder.CalcualteLives ();
+						UserDataHolder.CalculateLives ();
 				}
 				// Example: a timer of 125 s leaves 1675 s, shown as "27:55".
 				float timeValue = 30 * 60 - UserDataHolder.GetTimer ();

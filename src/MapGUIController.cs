@@ -118,7 +118,7 @@ public class MapGUIController : MonoBehaviour
             SeasonDecreaseButton.gameObject.SetActive(true);
         }
 
-        UserDataHolder.CalcualteLives();
+        UserDataHolder.CalculateLives();
 
         RefreshBackgroundGraphics(true);
                 
@@ -907,7 +907,7 @@ public class MapGUIController : MonoBehaviour
 
 	bool ShowEveryDayGiftWindow()
     {
-        int dayId = UserDataHolder.GetEverdayGiftData();
+        int dayId = UserDataHolder.GetEverydayGiftData();
         if (dayId >= 0)
         {
             EverydayGiftWindow eWindow = AppController.GetInstance().WindowsController.ShowWindow(WindowType.EverydayGift) as EverydayGiftWindow;

@@ -218,7 +218,7 @@ public class UserDataHolder
     /// <summary>
     /// Recalculate offer time
     /// </summary>
-    public static void CalcualteTimeOffer()
+    public static void CalculateTimeOffer()
     {
     }
     /// <summary>
@@ -338,14 +338,14 @@ public class UserDataHolder
         if (_firstOffer || _secondOffer || _vipOffer)
         {
             // The offer timer counts one unit per call up to 3600. After that every call
-            // re-notifies listeners, since CalcualteTimeOffer does nothing.
+            // re-notifies listeners, since CalculateTimeOffer does nothing.
             if (_offerTimer < 3600)
             {
                 _offerTimer++;
             }
             else
             {
-                CalcualteTimeOffer();
+                CalculateTimeOffer();
                 FireOnOffersStatusChanges();
             }
         }
@@ -360,7 +360,7 @@ public class UserDataHolder
         _vipOffer = false;
         _userData.LastOfferPurchaseTime = DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss");
 
-        CalcualteTimeOffer();
+        CalculateTimeOffer();
         Debug.Log("reset actions after purchase");
         FireOnOffersStatusChanges();
     }
@@ -881,11 +881,11 @@ public class UserDataHolder
     /// </summary>
     public static void RestoreLives()
     {
-        // Refills to 5 for 300 coins. CalcualteLives saves before the coins are deducted, so the
+        // Refills to 5 for 300 coins. CalculateLives saves before the coins are deducted, so the
         // deduction is saved after it.
         _userData.Lives = 5;
 
-        CalcualteLives();
+        CalculateLives();
 
         _userData.Coins -= 300;
         BonusesForCoinsUpdateCoins(300);
@@ -902,7 +902,7 @@ public class UserDataHolder
         {
             _userData.Lives = 5;
         }
-        CalcualteLives();
+        CalculateLives();
     }
     /// <summary>
     /// Check, user has enough coins
@@ -942,8 +942,8 @@ public class UserDataHolder
         // the saves made by the later calls.
         CalculateEverydayGift();
         CalculateCrossPromo();
-        CalcualteLives();
-        CalcualteTimeOffer();
+        CalculateLives();
+        CalculateTimeOffer();
 
     }
     /// <summary>
@@ -1080,7 +1080,7 @@ public class UserDataHolder
     /// <summary>
     /// Recalculate lives & session timer
     /// </summary>
-	public static void CalcualteLives()
+	public static void CalculateLives()
 	{
 		bool isUnlimited = false;
 		if (!string.IsNullOrEmpty(_userData.Unlimited))
@@ -1284,7 +1284,7 @@ public class UserDataHolder
     {
         CalculateEverydayGift();
         CalculateCrossPromo();
-        CalcualteLives();
+        CalculateLives();
     }
     /// <summary>
     /// Start to play
@@ -1320,12 +1320,12 @@ public class UserDataHolder
 
 		// Recalculating right after the spend refreshes _timer and saves. When no life was
 		// available, this is the only effect.
-		CalcualteLives();
+		CalculateLives();
     }
 	/// <summary>
 	/// Increase attempts for level
 	/// </summary>
-	public static void IncreaseAttemtps()
+	public static void IncreaseAttempts()
 	{
 		AppController controller = AppController.GetInstance();
 		_userData.Seasons[controller.currentSeason].Levels[controller.currentLevel].NormalAttempts++;
@@ -1472,11 +1472,11 @@ public class UserDataHolder
 
         int coins = GetCoinsFromPurchaseType(type);
         // Unlimited stores only a start stamp, and the coin amount is unused for it.
-        // CalcualteLives both applies the lives and saves.
+        // CalculateLives both applies the lives and saves.
         if (type == PurchaseType.Unlimited)
         {
             _userData.Unlimited = DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss");
-            CalcualteLives();
+            CalculateLives();
         }
         else
         {
@@ -1514,7 +1514,7 @@ public class UserDataHolder
                 RestoreLive();
                 // The stamp is taken at reward time, which starts the one-day cooldown checked by
                 // CanShowVideoForLife.
-                CosumeDailyLIfeForVideoAttempt();
+                ConsumeDailyLifeForVideoAttempt();
                 WriteUserData();
                 break;
             case AdRewardResults.Moves:
@@ -1576,7 +1576,7 @@ public class UserDataHolder
     /// <summary>
     /// Consume daily life for video attempt 
     /// </summary>
-    private static void CosumeDailyLIfeForVideoAttempt()
+    private static void ConsumeDailyLifeForVideoAttempt()
     {
         _userData.AdDailyLifeForVideo = DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss");
         WriteUserData();
@@ -1711,7 +1711,7 @@ public class UserDataHolder
     /// Get every day gift
     /// </summary>
     /// <returns></returns>
-    public static int GetEverdayGiftData()
+    public static int GetEverydayGiftData()
     {
         if (_userData.GiftToken)
         {
