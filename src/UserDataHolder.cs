@@ -240,7 +240,7 @@ public class UserDataHolder
         {
             _firstOffer = true;
         }
-        else if (_userData.TotalPurchased < 20)
+        else if (_userData.TotalPurchased < Constants.ACTION_VIP_MONEY)
         {
             _secondOffer = true;
         }
@@ -273,12 +273,12 @@ public class UserDataHolder
         if (_offerSessionCounter < 2)
         {
             _offerSessionCounter++;
-            Debug.Log(string.Format("offer session: {0}/{1}", _offerSessionCounter, 3));
+            Debug.Log(string.Format("offer session: {0}/{1}", _offerSessionCounter, Constants.OFFER_SESSION));
         }
         else
         {
-            _offerSessionCounter = 3;
-            Debug.Log(string.Format("offer session: {0}/{1}", _offerSessionCounter, 3));
+            _offerSessionCounter = Constants.OFFER_SESSION;
+            Debug.Log(string.Format("offer session: {0}/{1}", _offerSessionCounter, Constants.OFFER_SESSION));
             if (_firstOffer || _secondOffer || _vipOffer)
             {
                 Debug.Log("offer already started");
@@ -295,7 +295,7 @@ public class UserDataHolder
         }
 
         // This cycles through 1, 2, 3, 0, so IsCanShowOfferWindow is true on every fourth call.
-        if (_offerGamesCount < 3)
+        if (_offerGamesCount < Constants.OFFER_GAMES_COUNT)
         {
             _offerGamesCount++;
         }
@@ -321,7 +321,7 @@ public class UserDataHolder
         double hours = span.TotalHours;
         // The positive test is implied by the > 24 test, so any span over 24 h since the last
         // purchase counts as ready.
-        if (hours > 0 && hours > 24)
+        if (hours > 0 && hours > Constants.OFFER_TIMEOUT)
         {
             return true;
         }
@@ -339,7 +339,7 @@ public class UserDataHolder
         {
             // The offer timer counts one unit per call up to 3600. After that every call
             // re-notifies listeners, since CalculateTimeOffer does nothing.
-            if (_offerTimer < 3600)
+            if (_offerTimer < Constants.MAX_OFFER_TIMER)
             {
                 _offerTimer++;
             }
@@ -370,7 +370,7 @@ public class UserDataHolder
     /// <returns></returns>
     public static bool IsCanShowOfferWindow()
     {
-        return _offerGamesCount == 3;
+        return _offerGamesCount == Constants.OFFER_GAMES_COUNT;
     }
 
     #endregion
@@ -571,7 +571,7 @@ public class UserDataHolder
     public static int GetSeasonNumberFromLevel(int levelNumber)
     {
         // Seasons hold 20 levels each, so level 45 falls in season 2.
-        return levelNumber / 20;
+        return levelNumber / Constants.MAX_LEVEL_IN_SEASON;
     }
     /// <summary>
     /// Set season opened for current user
@@ -680,7 +680,7 @@ public class UserDataHolder
     {
         // The thresholds match those in OpenBagsAfterLoad and EndBattle, for example bag 2 needs
         // 45 stars.
-        return (bagIndex + 1) * 15;
+        return (bagIndex + 1) * Constants.STARS_PER_BAG;
     }
     /// <summary>
     /// Get total coins count
@@ -739,11 +739,11 @@ public class UserDataHolder
         switch (type)
         {
             case BonusTypes.SingleTile:
-                return 300;
+                return Constants.BONUS_PRICE_HOOP;
             case BonusTypes.LineVertical:
-                return 400;
+                return Constants.BONUS_PRICE_DOLPHIN;
             case BonusTypes.Mixer:
-                return 500;
+                return Constants.BONUS_PRICE_TORNADO;
         }
         return 0;
     }
@@ -786,26 +786,26 @@ public class UserDataHolder
         switch (type)
         {
             case BonusPackageType.Package1:
-                price = 2100;
-                itemsCount = 5;
+                price = Constants.PACKAGE_1;
+                itemsCount = Constants.PACKAGE_1_SIZE;
                 firstBonus = BonusTypes.LineVertical;
                 secondBonus = BonusTypes.SingleTile;
                 break;
             case BonusPackageType.Package2:
-                price = 2400;
-                itemsCount = 6;
+                price = Constants.PACKAGE_2;
+                itemsCount = Constants.PACKAGE_2_SIZE;
                 firstBonus = BonusTypes.Mixer;
                 secondBonus = BonusTypes.SingleTile;
                 break;
             case BonusPackageType.Package3:
-                price = 2500;
-                itemsCount = 7;
+                price = Constants.PACKAGE_3;
+                itemsCount = Constants.PACKAGE_3_SIZE;
                 firstBonus = BonusTypes.Mixer;
                 secondBonus = BonusTypes.LineVertical;
                 break;
             default:
-                price = 2500;
-                itemsCount = 7;
+                price = Constants.PACKAGE_3;
+                itemsCount = Constants.PACKAGE_3_SIZE;
                 firstBonus = BonusTypes.Mixer;
                 secondBonus = BonusTypes.LineVertical;
                 break;
@@ -836,16 +836,16 @@ public class UserDataHolder
         switch (type)
         {
             case BonusPackageType.Package1:
-                price = 2100;
+                price = Constants.PACKAGE_1;
                 break;
             case BonusPackageType.Package2:
-                price = 2400;
+                price = Constants.PACKAGE_2;
                 break;
             case BonusPackageType.Package3:
-                price = 2500;
+                price = Constants.PACKAGE_3;
                 break;
             default:
-                price = 2500;
+                price = Constants.PACKAGE_3;
                 break;
         }
 
@@ -883,12 +883,12 @@ public class UserDataHolder
     {
         // Refills to 5 for 300 coins. CalculateLives saves before the coins are deducted, so the
         // deduction is saved after it.
-        _userData.Lives = 5;
+        _userData.Lives = Constants.MAX_LIVES;
 
         CalculateLives();
 
-        _userData.Coins -= 300;
-        BonusesForCoinsUpdateCoins(300);
+        _userData.Coins -= Constants.LIVES_PRICE;
+        BonusesForCoinsUpdateCoins(Constants.LIVES_PRICE);
         WriteUserData();
         FireOnCoinsChangedEvent();
     }
@@ -898,9 +898,9 @@ public class UserDataHolder
     public static void RestoreLive()
     {
         _userData.Lives ++;
-        if(_userData.Lives>5)
+        if(_userData.Lives>Constants.MAX_LIVES)
         {
-            _userData.Lives = 5;
+            _userData.Lives = Constants.MAX_LIVES;
         }
         CalculateLives();
     }
@@ -965,7 +965,7 @@ public class UserDataHolder
             {
                 // Bag i needs 15*(i+1) stars in the season, for example 15, 30, 45 and 60 for bags
                 // 0..3.
-                int bagStars = 15 * (i + 1);
+                int bagStars = Constants.STARS_PER_BAG * (i + 1);
                 if (totalStars >= bagStars)
                 {
                     _userData.Seasons[t].OpenedBags[i] = true;
@@ -1056,7 +1056,7 @@ public class UserDataHolder
             {
                 if (!_userData.Seasons[data.Season].OpenedBags[i])
                 {
-                    int bagStars = 15 * (i + 1);
+                    int bagStars = Constants.STARS_PER_BAG * (i + 1);
                     if (GetStarsForSeason(data.Season) >= bagStars)
                     {
                         result.BagOpened[i] = true;
@@ -1067,7 +1067,7 @@ public class UserDataHolder
             }
 
             // A win returns one life, capped at 5.
-            if (_userData.Lives < 5)
+            if (_userData.Lives < Constants.MAX_LIVES)
             {
                 _userData.Lives++;
             }
@@ -1091,7 +1091,7 @@ public class UserDataHolder
 			// Unlimited lasts 259200 s, which is 72 hours, from the purchase stamp. A stamp in the
 			// future, or one that has expired, counts as not unlimited. _unlimitedTime then holds
 			// the seconds elapsed, not the seconds remaining.
-			if (span.TotalSeconds > 0 && span.TotalSeconds < 259200)
+			if (span.TotalSeconds > 0 && span.TotalSeconds < Constants.UNLIMITED_TIME)
 			{
 				isUnlimited = true;
                 _unlimitedTime = (int) span.TotalSeconds;
@@ -1104,11 +1104,11 @@ public class UserDataHolder
 		{
 			// Unlimited pins lives at 5 on every recalculation, so lives spent during that window
 			// are restored.
-			_userData.Lives = 5;
+			_userData.Lives = Constants.MAX_LIVES;
 		}
 		else
 		{
-			if (_userData.Lives < 5)
+			if (_userData.Lives < Constants.MAX_LIVES)
 			{
 				// Assumes LiveTime holds a parseable timestamp whenever lives are below 5;
 				// StartBattle stamps it when spending from a full stock. newLives is computed
@@ -1116,7 +1116,7 @@ public class UserDataHolder
 				// and is clamped only in offsetLives.
 				DateTime previousTime = DateTime.Parse(_userData.LiveTime);
 				TimeSpan span = DateTime.Now - previousTime;
-                int newLives = (int) (span.TotalSeconds / 1800);
+                int newLives = (int) (span.TotalSeconds / Constants.LIVE_RESTORE_TIME);
 
 				// A negative span means the stored stamp lies in the future, for example after the
 				// device clock was set back. Adding the negative span moves the stamp to now, so
@@ -1132,7 +1132,7 @@ public class UserDataHolder
 
 				// Refill only applies when more than one full 1800 s period has passed; at exactly
 				// 1800 s nothing is added on this pass.
-				if (span.TotalSeconds > 1800)
+				if (span.TotalSeconds > Constants.LIVE_RESTORE_TIME)
 				{
 					// The stamp advances by whole periods only, capped at 5, so leftover seconds
 					// carry into the next period. Example: 4000 s elapsed gives newLives 2, and
@@ -1144,10 +1144,10 @@ public class UserDataHolder
 
 					// This cap keeps a long absence from moving the stamp more than 5 periods
 					// (9000 s) forward, even when newLives itself is larger.
-					if (offsetLives > 5)
-                        offsetLives = 5;
+					if (offsetLives > Constants.MAX_LIVES)
+                        offsetLives = Constants.MAX_LIVES;
 
-					DateTime currentDate = previousTime.Add(new TimeSpan(0, 0, offsetLives * 1800));
+					DateTime currentDate = previousTime.Add(new TimeSpan(0, 0, offsetLives * Constants.LIVE_RESTORE_TIME));
                     _userData.LiveTime = currentDate.ToString("yyyy.MM.dd HH:mm:ss");
 
 					if (newLives > 0)
@@ -1156,17 +1156,17 @@ public class UserDataHolder
 						// taken at battle start and rise alongside the real count.
 						int result = _userData.Lives + newLives;
 						int resultFake = _fakeLives + newLives;
-						if (result > 5)
+						if (result > Constants.MAX_LIVES)
 						{
-							_userData.Lives = 5;
+							_userData.Lives = Constants.MAX_LIVES;
 						}
 						else
 						{
 							_userData.Lives = result;
 						}
-                        if (resultFake > 5)
+                        if (resultFake > Constants.MAX_LIVES)
                         {
-                            _fakeLives = 5;
+                            _fakeLives = Constants.MAX_LIVES;
                         }
                         else
                         {
@@ -1175,14 +1175,14 @@ public class UserDataHolder
                     }
                 }
 
-				if (_userData.Lives < 5)
+				if (_userData.Lives < Constants.MAX_LIVES)
 				{
 					if (newLives > 0)
 					{
 						// This is the time into the current refill period, measured on the span
 						// from before the stamp moved. Example: 4000 s with newLives 2 gives 4000
 						// % 3600 = 400.
-						_timer = (float) span.TotalSeconds % (newLives * 1800);
+						_timer = (float) span.TotalSeconds % (newLives * Constants.LIVE_RESTORE_TIME);
 					}
 					else
 					{
@@ -1192,12 +1192,12 @@ public class UserDataHolder
 				else
 				{
 					// At full lives the timer rests at one full period (1800).
-					_timer = 1800;
+					_timer = Constants.LIVE_RESTORE_TIME;
 				}
 			}
 			else
 			{
-				_timer = 1800;
+				_timer = Constants.LIVE_RESTORE_TIME;
 			}
 		}
 
@@ -1218,7 +1218,7 @@ public class UserDataHolder
             TimeSpan span = DateTime.Now - startDay;
             // Measured from the midnight that began the stored visit day. More than 24 h past that
             // midnight means a new calendar day has begun, counted from 00:00 of the visit day.
-            if (span.TotalMinutes > 60 * 24)
+            if (span.TotalMinutes > Constants.GIFT_MIN_MINUTES)
             {
                 _userData.GiftToken = false;
                 _userData.ExtraMovesGift = 0;
@@ -1226,9 +1226,9 @@ public class UserDataHolder
                 // A visit within the next day advances the streak, wrapping 6 back to 0 so the
                 // gift day stays in 0..6. A gap longer than 48 h since the visit-day midnight
                 // resets the streak.
-                if (span.TotalMinutes < 60 * 48)
+                if (span.TotalMinutes < Constants.GIFT_MAX_MINUTES)
                 {
-                    if ((_userData.DayGift + 1) < 7)
+                    if ((_userData.DayGift + 1) < Constants.GIFT_DAYS)
                     {
                         _userData.DayGift++;
                     }
@@ -1262,7 +1262,7 @@ public class UserDataHolder
             DateTime visitTime = DateTime.Parse(_userData.CrossPromoTime);
             TimeSpan span = DateTime.Now - visitTime;
             // The cross-promo tokens reset 24 h after the last reset stamp, not at midnight.
-            if (span.TotalMinutes >= 60 * 24)
+            if (span.TotalMinutes >= Constants.CROSSPROMO_MIN_MINUTES)
             {
                 _userData.CrossPromoToken = false;
                 _userData.CrossPromoGoodiesToken = false;
@@ -1293,9 +1293,9 @@ public class UserDataHolder
     {
         // GetMakeAWordUnlimStatus always returns false here, so this branch and the spend skip
         // below never alter behaviour.
-        if (GetMakeAWordUnlimStatus() &&_userData.Lives < 5)
+        if (GetMakeAWordUnlimStatus() &&_userData.Lives < Constants.MAX_LIVES)
         {
-            _userData.Lives = 5;
+            _userData.Lives = Constants.MAX_LIVES;
         }
 
         if (_userData.Lives > 0)
@@ -1304,7 +1304,7 @@ public class UserDataHolder
             _fakeLives = _userData.Lives;
 			// Spending from a full stock starts the refill clock now. When fewer than 5 lives
 			// remain, the existing stamp keeps running.
-			if (_userData.Lives == 5)
+			if (_userData.Lives == Constants.MAX_LIVES)
 			{
 				_userData.LiveTime = DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss");
 			}
@@ -1349,7 +1349,7 @@ public class UserDataHolder
 		DateTime previousTime = DateTime.Parse(_userData.LiveTime);
 		TimeSpan span = DateTime.Now - previousTime;
 		float currentTime = (float) span.TotalSeconds;
-        return ((5 - _userData.Lives) * 1800) - currentTime;
+        return ((Constants.MAX_LIVES - _userData.Lives) * Constants.LIVE_RESTORE_TIME) - currentTime;
 	}
     /// <summary>
     /// Increase inner session timer
@@ -1377,10 +1377,10 @@ public class UserDataHolder
     {
         // Ten moves cost a flat 300. Neither this nor the bribes save or fire the coin event, so
         // the caller must do both.
-        if (_userData.Coins >= 300)
+        if (_userData.Coins >= Constants.COINS_TEN_MOVES)
         {
-            _userData.Coins -= 300;
-            BonusesForCoinsUpdateCoins(300);
+            _userData.Coins -= Constants.COINS_TEN_MOVES;
+            BonusesForCoinsUpdateCoins(Constants.COINS_TEN_MOVES);
             return true;
         }
         return false;
@@ -1391,7 +1391,7 @@ public class UserDataHolder
         // The price rises by 100 per earlier bribe, for example 1 times gives 500 and 3 times
         // gives 700. With the counter at 0 after ResetPricesOfTroubles, it is 400. The price is
         // recorded even when coins fall short.
-        int price = 500 + (bribeExplosiveTimes - 1) * 100;
+        int price = Constants.COINS_BRIBE_BOMB + (bribeExplosiveTimes - 1) * Constants.COINS_BRIBE_BOMB_ITERATION;
         priceOfExplosivesAttempt = price;
         if (_userData.Coins >= price)
         {
@@ -1406,7 +1406,7 @@ public class UserDataHolder
     public static bool TryToConsumeBribeForSnails()
     {
         // Same scale as the explosives bribe: 500 + (times-1)*100, recorded before the coin check.
-        int price = 500 + (bribeSnailsTimes - 1) * 100;
+        int price = Constants.COINS_BRIBE_SNAIL + (bribeSnailsTimes - 1) * Constants.COINS_BRIBE_SNAIL_ITERATION;
         priceOfSnailAttempt = price;
         if (_userData.Coins >= price)
         {
@@ -1427,7 +1427,7 @@ public class UserDataHolder
         // The reset comes first so the loop starts from fresh seasons. Scoring stops after 1760
         // levels across seasons, and bags are opened by star totals without paying coins.
         ResetProgress();
-		_userData.Lives = 5;
+		_userData.Lives = Constants.MAX_LIVES;
 
         int amount = 1760;
         int k = 0;
@@ -1451,7 +1451,7 @@ public class UserDataHolder
         {
             for (int i = 0; i < _userData.Seasons[t].OpenedBags.Length; i++)
             {
-                if (GetStarsForSeason(t) >= ((i + 1) * 15))
+                if (GetStarsForSeason(t) >= ((i + 1) * Constants.STARS_PER_BAG))
                 {
                     _userData.Seasons[t].OpenedBags[i] = true;
                 }
@@ -1488,7 +1488,7 @@ public class UserDataHolder
 
     public static void OnSucessLoginedFirstTime()
     {
-        _userData.Coins += 1000;
+        _userData.Coins += Constants.AUTH_REWARD;
         WriteUserData();
         FireOnCoinsChangedEvent();
     }
@@ -1505,7 +1505,7 @@ public class UserDataHolder
         {
             case AdRewardResults.Coins:
                 SendAdAwardData(adCounter);
-                _userData.Coins += 50;
+                _userData.Coins += Constants.AD_REWARD;
                 WriteUserData();
                 FireOnCoinsChangedEvent();
                 break;
@@ -1533,7 +1533,7 @@ public class UserDataHolder
         if (AdHelper.IsAdReady() && Application.internetReachability != NetworkReachability.NotReachable)
         {
             // Every fifth replay of the same level: 5, 10, 15 and so on.
-            return sameLevelPlayedTimes > 1 && (sameLevelPlayedTimes % 5 == 0);
+            return sameLevelPlayedTimes > 1 && (sameLevelPlayedTimes % Constants.AD_REPLAYS_FOR_MOVES == 0);
         }
         return false;
     }
@@ -1732,7 +1732,7 @@ public class UserDataHolder
     {
         OpenedLevelData openedLevel = UserDataHolder.GetOpenedLevel();
         // No cross promo appears before level 5 of the first season.
-        if (openedLevel.OpenedSeason <= 0 && openedLevel.OpenedLevel < 5)
+        if (openedLevel.OpenedSeason <= 0 && openedLevel.OpenedLevel < Constants.CROSSPROMO_MIN_LEVEL)
         {
             return CrossPromoType.None;
         }
@@ -1782,32 +1782,32 @@ public class UserDataHolder
         switch (giftDay)
         {
             case 0:
-                _userData.Coins += 10;
-                resultRewardData = new RewardData(10);
+                _userData.Coins += Constants.DAILY_COINS_1;
+                resultRewardData = new RewardData(Constants.DAILY_COINS_1);
                 break;
             case 1:
-                _userData.Coins += 20;
-                resultRewardData = new RewardData(20);
+                _userData.Coins += Constants.DAILY_COINS_2;
+                resultRewardData = new RewardData(Constants.DAILY_COINS_2);
                 break;
             case 2:
-                _userData.ExtraMovesGift = 5;
+                _userData.ExtraMovesGift = Constants.DAILY_STEPS;
                 break;
             case 3:
-                _userData.Coins += 80;
-                resultRewardData = new RewardData(80);
+                _userData.Coins += Constants.DAILY_COINS_3;
+                resultRewardData = new RewardData(Constants.DAILY_COINS_3);
                 break;
             case 4:
                 _userData.Pitchfork++;
-                bonuses = new List<BonusRewardData>() { new BonusRewardData(BonusTypes.SingleTile, 1) };
+                bonuses = new List<BonusRewardData>() { new BonusRewardData(BonusTypes.SingleTile, Constants.DAILY_BONUS_SINGLE) };
                 resultRewardData = new RewardData(bonuses);
                 break;
             case 5:
-                _userData.Coins += 150;
-                resultRewardData = new RewardData(150);
+                _userData.Coins += Constants.DAILY_COINS_4;
+                resultRewardData = new RewardData(Constants.DAILY_COINS_4);
                 break;
             case 6:
                 _userData.Plow++;
-                bonuses = new List<BonusRewardData>() { new BonusRewardData(BonusTypes.LineVertical, 1) };
+                bonuses = new List<BonusRewardData>() { new BonusRewardData(BonusTypes.LineVertical, Constants.DAILY_BONUS_LINE) };
                 resultRewardData = new RewardData(bonuses);
                 break;
         }
@@ -1864,8 +1864,8 @@ public class UserDataHolder
         // Season 1 opens free. Every other season costs 1000 coins, with no balance check here.
         if(season != 1)
         {
-            _userData.Coins -= 1000;
-            BonusesForCoinsUpdateCoins(1000);
+            _userData.Coins -= Constants.SEASON_PRICE;
+            BonusesForCoinsUpdateCoins(Constants.SEASON_PRICE);
         }
         FireOnCoinsChangedEvent();
 
@@ -1918,7 +1918,7 @@ public class UserDataHolder
     /// </summary>
     public static void OnQuestRewardCompleted()
     {
-        _userData.Coins += 700;
+        _userData.Coins += Constants.QUEST_COINS;
         FireOnCoinsChangedEvent();
         WriteUserData();
     }
@@ -1928,7 +1928,7 @@ public class UserDataHolder
     /// </summary>
     public static void OnRequestSended()
     {
-        _userData.Coins += 10;
+        _userData.Coins += Constants.REQUEST_COINS;
         FireOnCoinsChangedEvent();
         WriteUserData();
     }
@@ -1954,7 +1954,7 @@ public class UserDataHolder
     {
         // The reset builds 89 fresh seasons with only the first opened. Bags, stars and scores go
         // back to their defaults.
-        _userData.Seasons = new PlayerData.Season[89];
+        _userData.Seasons = new PlayerData.Season[Constants.MAX_SEASON_COUNT];
         for (int i = 0; i < _userData.Seasons.Length; i++)
         {
             _userData.Seasons[i] = new PlayerData.Season();
@@ -2295,7 +2295,7 @@ public class UserDataHolder
         eventData.event_category = "app gift";
         eventData.event_label = "get coins";
         eventData.event_count = adCounter;
-        eventData.coin_operations = 50;
+        eventData.coin_operations = Constants.AD_REWARD;
         eventData.screen = "UnityAds";
 
         controller.AnalyticsSender.SendEvent(eventData);
@@ -2345,9 +2345,9 @@ public class UserDataHolder
     {
         // This caps at 3. At 3 the rating window is blocked for good, and RateWasDone jumps
         // straight there.
-        if (_userData.RateWindowBlock >= 3)
+        if (_userData.RateWindowBlock >= Constants.DENIAL_TIMES_TO_BLOCK_RATE)
         {
-            _userData.RateWindowBlock = 3;
+            _userData.RateWindowBlock = Constants.DENIAL_TIMES_TO_BLOCK_RATE;
         }
         else
         {
@@ -2361,7 +2361,7 @@ public class UserDataHolder
     /// </summary>
     public static void RateWasDone()
     {
-        _userData.RateWindowBlock = 3;
+        _userData.RateWindowBlock = Constants.DENIAL_TIMES_TO_BLOCK_RATE;
         WriteUserData();
     }
     /// <summary>
@@ -2381,7 +2381,7 @@ public class UserDataHolder
 
         // Every tenth call is eligible, starting at the tenth. The counter rises on every call,
         // even when blocked.
-        if (gameSessionCounter > 9 && modValue == 0 && _userData.RateWindowBlock < 3)
+        if (gameSessionCounter > 9 && modValue == 0 && _userData.RateWindowBlock < Constants.DENIAL_TIMES_TO_BLOCK_RATE)
         {
             return true;
         }
