@@ -645,8 +645,7 @@ public class UserDataHolder
         // Only the season index is range-checked, and the level index must be valid.
         if(season<_userData.Seasons.Length)
         {
-            bool result = _userData.Seasons[season].Levels[level].Stars > 0;
-            return result;
+            return _userData.Seasons[season].Levels[level].Stars > 0;
         }
         return false;
 
@@ -2377,11 +2376,9 @@ public class UserDataHolder
     {
         gameSessionCounter += 1;
 
-        int modValue = gameSessionCounter % 10;
-
         // Every tenth call is eligible, starting at the tenth. The counter rises on every call,
         // even when blocked.
-        if (gameSessionCounter > 9 && modValue == 0 && _userData.RateWindowBlock < Constants.DENIAL_TIMES_TO_BLOCK_RATE)
+        if (gameSessionCounter > 9 && gameSessionCounter % 10 == 0 && _userData.RateWindowBlock < Constants.DENIAL_TIMES_TO_BLOCK_RATE)
         {
             return true;
         }
