@@ -240,7 +240,7 @@ public class UserDataHolder
         {
             _firstOffer = true;
         }
-        else if (_userData.TotalPurchased < Constants.ACTION_VIP_MONEY)
+        else if (_userData.TotalPurchased < 20)
         {
             _secondOffer = true;
         }
@@ -321,7 +321,7 @@ public class UserDataHolder
         double hours = span.TotalHours;
         // The positive test is implied by the > 24 test, so any span over 24 h since the last
         // purchase counts as ready.
-        if (hours > 0 && hours > Constants.OFFER_TIMEOUT)
+        if (hours > 0 && hours > 24)
         {
             return true;
         }
