@@ -10,7 +10,7 @@ public class BuyLivesWindow : BaseWindow
 	public BaseBuyLiveButton RestoreButton;
 	public BaseBuyLiveButton FreeButton;
 
-	private bool _isLivesUnavaliable;
+	private bool _hasLivesLeft;
 
 	private BuyLivesReason _reason;
 
@@ -25,16 +25,16 @@ public class BuyLivesWindow : BaseWindow
 		_reason = reason;
 		// True whenever at least one attempt remains; in that case the coin restore button is
 		// initialised disabled and pressing it does nothing.
-		_isLivesUnavaliable = UserDataHolder.GetLives() > 0;
+		_hasLivesLeft = UserDataHolder.GetLives() > 0;
 		_sw = AppController.GetInstance().SocialWorker;
 		// The free button is offered only while a live request is allowed and fewer than 5
 		// attempts remain; OK users never get it.
-		bool flag = ViralController.IsCanSendLiveRequest() && UserDataHolder.GetLives() < 5;
+		bool isFreeButtonEnabled = ViralController.IsCanSendLiveRequest() && UserDataHolder.GetLives() < Constants.MAX_LIVES;
 		if (_sw.GetCurrentType() == SocialNetworkType.OK)
 		{
-			flag = false;
+			isFreeButtonEnabled = false;
 		}
-		if (_isLivesUnavaliable)
+		if (_hasLivesLeft)
 		{
 			RestoreButton.Init(false);
 		}
@@ -42,7 +42,7 @@ public class BuyLivesWindow : BaseWindow
 		{
 			RestoreButton.Init(true);
 		}
-		FreeButton.Init(flag);
+		FreeButton.Init(isFreeButtonEnabled);
 		switch (reason)
 		{
 		case BuyLivesReason.Store:
@@ -85,9 +85,9 @@ public class BuyLivesWindow : BaseWindow
 	private void SendCrossPromoData(bool clickPlay, string ProjectSlug)
 	{
 		// An empty slug means no banner was shown, so nothing is reported.
-		if (!(ProjectSlug == string.Empty))
+		if (ProjectSlug != string.Empty)
 		{
-			AppController instance = AppController.GetInstance();
+			AppController app = AppController.GetInstance();
 			AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 			analyticsEvent.event_name = "app cross promo";
 			analyticsEvent.event_id = "10.1";
@@ -109,7 +109,7 @@ public class BuyLivesWindow : BaseWindow
 				analyticsEvent.event_label += "iOS";
 			}
 			analyticsEvent.screen = "end attempts";
-			instance.AnalyticsSender.SendEvent(analyticsEvent);
+			app.AnalyticsSender.SendEvent(analyticsEvent);
 		}
 	}
 
@@ -119,10 +119,9 @@ public class BuyLivesWindow : BaseWindow
 	/// </summary>
 	private void Start()
 	{
-		GameObject[] array = windowTexts;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject windowText in windowTexts)
 		{
-			gameObject.GetComponent<TextMeshController>().ChangeFontOfText();
+			windowText.GetComponent<TextMeshController>().ChangeFontOfText();
 		}
 	}
 
@@ -151,13 +150,13 @@ public class BuyLivesWindow : BaseWindow
 
 	private void OnRestoreButtonPressed()
 	{
-		if (!_isLivesUnavaliable)
+		if (!_hasLivesLeft)
 		{
 			// 300 coins restore 5 attempts; this price also feeds the bank shortfall event and
 			// coin_operations.
-			if (UserDataHolder.GetCoins() >= 300)
+			if (UserDataHolder.GetCoins() >= Constants.LIVES_PRICE)
 			{
-				SendRestoreLivesAnalytics(5);
+				SendRestoreLivesAnalytics(Constants.MAX_LIVES);
 				UserDataHolder.RestoreLives();
 				OnWindowClose();
 				return;
@@ -167,7 +166,7 @@ public class BuyLivesWindow : BaseWindow
 			AnalyticsSender.Reason = TransactionReason.Lives;
 			BankWindow bankWindow = _windowsController.ShowWindow(WindowType.Bank) as BankWindow;
 			bankWindow.SetReason(BankWindowReason.Attempts);
-			bankWindow.SendNotEnoughCoinsAnalytics(300);
+			bankWindow.SendNotEnoughCoinsAnalytics(Constants.LIVES_PRICE);
 		}
 	}
 
@@ -236,7 +235,7 @@ public class BuyLivesWindow : BaseWindow
 
 	private void SendLiveRequestData()
 	{
-		AppController instance = AppController.GetInstance();
+		AppController app = AppController.GetInstance();
 		AnalyticsSender analyticsSender = AppController.GetAnalyticsSender();
 		AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 		analyticsEvent.event_id = "5.5";
@@ -244,8 +243,8 @@ public class BuyLivesWindow : BaseWindow
 		analyticsEvent.event_category = "notification";
 		// The viral id is read for this event and then advanced, so each request gets its own
 		// count.
-		analyticsEvent.event_count = instance.AnalyticsSender.GetViralId();
-		instance.AnalyticsSender.IncreaseViralId();
+		analyticsEvent.event_count = app.AnalyticsSender.GetViralId();
+		app.AnalyticsSender.IncreaseViralId();
 		analyticsEvent.value2 = GetTimeToRestoreNextAttempt();
 		analyticsEvent.value3 = 1;
 		analyticsEvent.screen = "attempt store";
@@ -258,9 +257,9 @@ public class BuyLivesWindow : BaseWindow
 	/// </summary>
 	private int GetTimeToRestoreNextAttempt()
 	{
-		if (UserDataHolder.GetLives() < 5)
+		if (UserDataHolder.GetLives() < Constants.MAX_LIVES)
 		{
-			return Mathf.RoundToInt(1800f - UserDataHolder.GetTimer());
+			return Mathf.RoundToInt(Constants.LIVE_RESTORE_TIME - UserDataHolder.GetTimer());
 		}
 		return 0;
 	}
@@ -295,7 +294,7 @@ public class BuyLivesWindow : BaseWindow
 
 	private void SendUnlimitedAnalytics()
 	{
-		AppController instance = AppController.GetInstance();
+		AppController app = AppController.GetInstance();
 		AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 		analyticsEvent.event_name = "click buy";
 		analyticsEvent.event_category = "transaction";
@@ -317,18 +316,17 @@ public class BuyLivesWindow : BaseWindow
 			break;
 		}
 		// Price is sent in hundredths, e.g. 2.99 becomes 299 after truncation.
-		analyticsEvent.event_value = (int)(instance.PaymentController.GetDefaultPrice(PurchaseType.Unlimited) * 100f);
+		analyticsEvent.event_value = (int)(app.PaymentController.GetDefaultPrice(PurchaseType.Unlimited) * 100f);
 		// Unlike GetTimeToRestoreNextAttempt, this is not zeroed at full attempts and is truncated
 		// rather than rounded.
-		float num = 1800f - UserDataHolder.GetTimer();
-		analyticsEvent.value2 = (int)num;
+		analyticsEvent.value2 = (int)(Constants.LIVE_RESTORE_TIME - UserDataHolder.GetTimer());
 		analyticsEvent.value3 = 3;
-		instance.AnalyticsSender.SendEvent(analyticsEvent);
+		app.AnalyticsSender.SendEvent(analyticsEvent);
 	}
 
 	private void SendRestoreLivesAnalytics(int livesRestored)
 	{
-		AppController instance = AppController.GetInstance();
+		AppController app = AppController.GetInstance();
 		AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 		analyticsEvent.event_name = "restore attempt";
 		analyticsEvent.event_category = "purchase";
@@ -351,12 +349,11 @@ public class BuyLivesWindow : BaseWindow
 			break;
 		}
 		Debug.Log(AnalyticsSender.Reason);
-		float num = 1800f - UserDataHolder.GetTimer();
-		analyticsEvent.value2 = (int)num;
+		analyticsEvent.value2 = (int)(Constants.LIVE_RESTORE_TIME - UserDataHolder.GetTimer());
 		// The inner transaction id is read then advanced, numbering coin purchases in sequence.
-		analyticsEvent.event_count = instance.AnalyticsSender.GetInnerTransactionId();
-		instance.AnalyticsSender.IncreaseInnerTransactionId();
-		analyticsEvent.coin_operations = 300;
-		instance.AnalyticsSender.SendEvent(analyticsEvent);
+		analyticsEvent.event_count = app.AnalyticsSender.GetInnerTransactionId();
+		app.AnalyticsSender.IncreaseInnerTransactionId();
+		analyticsEvent.coin_operations = Constants.LIVES_PRICE;
+		app.AnalyticsSender.SendEvent(analyticsEvent);
 	}
 }
