@@ -71,18 +71,18 @@ public class LivesPanelController : MonoBehaviour
 		private void RefreshTimer ()
 		{
 				// Once the timer passes 1800 s (30 min), lives are recalculated.
-				if (UserDataHolder.GetTimer() > 30 * 60) {
+				if (UserDataHolder.GetTimer() > Constants.LIVE_RESTORE_TIME) {
 						UserDataHolder.CalculateLives ();
 				}
 				// Example: a timer of 125 s leaves 1675 s, shown as "27:55".
-				float timeValue = 30 * 60 - UserDataHolder.GetTimer ();
+				float timeValue = Constants.LIVE_RESTORE_TIME - UserDataHolder.GetTimer ();
 				int minsMax = (int)timeValue / 60;
 				int secondsMax = (int)timeValue % 60;
 
 				string output = string.Empty;
 
 				// With full lives (5) the countdown is left blank.
-				if(GetLivesData() < 5)
+				if(GetLivesData() < Constants.MAX_LIVES)
 				{
 					output = string.Format("{0}:{1}",minsMax.ToString("D2"),secondsMax.ToString("D2"));
 				}
@@ -152,7 +152,7 @@ public class LivesPanelController : MonoBehaviour
 						UserDataHolder.IncreaseTimer();
 				} else {
 		
-					if(GetLivesData() < 5)
+					if(GetLivesData() < Constants.MAX_LIVES)
 					{
 						// The refill timer runs only while lives are below the maximum.
 						UserDataHolder.IncreaseTimer();
@@ -177,12 +177,12 @@ public class LivesPanelController : MonoBehaviour
 
 		private int GetLivesData ()
 		{
-				int data = UserDataHolder.GetLives ();
+				int lives = UserDataHolder.GetLives ();
 		
 				// Fake lives take the place of real ones while FakeInfo is set.
 				if (FakeInfo == true)
-						data = UserDataHolder.GetFakeLives ();
+						lives = UserDataHolder.GetFakeLives ();
 
-				return data;
+				return lives;
 		}
 }
