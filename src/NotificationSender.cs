@@ -30,23 +30,23 @@ public class NotificationSender : MonoBehaviour
 				if (Application.loadedLevelName != "preloader") {
 						// Everything is cancelled first so reschedules never pile up duplicates.
 						LocalNotificationManager.CancelAllNotifications ();
-						AddNotifiactions ();
+						AddNotifications ();
 				}
 		}
 
-		private void AddNotifiactions ()
+		private void AddNotifications ()
 		{
 				// check deleaying notification
 
-				string prevDataString = PlayerPrefs.GetString ("LastNotification");
+				string prevDateString = PlayerPrefs.GetString ("LastNotification");
 
 				int prevNotificationSpan = PlayerPrefs.GetInt ("prevSpan");
 
 				bool allowSkipNotification = true;
 				// The lives reminder is suppressed when the last one was scheduled under 24 h ago
 				// and its delay has already passed.
-				if (string.IsNullOrEmpty (prevDataString) == false && prevNotificationSpan > 0) {
-						DateTime prevDateNotification = DateTime.Parse (prevDataString);
+				if (string.IsNullOrEmpty (prevDateString) == false && prevNotificationSpan > 0) {
+						DateTime prevDateNotification = DateTime.Parse (prevDateString);
 			
 						var span = DateTime.Now - prevDateNotification;
 			
@@ -60,7 +60,7 @@ public class NotificationSender : MonoBehaviour
 				int livesSpan = -1;
 				if (allowSkipNotification) {
 
-						if (UserDataHolder.GetLives () < 5) {
+						if (UserDataHolder.GetLives () < Constants.MAX_LIVES) {
 								livesSpan = (int)UserDataHolder.GetLiveTimeSpan ();
 								if (livesSpan > 0) {
 										DateTime targetTime = DateTime.Now.AddSeconds (livesSpan);
@@ -88,14 +88,14 @@ public class NotificationSender : MonoBehaviour
 				}
 				
 				//send other 
-				int livesSpawnhift = 0;
+				int livesSpanShift = 0;
 				// Reminders are shifted past the lives refill when one was scheduled.
 				if (livesSpan > 0) {
-						livesSpawnhift += livesSpan;
+						livesSpanShift += livesSpan;
 				}
 		
 				DateTime checkDateTime = DateTime.Now;
-				checkDateTime = checkDateTime.AddSeconds (livesSpawnhift);
+				checkDateTime = checkDateTime.AddSeconds (livesSpanShift);
 				// The window is checked once at the base time. Every whole-day offset keeps the
 				// same hour of day.
 				if (checkDateTime.Hour >= 9 && checkDateTime.Hour < SPAN_DAYS_7) {
@@ -120,7 +120,7 @@ public class NotificationSender : MonoBehaviour
 						string name = LangManager.GetText (LangElement.appTitle);
 						foreach (NotificationData data in notificationSpans) {
 
-								LocalNotificationManager.SendOneShotNotification (data.SpanSeconds + livesSpawnhift, name, data.Text);
+								LocalNotificationManager.SendOneShotNotification (data.SpanSeconds + livesSpanShift, name, data.Text);
 						}
 				} else {
 						Debug.Log ("notifiaction info late time");
@@ -131,8 +131,8 @@ public class NotificationSender : MonoBehaviour
 		{
 				// The int Range has an exclusive upper bound, so every index in the list can be
 				// picked.
-				int getNext = UnityEngine.Random.Range (0, list.Count);
-				return LangManager.GetText (list [getNext]);
+				int index = UnityEngine.Random.Range (0, list.Count);
+				return LangManager.GetText (list [index]);
 		}
 
 }
