@@ -9,7 +9,7 @@ public class OfferButtonController : MonoBehaviour
 
 	public event Action OnButtonPressed;
 
-	public void RefresButtonState()
+	public void RefreshButtonState()
 	{
 		CalculateState();
 		RefreshTimer();
@@ -55,7 +55,7 @@ public class OfferButtonController : MonoBehaviour
 	private void RefreshTimer()
 	{
 		// Offers last one hour. Example: 3540 s elapsed gives "01:00".
-		TimerTextMesh.text = FormatTimer(3600f - UserDataHolder.GetOfferTimer());
+		TimerTextMesh.text = FormatTimer(Constants.MAX_OFFER_TIMER - UserDataHolder.GetOfferTimer());
 	}
 
 	private string FormatTimer(float timerValue)
