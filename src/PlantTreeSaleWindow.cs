@@ -142,7 +142,7 @@ public class PlantTreeSaleWindow : BaseInfoWindow
 		analyticsEvent.event_label = "get coins by offer";
 		analyticsEvent.event_id = "6.4";
 		// 6000 base coins, or 7000 once shared, the same figures SendViewStoreData reports.
-		analyticsEvent.coin_operations = 6000;
+		analyticsEvent.coin_operations = Constants.ACTION_PLANTTREE_SALE;
 		if ( UserDataHolder.IsPlantTreeSaleShared)
 		{
 			analyticsEvent.coin_operations += 1000;
@@ -220,8 +220,8 @@ public class PlantTreeSaleWindow : BaseInfoWindow
 			if (UserDataHolder.IsPlantTreeSalePurchased)
 			{
 				UserDataHolder.ConsumePlantTreeBonus();
-				RewardWindow pWin = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Reward) as RewardWindow;
-				pWin.Init(new RewardData(1000), null);
+				RewardWindow rewardWindow = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Reward) as RewardWindow;
+				rewardWindow.Init(new RewardData(1000), null);
 				UserDataHolder.FireOnCoinsChangedEvent();
 				OnWindowClose();
 			}
@@ -255,7 +255,7 @@ public class PlantTreeSaleWindow : BaseInfoWindow
 	
 		analyticsEvent.value3 = UserDataHolder.GetCoinsFromPurchaseType(type);
 		analyticsEvent.value6 = 0;
-		analyticsEvent.coin_operations =  UserDataHolder.IsPlantTreeSaleShared ? 7000 : 6000;
+		analyticsEvent.coin_operations =  UserDataHolder.IsPlantTreeSaleShared ? Constants.ACTION_PLANTTREE_SALE_SHARED : Constants.ACTION_PLANTTREE_SALE;
 
 
 	
