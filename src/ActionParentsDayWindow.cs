@@ -29,8 +29,8 @@ public class ActionParentsDayWindow : BaseWindow
     [SerializeField]
     private TextMeshController ActionTimeLabel;
 
-    private float Time;
-    private string time;
+    private float TimeLeft;
+    private string TimeLeftText;
     private string TimeText;
     private bool _isCheckpoint = false;
 
@@ -102,7 +102,7 @@ public class ActionParentsDayWindow : BaseWindow
 
         analyticsEvent.event_name = AnalyticsSender.SPECIAL_OFFER;
         analyticsEvent.event_category = AnalyticsSender.SCREEN_VIEW;
-        analyticsEvent.screen = fromCheckpoint ? AnalyticsSender.COINS_OFFER_FROM_CHEKPOINT : AnalyticsSender.COINS_OFFER;
+        analyticsEvent.screen = fromCheckpoint ? AnalyticsSender.COINS_OFFER_FROM_CHECKPOINT : AnalyticsSender.COINS_OFFER;
         analyticsEvent.event_id = "6.3";
         analyticsEvent.event_label = "parent's days";
         PaymentController payment = AppController.GetInstance().PaymentController;
@@ -122,11 +122,11 @@ public class ActionParentsDayWindow : BaseWindow
         AnalyticsEvent analyticsEvent = new AnalyticsEvent();
         analyticsEvent.event_name = "click buy";
         analyticsEvent.event_category = AnalyticsSender.TRANSACTION;
-        analyticsEvent.screen = _isCheckpoint ? AnalyticsSender.COINS_OFFER_FROM_CHEKPOINT : AnalyticsSender.COINS_OFFER;
+        analyticsEvent.screen = _isCheckpoint ? AnalyticsSender.COINS_OFFER_FROM_CHECKPOINT : AnalyticsSender.COINS_OFFER;
         analyticsEvent.event_label = AnalyticsSender.TRANSACTION_REASON_BUY_COINS_BY_OFFER;
         analyticsEvent.event_id = "6.4";
         // Any type other than ParentsDay3k is reported as 12000 coins.
-        analyticsEvent.coin_operations = (type == PurchaseType.ParentsDay3k) ? 3500 : 12000;
+        analyticsEvent.coin_operations = (type == PurchaseType.ParentsDay3k) ? Constants.PARENTS_DAY_3K : Constants.PARENTS_DAY_12K;
 
         if (type != PurchaseType.Unlimited)
             analyticsEvent.value3 = UserDataHolder.GetCoinsFromPurchaseType(type);
@@ -147,16 +147,16 @@ public class ActionParentsDayWindow : BaseWindow
     {
         // The offer runs 172799 seconds, one second under 48 hours, measured from the elapsed time
         // UserDataHolder reports.
-        Time = 172799f - UserDataHolder.GetParentsDayTime();
-        if (Time <= 0)
+        TimeLeft = Constants.MAX_PARENTS_DAY_TIMER - UserDataHolder.GetParentsDayTime();
+        if (TimeLeft <= 0)
         {
             UserDataHolder.SetIsCanShowParentsDayTime(false);
             OnWindowClose();
         }
         // Hours come from TotalHours so values over 24 stay in the hours field, e.g. 90000 seconds
         // shows 25:00:00.
-        time = TimeForm((int)System.TimeSpan.FromSeconds(Time).TotalHours) + ":" + TimeForm(System.TimeSpan.FromSeconds(Time).Minutes) + ":" + TimeForm(System.TimeSpan.FromSeconds(Time).Seconds);
-        ActionTimeLabel.Text = string.Format(TimeText, time);
+        TimeLeftText = TimeForm((int)System.TimeSpan.FromSeconds(TimeLeft).TotalHours) + ":" + TimeForm(System.TimeSpan.FromSeconds(TimeLeft).Minutes) + ":" + TimeForm(System.TimeSpan.FromSeconds(TimeLeft).Seconds);
+        ActionTimeLabel.Text = string.Format(TimeText, TimeLeftText);
         ActionTimeLabel.Commit();
     }
 

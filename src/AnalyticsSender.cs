@@ -26,7 +26,7 @@ public class AnalyticsSender : MonoBehaviour
     public const string TRANSACTION = "transaction";
     public const string COIN_STORE = "coin store";
     public const string COINS_OFFER = "coins offer";
-    public const string COINS_OFFER_FROM_CHEKPOINT = "coins offer from checkpoint";
+    public const string COINS_OFFER_FROM_CHECKPOINT = "coins offer from checkpoint";
     public const string TRANSACTION_REASON_BUY_COINS_BY_OFFER = "get coins by offer";
 
     private List<IAnalyticsWorker> _workers;
