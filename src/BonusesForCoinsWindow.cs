@@ -103,12 +103,12 @@ public class BonusesForCoinsWindow : BaseInfoWindow
             float barGradeSize = 3.54f;
             // Bar width is 50 plus 3.54 per percent of 1500, e.g. 750 coins gives 50 + 50 * 3.54 =
             // 227.
-            float startPos = (float)startCoins / 1500f * 100f * barGradeSize + 50f;
-            float finishPos = (float)finishCoins / 1500f * 100f * barGradeSize + 50f;
-            float deltaPos = (finishPos - startPos) / (float)frames;
+            float startPos = startCoins / 1500f * 100f * barGradeSize + 50f;
+            float finishPos = finishCoins / 1500f * 100f * barGradeSize + 50f;
+            float deltaPos = (finishPos - startPos) / frames;
             float currentPos = startPos;
             float currentCoins = (float)startCoins;
-            float deltaCoins = ((float)finishCoins - (float)startCoins) / (float)frames;
+            float deltaCoins = ((float)finishCoins - startCoins) / frames;
 
             if (startCoins == finishCoins)
             {
@@ -220,8 +220,8 @@ public class BonusesForCoinsWindow : BaseInfoWindow
         RewardData reward = UserDataHolder.BonusesForCoinsConsumeGift(UserDataHolder.BonusesForCoinsLastGift);
         if (reward != null)
         {
-            var resWindow = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Reward) as RewardWindow;
-            resWindow.Init(reward, null);
+            var rewardWindow = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Reward) as RewardWindow;
+            rewardWindow.Init(reward, null);
         }
     }
 
@@ -230,16 +230,16 @@ public class BonusesForCoinsWindow : BaseInfoWindow
     /// </summary>
     private void UpdatePicture()
     {
-        int _presentNumber = UserDataHolder.BonusesForCoinsLastGift;
-        if (_presentNumber == 2)
+        int presentNumber = UserDataHolder.BonusesForCoinsLastGift;
+        if (presentNumber == 2)
         {
-            _presentNumber = 0;
+            presentNumber = 0;
         }
         else
         {
-            _presentNumber++;
+            presentNumber++;
         }
-        switch (_presentNumber)
+        switch (presentNumber)
         {
             case 0:
                 BonusPic.SetSprite("Vily");
