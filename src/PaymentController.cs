@@ -112,11 +112,11 @@ public class PaymentController : MonoBehaviour
 	private void SendSuccessTransactionAnalytics(PurchaseData obj)
 	{
 		PurchaseType purchaseTypeFromShopType = GetPurchaseTypeFromShopType(obj.Type);
-		AppController instance = AppController.GetInstance();
+		AppController app = AppController.GetInstance();
 		AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 		analyticsEvent.event_name = "successful transaction";
 		analyticsEvent.event_category = "transaction";
-		bool flag = false;
+		bool isUnlimitedReason = false;
 		switch (AnalyticsSender.Reason)
 		{
 		case TransactionReason.Moves:
@@ -161,21 +161,21 @@ public class PaymentController : MonoBehaviour
 			break;
 		case TransactionReason.UnlimitedMap:
 			analyticsEvent.event_label = "get attempts unlim - block start from map";
-			flag = true;
+			isUnlimitedReason = true;
 			break;
 		case TransactionReason.UnlimitedRetry:
 			analyticsEvent.event_label = "get attempts unlim - block retry level";
-			flag = true;
+			isUnlimitedReason = true;
 			break;
 		case TransactionReason.UnlimitedStore:
 			analyticsEvent.event_label = "get attempts unlim - open store click";
-			flag = true;
+			isUnlimitedReason = true;
 			break;
 		}
 		// Coin and offer purchases report level progress and coin amounts. The three
 		// unlimited-lives reasons take the else branch, with the remaining lives timer and fixed
 		// balance figures instead.
-		if (!flag)
+		if (!isUnlimitedReason)
 		{
 			TaskController taskController = UnityEngine.Object.FindObjectOfType(typeof(TaskController)) as TaskController;
 			// A TaskController exists only in some scenes. Without one, the move fields stay at
@@ -215,19 +215,18 @@ public class PaymentController : MonoBehaviour
 			analyticsEvent.balance_attempts = 999;
 			// The timer is taken away from 1800 seconds, and the float result is cut to whole
 			// seconds. If GetTimer returns more than 1800, the value is negative.
-			float num = 1800f - UserDataHolder.GetTimer();
-			analyticsEvent.value2 = (int)num;
+			analyticsEvent.value2 = (int)(Constants.LIVE_RESTORE_TIME - UserDataHolder.GetTimer());
 			analyticsEvent.value3 = 3;
 			analyticsEvent.screen = "attempt store";
 		}
 		// The outgoing transaction id is read before it is increased, so this event carries the
 		// value from before the increase. The cancel event reads it without increasing it, so a
 		// cancel shares its id with the next success.
-		analyticsEvent.event_count = instance.AnalyticsSender.GetOutTransactionId();
-		instance.AnalyticsSender.IncreaseOutTransactionId();
+		analyticsEvent.event_count = app.AnalyticsSender.GetOutTransactionId();
+		app.AnalyticsSender.IncreaseOutTransactionId();
 		// The price is sent in cents, so 1.99 becomes 199. The float cast truncates, and because
 		// 1.99f is stored slightly below 1.99, the result can be one cent low.
-		analyticsEvent.event_value = (int)(instance.PaymentController.GetDefaultPrice(purchaseTypeFromShopType) * 100f);
+		analyticsEvent.event_value = (int)(app.PaymentController.GetDefaultPrice(purchaseTypeFromShopType) * 100f);
 		Debug.Log(analyticsEvent.event_value);
 		switch (purchaseTypeFromShopType)
 		{
@@ -241,17 +240,17 @@ public class PaymentController : MonoBehaviour
 		// This overwrites the text3 chosen in the reason switch above, so those text3 values never
 		// reach the event. Only appstart or checkpoint is sent.
 		analyticsEvent.text3 = ((!AnalyticsSender.ActionOnStart) ? "click checkpoint" : "appstart");
-		instance.AnalyticsSender.SendEvent(analyticsEvent);
+		app.AnalyticsSender.SendEvent(analyticsEvent);
 	}
 
 	private void SendFailedTransactionAnalytics(ShopTypes shType)
 	{
 		PurchaseType purchaseTypeFromShopType = GetPurchaseTypeFromShopType(shType);
-		AppController instance = AppController.GetInstance();
+		AppController app = AppController.GetInstance();
 		AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 		analyticsEvent.event_name = "canceled transaction";
 		analyticsEvent.event_category = "transaction";
-		bool flag = false;
+		bool isUnlimitedReason = false;
 		switch (AnalyticsSender.Reason)
 		{
 		case TransactionReason.Moves:
@@ -283,18 +282,18 @@ public class PaymentController : MonoBehaviour
 			break;
 		case TransactionReason.UnlimitedMap:
 			analyticsEvent.event_label = "get attempts unlim - block start from map";
-			flag = true;
+			isUnlimitedReason = true;
 			break;
 		case TransactionReason.UnlimitedRetry:
 			analyticsEvent.event_label = "get attempts unlim - block retry level";
-			flag = true;
+			isUnlimitedReason = true;
 			break;
 		case TransactionReason.UnlimitedStore:
 			analyticsEvent.event_label = "get attempts unlim - open store click";
-			flag = true;
+			isUnlimitedReason = true;
 			break;
 		}
-		if (!flag)
+		if (!isUnlimitedReason)
 		{
 			TaskController taskController = UnityEngine.Object.FindObjectOfType(typeof(TaskController)) as TaskController;
 			if (taskController != null)
@@ -351,14 +350,14 @@ public class PaymentController : MonoBehaviour
 		}
 		else
 		{
-			float num = 1800f - UserDataHolder.GetTimer();
+			float restoreSeconds = Constants.LIVE_RESTORE_TIME - UserDataHolder.GetTimer();
 			analyticsEvent.event_id = "6.9";
-			analyticsEvent.value2 = (int)num;
+			analyticsEvent.value2 = (int)restoreSeconds;
 			analyticsEvent.value3 = 3;
 			analyticsEvent.screen = "attempt store";
 		}
-		analyticsEvent.event_count = instance.AnalyticsSender.GetOutTransactionId();
-		analyticsEvent.event_value = (int)(instance.PaymentController.GetDefaultPrice(purchaseTypeFromShopType) * 100f);
+		analyticsEvent.event_count = app.AnalyticsSender.GetOutTransactionId();
+		analyticsEvent.event_value = (int)(app.PaymentController.GetDefaultPrice(purchaseTypeFromShopType) * 100f);
 		switch (purchaseTypeFromShopType)
 		{
 		case PurchaseType.ActionFirst:
@@ -368,7 +367,7 @@ public class PaymentController : MonoBehaviour
 			analyticsEvent.value6 = 3000;
 			break;
 		}
-		instance.AnalyticsSender.SendEvent(analyticsEvent);
+		app.AnalyticsSender.SendEvent(analyticsEvent);
 	}
 
 	public void PurchaseItem(PurchaseType type)
@@ -599,28 +598,28 @@ public class PaymentController : MonoBehaviour
 	/// </summary>
 	public double GetOldPrice(PurchaseType type)
 	{
-		int num = 1;
+		int multiplier = 1;
 		switch (type)
 		{
 		case PurchaseType.CoinsPackage6:
-			num = 5;
+			multiplier = 5;
 			break;
 		case PurchaseType.CoinsPackage7:
-			num = 15;
+			multiplier = 15;
 			break;
 		case PurchaseType.CoinsPackage8:
-			num = 35;
+			multiplier = 35;
 			break;
 		case PurchaseType.Action3:
-			num = 1;
+			multiplier = 1;
 			break;
 		case PurchaseType.Action4:
-			num = 15;
+			multiplier = 15;
 			break;
 		case PurchaseType.ActionVip2:
-			num = 35;
+			multiplier = 35;
 			break;
 		}
-		return GetPriceValueForPackage(PurchaseType.CoinsPackage5) * (double)num;
+		return GetPriceValueForPackage(PurchaseType.CoinsPackage5) * multiplier;
 	}
 }
