@@ -544,7 +544,7 @@ public class ShopController : MonoBehaviour
   
   public static string GetCurrencyCodeForItem(ShopTypes type)
   {
-    string price = string.Empty;
+    string currencyCode = string.Empty;
     if (AllItems != null)
     {
       foreach (ShopItem item in _singletone.Items)
@@ -555,7 +555,7 @@ public class ShopController : MonoBehaviour
         }
       }
     }
-    return price;
+    return currencyCode;
   }
   
   void OnApplicationQuit()
