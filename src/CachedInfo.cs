@@ -18,8 +18,7 @@ public class OfferWallCacheData {
     /// Items are appended, not replaced; reading twice duplicates entries.
     /// </summary>
     public void ReadFromJson(JsonObject.JSON json) {        
-        JsonObject.JSON[] items = json.ToArray<JsonObject.JSON>(ITEMS);
-        foreach (JsonObject.JSON item in items) {            
+        foreach (JsonObject.JSON item in json.ToArray<JsonObject.JSON>(ITEMS)) {            
             OfferWallCacheItem cacheItem = new OfferWallCacheItem();
             cacheItem.ReadFromJson(item);
             Items.Add(cacheItem);

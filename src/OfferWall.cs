@@ -63,20 +63,19 @@ public class OfferWall : BaseWindow
 
         for (int i = 0; i < ReadyBunners; i++)
         {
-            GameObject Banner = GameObject.Instantiate(BigButton) as GameObject;
+            GameObject Banner = GameObject.Instantiate(BigButton);
             Banner.transform.parent = Ancor;
             // Big banners stack 240 units apart, starting at -160.
             Banner.transform.localPosition = new Vector3(0, -160 - i * 240, -1);
             Background.dimensions = new Vector2(Background.dimensions.x, Background.dimensions.y + 240 + 3);
-            OfferWallBannerCompleteInfo BannerInfo = BigBunners[i];
-            Banner.GetComponent<OfferWallBanner>().Init(BannerInfo, ReadyBunners + ReadySmallBunners);
+            Banner.GetComponent<OfferWallBanner>().Init(BigBunners[i], ReadyBunners + ReadySmallBunners);
         }
 
         // Small rows start below the big banners, or at -125 when there are none.
         int pos = ReadyBunners == 0 ? -125 : -365;
         for (int i = 0; i < ReadySmallBunners; i++)
         {
-            GameObject Banner = GameObject.Instantiate(SmallButton) as GameObject;
+            GameObject Banner = GameObject.Instantiate(SmallButton);
             Banner.transform.parent = Ancor;
             // Even indexes go in the left column and odd ones in the right, 131 units from the
             // centre.
@@ -98,8 +97,7 @@ public class OfferWall : BaseWindow
             {
                 Banner.transform.localPosition = new Vector3(0, pos, -1);
             }
-            OfferWallBannerCompleteInfo BannerInfo = SmallBunners[i];
-            Banner.GetComponent<OfferWallBanner>().Init(BannerInfo, ReadyBunners + ReadySmallBunners);
+            Banner.GetComponent<OfferWallBanner>().Init(SmallBunners[i], ReadyBunners + ReadySmallBunners);
         }
 
         // Moves the window up by half the background height, less 8, so the grown background stays

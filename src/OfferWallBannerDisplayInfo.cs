@@ -11,12 +11,12 @@ public class OfferWallBannerDisplayInfo
     {
     }
 
-    public void ReadFromJson(JsonObject.JSON json, string picutreCdn)
+    public void ReadFromJson(JsonObject.JSON json, string pictureCdn)
     {
         path = json.ToString("path");
 
         // The URL is built from plain string concatenation, so the CDN value must start with the
         // host part, without a scheme.
-        remotePath = PROTOCOL + picutreCdn + path;
+        remotePath = PROTOCOL + pictureCdn + path;
     }
 }

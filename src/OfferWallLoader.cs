@@ -205,10 +205,10 @@ public class OfferWallLoader : MonoBehaviour
     private void PrepareBannerTexture(Texture2D tex, OfferWallBannerInfo banner)
     {
         // One pixel per unit, so the sprite keeps the texture's pixel size in world units.
-        tk2dSpriteCollectionSize tk2dSpriteCollectionSize = tk2dSpriteCollectionSize.PixelsPerMeter(1.0f);
+        tk2dSpriteCollectionSize collectionSize = tk2dSpriteCollectionSize.PixelsPerMeter(1.0f);
         Rect spriteRect = new Rect(0, 0, tex.width, tex.height);
         Vector2 anchor = new Vector2(tex.width / 2, tex.height / 2);
-        GameObject baseGameObj = tk2dSprite.CreateFromTexture(tex, tk2dSpriteCollectionSize, spriteRect, anchor);
+        GameObject baseGameObj = tk2dSprite.CreateFromTexture(tex, collectionSize, spriteRect, anchor);
         baseGameObj.SetActive(false);
         baseGameObj.name = "offerwall-" + banner.ID.ToString();
         tk2dSprite sprite = baseGameObj.GetComponent<tk2dSprite>();
@@ -218,8 +218,7 @@ public class OfferWallLoader : MonoBehaviour
         DontDestroyOnLoad(sprite);
         DontDestroyOnLoad(sprite.Collection);
 
-        OfferWallBannerCompleteInfo BannerInfo = new OfferWallBannerCompleteInfo(banner, sprite);
-        LoadedBanners.Add(BannerInfo);
+        LoadedBanners.Add(new OfferWallBannerCompleteInfo(banner, sprite));
     }
 
     private string GetCachedBannerPath(OfferWallBannerInfo info)

@@ -20,11 +20,10 @@ public class OfferWallServerResponce
     {
         ClientInfo.ReadFromJson(json.ToJSON("ClientInfo"));
 
-        JsonObject.JSON[] BanersJson = json.ToArray<JsonObject.JSON>("Banners");
-        foreach (JsonObject.JSON j in BanersJson)
+        foreach (JsonObject.JSON bannerJson in json.ToArray<JsonObject.JSON>("Banners"))
         {
             OfferWallBannerInfo Banner = new OfferWallBannerInfo();
-            Banner.ReadFromJson(j,ClientInfo.CDNBaseUrl);
+            Banner.ReadFromJson(bannerJson,ClientInfo.CDNBaseUrl);
 
                 Banners.Add (Banner);
         }
