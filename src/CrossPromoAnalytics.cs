@@ -106,8 +106,7 @@ public class CrossPromoAnalytics {
 
         JsonObject.JSON json = new JsonObject.JSON();
         json.fields = dictionary;
-        string serializedString = json.serialized;
-        return serializedString;
+        return json.serialized;
     }
 
     public static void SendEvent (string jsonString) {

@@ -60,20 +60,20 @@ public class CrossPromoWindow : BaseWindow
 	private void OnPlayButtonPressed(tk2dUIItem obj)
 	{
 		UserDataHolder.ConsumeCrossPromo(crossPromoType);
-		string text = string.Empty;
+		string storeUrl = string.Empty;
 		// Only Android and iOS have a store URL; elsewhere no page opens but the window still
 		// closes.
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			text = GooglePlayURL;
+			storeUrl = GooglePlayURL;
 		}
 		else if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			text = AppStoreURL;
+			storeUrl = AppStoreURL;
 		}
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(storeUrl))
 		{
-			Application.OpenURL(text);
+			Application.OpenURL(storeUrl);
 		}
 		OnWindowClose();
 		// The callback runs after the window is closed, with true for Play.
@@ -86,7 +86,7 @@ public class CrossPromoWindow : BaseWindow
 	public virtual void Refresh()
 	{
 		// Without play button graphics there is nothing to localise.
-		if (!(PlayButtonGraphics != null))
+		if (PlayButtonGraphics == null)
 		{
 			return;
 		}
