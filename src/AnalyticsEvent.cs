@@ -171,11 +171,10 @@ public class AnalyticsEvent : IAnalycicsObject
     public Dictionary<string, string> ToStringDictionary()
     {
         var dictionary = new Dictionary<string, string>();
-        var values = ToDictionary();
-        foreach (var value in values)
+        foreach (var entry in ToDictionary())
         {
             // Key order and names come straight from ToDictionary.
-            dictionary.Add(value.Key, value.Value.ToString());
+            dictionary.Add(entry.Key, entry.Value.ToString());
         }
         return dictionary;
     }

@@ -130,9 +130,7 @@ public class AnalyticsSender : MonoBehaviour
             IosAppId = EventTrackerAppIOS
         };
 
-        var worker = new CustomAnalyticsWorker(workerData);
-
-        _workers.Add(worker);
+        _workers.Add(new CustomAnalyticsWorker(workerData));
 
         // The bridge must be initialized before any id is read from it.
         IdBridge.Init();
@@ -252,9 +250,8 @@ public class AnalyticsSender : MonoBehaviour
             ev.user_city_app = _profile.City;
             ev.user_age_app = _profile.Age;
             ev.user_country_app = _profile.Country;
-            int sexIndex = _profile.Sex;
             // Any other index leaves the gender field null.
-            switch (sexIndex)
+            switch (_profile.Sex)
             {
                 case 0:
                     ev.user_gender_app = "z";
