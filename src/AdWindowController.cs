@@ -46,9 +46,9 @@ public class AdWindowController : BaseInfoWindow
             headerText.Commit();
             break;
         }
-        foreach (GameObject text in windowTexts)
+        foreach (GameObject windowText in windowTexts)
         {
-            text.GetComponent<TextMeshController>().ChangeFontOfText();
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
     }
 
