@@ -59,7 +59,7 @@ public class ItemsMoveController
 
     }
 
-    public void OnItemMoveFinihed()
+    public void OnItemMoveFinished()
     {
         _movedItems++;
 

@@ -55,7 +55,7 @@ public class MovingItem : BaseItem
             {
                 // Speed starts at 375 units/s (factor 0.5). _additionalSpeed grows by 3 per
                 // second, so after about a third of a second the speed is about 1125 units/s.
-                _transform.localPosition = Vector3.MoveTowards(_transform.localPosition, _localPosTarget, Time.deltaTime*750 * (0.5f + _additionalSpeed));
+                _transform.localPosition = Vector3.MoveTowards(_transform.localPosition, _localPosTarget, Time.deltaTime*Constants.ITEM_SPEED * (0.5f + _additionalSpeed));
 
                 if (_additionalSpeed < 1)
                     _additionalSpeed += Time.deltaTime * 3;
@@ -73,7 +73,7 @@ public class MovingItem : BaseItem
     {
         // Reset so the next move starts slow again.
         _additionalSpeed = 0;
-        _currentController.OnItemMoveFinihed();
+        _currentController.OnItemMoveFinished();
     }
     #endregion
 

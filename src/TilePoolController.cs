@@ -12,10 +12,9 @@ public class TilePoolController : MonoBehaviour {
     public void Prepare(int size) {
         this._pool = new List<MovingItem>();
         for (int i = 0; i < size; i++) {
-            GameObject go = Instantiate(this.TilePrefab);
-            Tile tile = go.GetComponent<Tile>();
+            Tile tile = Instantiate(this.TilePrefab).GetComponent<Tile>();
             tile.Deactivate(this.PoolParent);
-            this._pool.Add(tile as MovingItem);
+            this._pool.Add(tile);
         }
     }
 
@@ -30,9 +29,9 @@ public class TilePoolController : MonoBehaviour {
         return tile;
     }
 
-    public void ReleaseItem(MovingItem itemToRealease) {
-        itemToRealease.Deactivate(this.PoolParent);
+    public void ReleaseItem(MovingItem itemToRelease) {
+        itemToRelease.Deactivate(this.PoolParent);
 
-        this._pool.Add(itemToRealease);
+        this._pool.Add(itemToRelease);
     }
 }
