@@ -11,7 +11,7 @@ public class EndBattleResult
     public bool IsNewSeason;
     public bool IsNextSeasonLocked;
     public bool IsChampion;
-    public bool[] BagOpened = new bool[4];
+    public bool[] BagOpened = new bool[Constants.MAX_BAGS_COUNT];
 
     /// <summary>
     /// The first bag this win opened, or -1.

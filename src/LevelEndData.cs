@@ -10,7 +10,7 @@ public class OpenedLevelData
 		: base()
 	{
 		// Fixed capacity of 89 slots; indexes outside 0..88 throw, and every slot starts at zero.
-		this.Conches = new int[89];
+		this.Conches = new int[Constants.MAX_SEASON_COUNT];
 	}
 
 	public override string ToString()

@@ -7,26 +7,26 @@
 /// </summary>
 public class LevelFieldData
 {
-    public int Columns = 8;
-    public int Rows = 8;
+    public int Columns = Constants.FIELD_SIZE;
+    public int Rows = Constants.FIELD_SIZE;
     public float[] Chances = new float[7];
-    public ItemType[,] MainField = new ItemType[8, 8];
-    public ItemType[,] BackField = new ItemType[8, 8];
-    public int[,] Package = new int[8, 8];
-    public int[,] UpperLock = new int[8, 8];
-    public int[,] Conch = new int[8, 8];
-    public int[,] Cocoon = new int[8, 8];
-    public int[,] Echinus = new int[8, 8];
-    public int[,] Root = new int[8, 8];
-    public int[,] Cannon = new int[8, 8];
-    public int[,] Locust = new int[8, 8];
-    public int[,] Cabbage = new int[8, 8];
-    public int[,] CabbageButterfly = new int[8, 8];
-    public int[,] Supertiles = new int[8, 8];
-    public bool[,] Star = new bool[8, 8];
-    public bool[,] Oil = new bool[8, 8];
-    public bool[,] Net = new bool[8, 8];
-    public bool[,] Snail = new bool[8, 8];
-    public float[,][] SnailLiar = new float[8, 8][];
+    public ItemType[,] MainField = new ItemType[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public ItemType[,] BackField = new ItemType[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] Package = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] UpperLock = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] Conch = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] Cocoon = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] Echinus = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] Root = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] Cannon = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] Locust = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] Cabbage = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] CabbageButterfly = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public int[,] Supertiles = new int[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public bool[,] Star = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public bool[,] Oil = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public bool[,] Net = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public bool[,] Snail = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+    public float[,][] SnailLiar = new float[Constants.FIELD_SIZE, Constants.FIELD_SIZE][];
     public TaskData Task = new TaskData();
 }
