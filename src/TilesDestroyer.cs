@@ -18,7 +18,7 @@ public class TilesDestroyer
     /// Expected number of destruction reports; each item added to a damage, center or near list and
     /// each back cell adds one.
     /// </summary>
-    private int _tilesToDestoy;
+    private int _tilesToDestroy;
     private int _destroyedTiles;
     private System.Action _callback;
     private bool _isAnimated;
@@ -49,7 +49,7 @@ public class TilesDestroyer
         _isAnimated = true;
         _callback = onDestroyAnimationEnds;
         _destroyedTiles = 0;
-        _tilesToDestoy = 0;
+        _tilesToDestroy = 0;
         _sequenceDataList = new List<ItemSequenceData>();
         itemToRelease = new List<BaseItem>();
         _sequenceMode = true;
@@ -166,12 +166,12 @@ public class TilesDestroyer
     /// The callback fires once the reports reach the count built here, so every item added below
     /// must eventually call OnSingleTileDamaged.
     /// </summary>
-    public void StartDestroyAnimation(ComboInfoContainer comboInfoContainer, System.Action onDestoyAnimationEnds)
+    public void StartDestroyAnimation(ComboInfoContainer comboInfoContainer, System.Action onDestroyAnimationEnds)
     {
         _isAnimated = true;
         _destroyedTiles = 0;
-        _tilesToDestoy = 0;
-        _callback = onDestoyAnimationEnds;
+        _tilesToDestroy = 0;
+        _callback = onDestroyAnimationEnds;
 
         List<BaseItem> centerList = new List<BaseItem>();
         List<BaseItem> damageList = new List<BaseItem>();
@@ -275,7 +275,7 @@ public class TilesDestroyer
     public int GetVerticalAndRun(ItemCoords centerCoords, List<BaseItem> listToAdd, bool isRockCalc = true)
     {
         int runCount = 0;
-        for (int j = centerCoords.J; j < 8; j++)
+        for (int j = centerCoords.J; j < Constants.FIELD_SIZE; j++)
         {
             // With isRockCalc, a WormFly cell stops the walk in that direction and is not taken.
             if (isRockCalc && _mainField[centerCoords.I, j] != null && _mainField[centerCoords.I, j].Type == ItemType.WormFly)
@@ -321,7 +321,7 @@ public class TilesDestroyer
     public int GetHorizontalAndRun(ItemCoords centerCoords, List<BaseItem> listToAdd, bool isRockCalc = true)
     {
         int runCount = 0;
-        for (int i = centerCoords.I; i < 8; i++)
+        for (int i = centerCoords.I; i < Constants.FIELD_SIZE; i++)
         {
             if (isRockCalc && _mainField[i, centerCoords.J] != null && _mainField[i, centerCoords.J].Type == ItemType.WormFly)
             {
@@ -370,7 +370,7 @@ public class TilesDestroyer
         {
             iCoord = centerCoords.I + index;
             jCoord = centerCoords.J + index;
-            if (iCoord >= 8 || jCoord >= 8)
+            if (iCoord >= Constants.FIELD_SIZE || jCoord >= Constants.FIELD_SIZE)
             {
                 break;
             }
@@ -410,7 +410,7 @@ public class TilesDestroyer
         {
             iCoord = centerCoords.I + index;
             jCoord = centerCoords.J - index;
-            if (iCoord >= 8 || jCoord < 0)
+            if (iCoord >= Constants.FIELD_SIZE || jCoord < 0)
             {
                 break;
             }
@@ -430,7 +430,7 @@ public class TilesDestroyer
         {
             iCoord = centerCoords.I - index;
             jCoord = centerCoords.J + index;
-            if (iCoord < 0 || jCoord >= 8)
+            if (iCoord < 0 || jCoord >= Constants.FIELD_SIZE)
             {
                 break;
             }
@@ -492,11 +492,11 @@ public class TilesDestroyer
 
         int additionalCount = 0;
         // A center tile that is on a net or locust reaches no neighbours at all.
-        Tile tmpTile = _mainField[center.I, center.J] as Tile;
+        Tile centerTile = _mainField[center.I, center.J] as Tile;
 
-        if(tmpTile != null)
+        if(centerTile != null)
         {
-            if(tmpTile.IsOnNet() || tmpTile.IsOnLocust())
+            if(centerTile.IsOnNet() || centerTile.IsOnLocust())
             {
                 return additionalCount;
             }
@@ -505,7 +505,7 @@ public class TilesDestroyer
         // Only fish, moles, cannons, cabbages and bottom items on root, spread or in an upper
         // block are taken as neighbours; nets and upper-locked bottoms are left out here though a
         // line takes them.
-        if (i >= 0 && i < 8 && j >= 0 && j < 8
+        if (i >= 0 && i < Constants.FIELD_SIZE && j >= 0 && j < Constants.FIELD_SIZE
             && _mainField[i, j] != null
             && (IsFish(_mainField[i, j].Type)
             || IsMole(_mainField[i, j].Type) || IsCannon(_mainField[i, j].Type)
@@ -522,7 +522,7 @@ public class TilesDestroyer
     {
         int i = center.I + iDelta;
         int j = center.J + jDelta;
-        if (i >= 0 && i < 8 && j >= 0 && j < 8 && _mainField[i, j] != null && _mainField[i, j] is SelectableItem)
+        if (i >= 0 && i < Constants.FIELD_SIZE && j >= 0 && j < Constants.FIELD_SIZE && _mainField[i, j] != null && _mainField[i, j] is SelectableItem)
         {
             listToAdd.Add(_mainField[i, j] as SelectableItem);
         }
@@ -623,7 +623,7 @@ public class TilesDestroyer
             // will actually arrive.
             if (!centers.Contains(item) && !listToDamage.Contains(item))
             {
-                _tilesToDestoy++;
+                _tilesToDestroy++;
                 listToDamage.Add(item);
                 needTileDamageBackField = true;
             }
@@ -634,15 +634,14 @@ public class TilesDestroyer
             // combinations is counted and damaged twice.
             needTileDamageBackField = true;
             centers.Add(item);
-            _tilesToDestoy++;
+            _tilesToDestroy++;
         }
 
         //если предмет на главном поле это плитка - добавляем к другим необходимым плиткам
         if (item is Tile)
         {
-            List<BaseItem> tmp = new List<BaseItem>();
-            List<BaseItem> tmp2 = new List<BaseItem>();
-            List<BaseItem> tmp3 = new List<BaseItem>();
+            List<BaseItem> horizontalItems = new List<BaseItem>();
+            List<BaseItem> verticalItems = new List<BaseItem>();
 
             //если плитка может повредить фон, - повреждаем и его
             if ((item as Tile).IsCanDamageBackField())
@@ -650,8 +649,8 @@ public class TilesDestroyer
                 switch ((item as Tile).GetSuperType())
                 {
                     case FigureType.LongHorizontal:
-                        GetHorizontalAndRun(item.Coords, tmp);
-                        foreach (BaseItem tmpItem in tmp)
+                        GetHorizontalAndRun(item.Coords, horizontalItems);
+                        foreach (BaseItem tmpItem in horizontalItems)
                         {
                             if (!listToDamage.Contains(tmpItem) && !centers.Contains(tmpItem))
                             {
@@ -663,8 +662,8 @@ public class TilesDestroyer
                         break;
 
                     case FigureType.LongVertical:
-                        GetVerticalAndRun(item.Coords, tmp2);
-                        foreach (BaseItem tmpItem in tmp2)
+                        GetVerticalAndRun(item.Coords, verticalItems);
+                        foreach (BaseItem tmpItem in verticalItems)
                         {
                             if (!listToDamage.Contains(tmpItem) && !centers.Contains(tmpItem))
                             {
@@ -674,16 +673,16 @@ public class TilesDestroyer
                         break;
 
                     case FigureType.Cross:
-                        GetVerticalAndRun(item.Coords, tmp2);
-                        foreach (BaseItem tmpItem in tmp2)
+                        GetVerticalAndRun(item.Coords, verticalItems);
+                        foreach (BaseItem tmpItem in verticalItems)
                         {
                             if (!listToDamage.Contains(tmpItem) && !centers.Contains(tmpItem))
                             {
                                 AddToDamageList(tmpItem, listToDamage, centers, nearItems, false, false);
                             }
                         }
-                        GetHorizontalAndRun(item.Coords, tmp);
-                        foreach (BaseItem tmpItem in tmp)
+                        GetHorizontalAndRun(item.Coords, horizontalItems);
+                        foreach (BaseItem tmpItem in horizontalItems)
                         {
                             if (!listToDamage.Contains(tmpItem) && !centers.Contains(tmpItem))
                             {
@@ -697,7 +696,7 @@ public class TilesDestroyer
             if (getNear)
             {
                 // тут так же мы проверяем соседние рыбки - собираем их во второй лист и взрывам потом
-                _tilesToDestoy += GetLittleCross(item.Coords, nearItems);
+                _tilesToDestroy += GetLittleCross(item.Coords, nearItems);
             }
 
             // The back cell is only added when this call newly listed the item, so a duplicate
@@ -716,12 +715,12 @@ public class TilesDestroyer
     {
         if (_backField[coords.I, coords.J] != null && _mainField[coords.I, coords.J].IsCanDamageBackField())
         {
-            _tilesToDestoy++;
+            _tilesToDestroy++;
             listToAdd.Add(_backField[coords.I, coords.J]);
         }
     }
     /// <summary>
-    /// Every damaged item must call this exactly once; the count must reach _tilesToDestoy exactly,
+    /// Every damaged item must call this exactly once; the count must reach _tilesToDestroy exactly,
     /// since an overshoot never fires the callback.
     /// </summary>
     public void OnSingleTileDamaged(BaseItem item, bool destroyTile = true)
@@ -768,7 +767,7 @@ public class TilesDestroyer
             }
         }
 
-        if (_destroyedTiles == _tilesToDestoy)
+        if (_destroyedTiles == _tilesToDestroy)
         {
             foreach (BaseItem releasingItem in itemToRelease)
             {
