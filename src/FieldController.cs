@@ -3300,7 +3300,7 @@ public class FieldController : MonoBehaviour
     {
         if (GetCabageButterfly(coords) == null)
         {
-            CabbageButterfly cabageButterfly = FieldGenerator.GeneratteCabbageButterfly();
+            CabbageButterfly cabageButterfly = FieldGenerator.GenerateCabbageButterfly();
             cabageButterfly.InitAtPosition(coords, new Vector3(cabageButterfly.GetLocalPosition(coords).x, cabageButterfly.GetLocalPosition(coords).y, -1), FieldParent, ItemType.CabbageButterfly, this);
             _cabageButterflies.Add(cabageButterfly);
             if (_mainField[coords.I, coords.J] is Cabbage)

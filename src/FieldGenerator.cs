@@ -54,10 +54,10 @@ public class FieldGenerator : MonoBehaviour {
         LevelFieldData data = AppController.GetInstance().LoadCurrentLevel();
         // Levels are laid out on an 8x8 grid of 80-unit cells; a narrower level is shifted right
         // by half the unused width, e.g. 6 columns gives (8-6)*80/2 = 80.
-        int paddingX = (8 - data.Columns) * (80) / 2;
+        int paddingX = (Constants.FIELD_SIZE - data.Columns) * Constants.CELL_SIZE / 2;
         // This is the full unused height; it is halved where applied, so 5 rows gives 240 here and
         // a shift of -120 below.
-        int paddingY = (8 - data.Rows)*(80);
+        int paddingY = (Constants.FIELD_SIZE - data.Rows)*Constants.CELL_SIZE;
         FieldParent.transform.localPosition += new Vector3(paddingX,-paddingY/2,0);
         // The task particle parent gets the same shift so that effects stay aligned with the
         // tiles.
@@ -87,8 +87,8 @@ public class FieldGenerator : MonoBehaviour {
         // Random cells must become concrete colours before the build loop, because the switch
         // below has no RandomTile case.
         RandomizeField(data);
-        for (int i = 0; i < 8; i++) {
-            for (int j = 0; j < 8; j++) {
+        for (int i = 0; i < Constants.FIELD_SIZE; i++) {
+            for (int j = 0; j < Constants.FIELD_SIZE; j++) {
                 switch (data.MainField[i, j]) {
                     case ItemType.TileRed:
                     case ItemType.TileGreen:
@@ -98,7 +98,7 @@ public class FieldGenerator : MonoBehaviour {
                     case ItemType.TileOrange:
                     case ItemType.TileWhite:
                         mainField[i, j] = PoolController.GetFreeItem();
-                        mainField[i, j].Init(new ItemCoords(i, j), FieldParent, (ItemType) data.MainField[i, j], FieldController);
+                        mainField[i, j].Init(new ItemCoords(i, j), FieldParent, data.MainField[i, j], FieldController);
                         Tile tile = mainField[i, j] as Tile;
                         if (data.Package[i, j] > 0) {
                             tile.SetUpperLayerState(data.Package[i, j]);
@@ -167,7 +167,7 @@ public class FieldGenerator : MonoBehaviour {
                     case ItemType.Glove:
                     case ItemType.Hose:
                         mainField[i, j] = GenerateBoot();
-                        mainField[i, j].Init(new ItemCoords(i, j), FieldParent, (ItemType) data.MainField[i, j], FieldController);
+                        mainField[i, j].Init(new ItemCoords(i, j), FieldParent, data.MainField[i, j], FieldController);
                         if (data.Net[i, j])
                         {
                             (mainField[i, j] as BottomItem).SetNetState(true);
@@ -268,8 +268,8 @@ public class FieldGenerator : MonoBehaviour {
 
         data.Task.Terms.Moves = 8;
 
-        for (int i = 0; i < 8; i++) {
-            for (int j = 0; j < 8; j++) {
+        for (int i = 0; i < Constants.FIELD_SIZE; i++) {
+            for (int j = 0; j < Constants.FIELD_SIZE; j++) {
                 if (i == 5 && j == 5) {
                     mainField[i, j] = PoolController.GetFreeItem();
                     mainField[i, j].Init(new ItemCoords(i, j), FieldParent, ItemType.TileRed, FieldController);
@@ -324,7 +324,7 @@ public class FieldGenerator : MonoBehaviour {
     /// Picks a colour uniformly from the level's colours, leaving out any used by the four direct
     /// neighbours, so a random cell never starts a pair with a neighbour. Chances are ignored here.
     /// </summary>
-    private ItemType GetRanomizedTileWithoutChance(int i, int j, ItemType[,] loadedField)
+    private ItemType GetRandomizedTileWithoutChance(int i, int j, ItemType[,] loadedField)
     {
         List<ItemType> avaliableTypes = new List<ItemType>(_avaliableColors);
 
@@ -352,8 +352,7 @@ public class FieldGenerator : MonoBehaviour {
         // falls back to a weighted pick that may repeat a neighbour.
         if (avaliableTypes.Count > 0)
         {
-            int randomIndex = Random.Range(0, avaliableTypes.Count);
-            return avaliableTypes[randomIndex];
+            return avaliableTypes[Random.Range(0, avaliableTypes.Count)];
         }
         else
         {
@@ -474,99 +473,84 @@ public class FieldGenerator : MonoBehaviour {
     /// </summary>
     private void RandomizeField(LevelFieldData loadedField)
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if(loadedField.MainField[i,j] == ItemType.RandomTile)
                 {
-                    loadedField.MainField[i,j] = GetRanomizedTileWithoutChance(i, j, loadedField.MainField);
+                    loadedField.MainField[i,j] = GetRandomizedTileWithoutChance(i, j, loadedField.MainField);
                 }
             }
         }
     }
 
     public Hole GenerateHole() {
-        GameObject item = Instantiate(HolePrefab);
-        return item.GetComponent<Hole>();
+        return Instantiate(HolePrefab).GetComponent<Hole>();
     }
     
-    public CabbageButterfly GeneratteCabbageButterfly()
+    public CabbageButterfly GenerateCabbageButterfly()
     {
-        GameObject item = Instantiate(CabbageButterflyPrefab);
-        return item.GetComponent<CabbageButterfly>();
+        return Instantiate(CabbageButterflyPrefab).GetComponent<CabbageButterfly>();
     }
 
     public Locust GenerateLocust()
     {
-        GameObject item = Instantiate(LocustPrefab);
-        return item.GetComponent<Locust>();
+        return Instantiate(LocustPrefab).GetComponent<Locust>();
     }
 
     public BottomItem GenerateBoot() {
-        GameObject item = Instantiate(BootPrefab);
-        return item.GetComponent<BottomItem>();
+        return Instantiate(BootPrefab).GetComponent<BottomItem>();
     }
 
     public BackItem GenerateJar() {
-        GameObject item = Instantiate(JarPrefab);
-        return item.GetComponent<BackItem>();
+        return Instantiate(JarPrefab).GetComponent<BackItem>();
     }
 
     public SnailLair GenerateSnailLair()
     {
-        GameObject item = Instantiate(SnailLairPrefab);
-        return item.GetComponent<SnailLair>();
+        return Instantiate(SnailLairPrefab).GetComponent<SnailLair>();
     }
 
     public Nest GenerateNest() {
-        GameObject item = Instantiate(NestPrefab);
-        return item.GetComponent<Nest>();
+        return Instantiate(NestPrefab).GetComponent<Nest>();
     }
 
     public TileBreaker GenerateTileBreaker()
     {
-        GameObject item = Instantiate(TileBreakerPrefab);
-        return item.GetComponent<TileBreaker>();
+        return Instantiate(TileBreakerPrefab).GetComponent<TileBreaker>();
     }
 
     public Breaked GenerateBreaked()
     {
-        GameObject item = Instantiate(BreakedPrefab);
-        return item.GetComponent<Breaked>();
+        return Instantiate(BreakedPrefab).GetComponent<Breaked>();
     }
 
     public Spider GenerateSpider()
     {
-        GameObject item = Instantiate(SpiderPrefab);
-        return item.GetComponent<Spider>();
+        return Instantiate(SpiderPrefab).GetComponent<Spider>();
     }
 
     public Mole GenerateMole() {
-        GameObject item = Instantiate(MolePrefab);
-        return item.GetComponent<Mole>();
+        return Instantiate(MolePrefab).GetComponent<Mole>();
     }
 
     public Cannon GenerateCannon()
     {
-        GameObject item = Instantiate(CannonPrefab);
-        return item.GetComponent<Cannon>();
+        return Instantiate(CannonPrefab).GetComponent<Cannon>();
     }
 
     public WormFly GenerateWormFly()
     {
-        GameObject item = Instantiate(WormFlyPrefab);
-        return item.GetComponent<WormFly>();
+        return Instantiate(WormFlyPrefab).GetComponent<WormFly>();
     }
 
     public Rock GenerateRock() {
-        GameObject item = Instantiate(RockPrefab);
-        return item.GetComponent<Rock>();
+        return Instantiate(RockPrefab).GetComponent<Rock>();
     }
 
     public Cabbage GenerateCabbage() {
-        GameObject item = Instantiate(CabbagePrefab);
-        return item.GetComponent<Cabbage>();
+        return Instantiate(CabbagePrefab).GetComponent<Cabbage>();
     }
 
     /// <summary>
