@@ -136,7 +136,7 @@ public class FieldController : MonoBehaviour
             show &= UserDataHolder.getDayShowsParentsWindow() == 0;
         }
 
-        if (UserDataHolder.GetParentsDayTime() >= 172799f)
+        if (UserDataHolder.GetParentsDayTime() >= Constants.MAX_PARENTS_DAY_TIMER)
         {
             UserDataHolder.SetIsCanShowParentsDayTime(false);
         }
@@ -279,7 +279,7 @@ public class FieldController : MonoBehaviour
 
         yield return null;
 
-        if (controller.currentLevel + 1 >= 20)
+        if (controller.currentLevel + 1 >= Constants.MAX_LEVEL_IN_SEASON)
         {
             controller.currentSeason++;
             controller.currentLevel = 0;
@@ -488,9 +488,9 @@ public class FieldController : MonoBehaviour
         _itemsMoveController.Prepare();
         List<MovingItem> itemList = new List<MovingItem>();
         List<ItemCoords> itemCoordsList = new List<ItemCoords>();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (CheckCanMove(i, j) && (IsTile(_mainField[i, j].Type) || _mainField[i, j].Type == ItemType.SuperLongTile) && IsTileSnail(i, j) == false)
                 { 
@@ -697,8 +697,8 @@ public class FieldController : MonoBehaviour
     /// </summary>
     LevelFieldData GenerateField()
     {
-        _mainField = new BaseItem[8,8];
-        _backField = new BaseItem[8, 8];
+        _mainField = new BaseItem[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
+        _backField = new BaseItem[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
         var data = FieldGenerator.GenerateField(_mainField, _backField);
         return data;
     }
@@ -961,14 +961,14 @@ public class FieldController : MonoBehaviour
         // move into the freed cells.
         for (int j = 7; j >= 0; j--)
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 if (_mainField[i, j] != null && CheckCanMove(i, j))
                 {
                     int tempJ = j;                    
                     // The target is the deepest empty cell anywhere below in the column. Blocked
                     // items in between do not stop this scan.
-                    for (int k = j; k < 8; k++)
+                    for (int k = j; k < Constants.FIELD_SIZE; k++)
                     {
                         if (_mainField[i, k] == null)
                         {
@@ -989,10 +989,10 @@ public class FieldController : MonoBehaviour
         }
         // After the fall, jMaxOnField[i] holds the lowest empty row of column i, and the map marks
         // every cell to refill.
-        int[] jMaxOnField = new int[8];
-        bool[,] _generationMap = new bool[8, 8];
-        for (int i = 0; i < 8; i++) {
-            for (int j=0;j<8;j++) {
+        int[] jMaxOnField = new int[Constants.FIELD_SIZE];
+        bool[,] _generationMap = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+        for (int i = 0; i < Constants.FIELD_SIZE; i++) {
+            for (int j=0;j<Constants.FIELD_SIZE;j++) {
                 if (_mainField[i, j] == null)
                 {
                     jMaxOnField[i] = j;
@@ -1000,8 +1000,8 @@ public class FieldController : MonoBehaviour
                 }
             }
         }
-        for (int i = 0;i<8;i++) {
-            for (int j=0;j<8;j++) {
+        for (int i = 0;i<Constants.FIELD_SIZE;i++) {
+            for (int j=0;j<Constants.FIELD_SIZE;j++) {
                 if (_generationMap[i, j]) {
                     BaseItem item = PoolController.GetFreeItem();
                     ItemCoords c = new ItemCoords(i, j);
@@ -1009,7 +1009,7 @@ public class FieldController : MonoBehaviour
                     // The start height of a refilled tile is (jMax + 1 - j) * 80. With rows 0 to 2
                     // empty, row 0 starts at 240, row 1 at 160 and row 2 at 80, so the new tiles
                     // keep their order while falling.
-                    Vector3 shift = new Vector3(pos.x, (jMaxOnField[i] + 1 -j) * 80, 0);
+                    Vector3 shift = new Vector3(pos.x, (jMaxOnField[i] + 1 -j) * Constants.CELL_SIZE, 0);
                     
                     item.InitAtPosition(c, shift, FieldParent, FieldGenerator.GetRandomizedItem(), this);
                     _mainField[i, j] = item;
@@ -1233,16 +1233,16 @@ public class FieldController : MonoBehaviour
     {
         List<List<BaseItem>> combosH = new List<List<BaseItem>>();
         List<List<BaseItem>> combosV = new List<List<BaseItem>>();
-        for (int j = 0; j < 8; j++)
+        for (int j = 0; j < Constants.FIELD_SIZE; j++)
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 List<BaseItem> checkedItems = new List<BaseItem>();
                 if (_mainField[i, j] != null && CheckCanMakeCombo(i, j))
                 {
                     List<BaseItem> tempCombo = new List<BaseItem>();
                     List<BaseItem> tempCombo2 = new List<BaseItem>();
-                    for (int h = i; h < 8; h++)
+                    for (int h = i; h < Constants.FIELD_SIZE; h++)
                     {
                         if (_mainField[h, j] != null && CheckCanMakeCombo(h, j) && _mainField[i, j].Type == _mainField[h, j].Type)
                         {
@@ -1285,7 +1285,7 @@ public class FieldController : MonoBehaviour
                     // checkedItems is renewed so horizontal items do not leak into the vertical
                     // combo.
                     checkedItems = new List<BaseItem>();
-                    for (int h = j; h < 8; h++)
+                    for (int h = j; h < Constants.FIELD_SIZE; h++)
                     {
                         if (_mainField[i, h] != null && CheckCanMakeCombo(i, h) && _mainField[i, j].Type == _mainField[i, h].Type)
                         {
@@ -1565,9 +1565,9 @@ public class FieldController : MonoBehaviour
         CombinationInfo newInfo = new CombinationInfo();
         newInfo.Center = superItem;
         newInfo.Items.Add(item);
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] != item && _mainField[i, j] != superItem && CheckCanMakeCombo(i, j))
                 {
@@ -1587,9 +1587,9 @@ public class FieldController : MonoBehaviour
         CombinationInfo newInfo = new CombinationInfo();
         newInfo.Center = superItem;
         ItemType type = GetAvaliableRandomItem(ItemType.Hole);
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (CheckCanMakeCombo(i, j) && _mainField[i, j].Type == type)
                 {
@@ -1607,9 +1607,9 @@ public class FieldController : MonoBehaviour
     {
         int counter = 0;
         ItemType type = GetAvaliableRandomItem(ItemType.Hole);
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (IsTile(_mainField[i, j].Type) && _mainField[i, j].Type == type)
                 {
@@ -1658,9 +1658,9 @@ public class FieldController : MonoBehaviour
         CombinationInfo newInfo = new CombinationInfo();
         newInfo.Center = firstItem;
         newInfo.Items.Add(secondItem);
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] != null)
                 {
@@ -1685,9 +1685,9 @@ public class FieldController : MonoBehaviour
     ComboInfoContainer GetSuperItems()
     {
         ComboInfoContainer container = new ComboInfoContainer();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] != null)
                 {
@@ -1817,14 +1817,14 @@ public class FieldController : MonoBehaviour
     /// </summary>
     void AddBottomItems(ComboInfoContainer containerToAdd)
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (IsBottomItem(_mainField[i, j].Type))
                 {
                     bool hasBlockade = false;
-                    for (int k = j + 1; k < 8; k ++)
+                    for (int k = j + 1; k < Constants.FIELD_SIZE; k ++)
                     {
                         if (_mainField[i, k] != null && (IsTile(_mainField[i, k].Type) || _mainField[i, k].Type == ItemType.BottomItem || _mainField[i, k].Type == ItemType.WormFly || _mainField[i, k].Type == ItemType.Cabbage || _mainField[i, k].Type == ItemType.Cannon))
                         {
@@ -1847,9 +1847,9 @@ public class FieldController : MonoBehaviour
     /// </summary>
     bool CheckPossibleMoves()
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (i < 7 && CheckMatching(i, j, _mainField[i + 1, j] as SelectableItem, i + 1, j))                
                     return true;                
@@ -1965,7 +1965,7 @@ public class FieldController : MonoBehaviour
                     }
                     else
                     {
-                        if (j + c >= 0 && j + c < 8)
+                        if (j + c >= 0 && j + c < Constants.FIELD_SIZE)
                         {
                             if (IsTile(_mainField[i, j + c].Type) == false)
                             {
@@ -2006,7 +2006,7 @@ public class FieldController : MonoBehaviour
                     }
                     else
                     {
-                        if (i + c >= 0 && i + c < 8)
+                        if (i + c >= 0 && i + c < Constants.FIELD_SIZE)
                         {
                             if (IsTile(_mainField[i + c, j].Type) == false)
                             {
@@ -2131,9 +2131,9 @@ public class FieldController : MonoBehaviour
     {
         List<SelectableItem> canBeDamaged = new List<SelectableItem>();
         
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField != null)
                 {
@@ -2178,9 +2178,9 @@ public class FieldController : MonoBehaviour
         bool isEchinusExplodes = false;
         ItemCoords explodeCoords = new ItemCoords(3, 3);
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField != null && _mainField[i, j] is Tile)
                 {
@@ -2225,9 +2225,9 @@ public class FieldController : MonoBehaviour
 
     public void AddTimeToExplosions()
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField != null && _mainField[i, j] is Tile)
                 {
@@ -2268,7 +2268,7 @@ public class FieldController : MonoBehaviour
             foreach (ItemCoords delta in deltaCoords)
             {
                 ItemCoords resultCoords = new ItemCoords(locust.Coords.I + delta.I, locust.Coords.J + delta.J);
-                if (resultCoords.I >= 0 && resultCoords.I < 8 && resultCoords.J >= 0 && resultCoords.J < 8)
+                if (resultCoords.I >= 0 && resultCoords.I < Constants.FIELD_SIZE && resultCoords.J >= 0 && resultCoords.J < Constants.FIELD_SIZE)
                 {
                     if (locust.CanStepOn(_mainField[resultCoords.I, resultCoords.J]))
                     {
@@ -2343,9 +2343,9 @@ public class FieldController : MonoBehaviour
     void InitLocusts()
     {
         _locusts = new List<Locust>();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (data.Locust[i, j] > 0)
                 {
@@ -2361,9 +2361,9 @@ public class FieldController : MonoBehaviour
     /// </summary>
     IEnumerator NestLogic()
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Nest && CheckFreeOfCocoonSurround(_mainField[i, j].Coords))
                 {
@@ -2385,9 +2385,9 @@ public class FieldController : MonoBehaviour
         if (_destroyers.Count > 0)
         {
             List<BaseItem> aviablesTiles = new List<BaseItem>();
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
-                for (int j = 0; j < 8; j++)
+                for (int j = 0; j < Constants.FIELD_SIZE; j++)
                 {
                     if (TileBreaker.CanJump(_mainField[i, j]) && _backField[i, j] is SnailLair == false)
                     {
@@ -2443,9 +2443,9 @@ public class FieldController : MonoBehaviour
 
     public void UpdateBreakedStep()
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if ((_mainField[i, j]) is Breaked)
                 {
@@ -2465,9 +2465,9 @@ public class FieldController : MonoBehaviour
     void InitDestroyers()
     {
         _destroyers = new List<TileBreaker>();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Breaked)
                 {
@@ -2499,9 +2499,9 @@ public class FieldController : MonoBehaviour
         }
         yield return new WaitForSeconds(0.1f);
         List<Spider> spiders = new List<Spider>();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Spider)
                 {
@@ -2531,7 +2531,7 @@ public class FieldController : MonoBehaviour
     /// </summary>
     void NetCandidatesAdd(ItemCoords coords, List<Tile> candidatesToAdd, List<Tile> WalkedNets)
     {
-        if (coords.I < 0 || coords.I >= 8 || coords.J < 0 || coords.J >= 8)
+        if (coords.I < 0 || coords.I >= Constants.FIELD_SIZE || coords.J < 0 || coords.J >= Constants.FIELD_SIZE)
         {
             return;
         }
@@ -2567,9 +2567,9 @@ public class FieldController : MonoBehaviour
     /// </summary>
     IEnumerator SnailLairLogic() {
 
-        for (int j = 0; j < 8; j++)
+        for (int j = 0; j < Constants.FIELD_SIZE; j++)
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 if (_backField[i, j] is SnailLair && _mainField[i, j] is Tile)
                 {
@@ -2606,9 +2606,9 @@ public class FieldController : MonoBehaviour
     }
 
     BaseItem SpawnSnailAtAnotherLair(BaseItem homeTile) {
-        for (int j = 0; j < 8; j++)
+        for (int j = 0; j < Constants.FIELD_SIZE; j++)
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 if (_backField[i, j] is SnailLair && _mainField[i, j] is Tile)
                 {
@@ -2647,9 +2647,9 @@ public class FieldController : MonoBehaviour
     public int CountSnails()
     {
         int snails = 0;
-        for (int j = 0; j < 8; j++)
+        for (int j = 0; j < Constants.FIELD_SIZE; j++)
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 if (_mainField[i, j] is Tile && (_mainField[i, j] as Tile).isTileSnail())
                 {
@@ -2670,9 +2670,9 @@ public class FieldController : MonoBehaviour
     {
         _snailsRoute = new Dictionary<ItemCoords, SelectableItem>();
         bool bribeIsRequired = false;
-        for (int j = 0; j < 8; j++)
+        for (int j = 0; j < Constants.FIELD_SIZE; j++)
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 if (_mainField[i, j] is Tile)
                 {
@@ -2725,9 +2725,9 @@ public class FieldController : MonoBehaviour
     public void DestroySnailsOnTop()
     {
         List<BaseItem> itemsForDestroyer = new List<BaseItem>();
-        for (int j = 0; j < 8; j++)
+        for (int j = 0; j < Constants.FIELD_SIZE; j++)
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 if (_mainField[i, j] is Tile)
                 {
@@ -2780,11 +2780,11 @@ public class FieldController : MonoBehaviour
     {
         _itemsMoveController.Prepare();
 
-        for (int j = 0; j < 8; j++)
+        for (int j = 0; j < Constants.FIELD_SIZE; j++)
         {
             List<SelectableItem> startPositions = new List<SelectableItem>();
             List<SelectableItem> finishPositions = new List<SelectableItem>();
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 if (_mainField[i, j] is Tile) {
                     Tile temp = _mainField[i, j] as Tile;
@@ -2953,9 +2953,9 @@ public class FieldController : MonoBehaviour
     /// </summary>
     void InitMoles()
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Mole)
                 {
@@ -3005,9 +3005,9 @@ public class FieldController : MonoBehaviour
     IEnumerator RefreshMoles()
     {
         List<BaseItem> aviablesTiles = new List<BaseItem>();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (Mole.CanDestroy(_mainField[i, j]) && _backField[i, j] is SnailLair == false)
                 {
@@ -3079,9 +3079,9 @@ public class FieldController : MonoBehaviour
     IEnumerator CannonLogic()
     {
         List<BaseItem> aviablesTiles = new List<BaseItem>();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Tile && ((_mainField[i, j] as Tile).IsSimpleTile() || (_mainField[i, j] as Tile).IsSimpleExplosive()))
                 {
@@ -3093,9 +3093,9 @@ public class FieldController : MonoBehaviour
             }
         }
         List<Cannon> cannons = new List<Cannon>();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Cannon)
                 {
@@ -3133,9 +3133,9 @@ public class FieldController : MonoBehaviour
     void RecalcWormsTask()
     {
         int result = 0;
-        for (int i = 0; i < 8; i ++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i ++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Tile && (_mainField[i, j] as Tile).GetUpperLayerLevel() == 1)
                 {
@@ -3202,9 +3202,9 @@ public class FieldController : MonoBehaviour
     int GetTileCount(ItemType itype)
     {
         int result = 0;
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j= 0; j < 8; j++)
+            for (int j= 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i,j] != null && _mainField[i,j].Type == itype)
                 {
@@ -3234,7 +3234,7 @@ public class FieldController : MonoBehaviour
     {
         int[] sides = new int[4] { -1, -1, -1, -1 };
                                         
-        for (int k = c.I; k < 8; k++)
+        for (int k = c.I; k < Constants.FIELD_SIZE; k++)
         {
             if (_mainField[k, c.J] != null && _mainField[k, c.J].Type == ItemType.WormFly)
             {
@@ -3242,7 +3242,7 @@ public class FieldController : MonoBehaviour
             }
             sides[0]++;
         }
-        for (int k = c.J; k < 8; k++)
+        for (int k = c.J; k < Constants.FIELD_SIZE; k++)
         {
             if (_mainField[c.I, k] != null && _mainField[c.I, k].Type == ItemType.WormFly)
             {
@@ -3277,9 +3277,9 @@ public class FieldController : MonoBehaviour
     {
         _cabageButterflies = new List<CabbageButterfly>();
         definedRouteCabbageButterflies = false;
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (data.Cabbage[i,j] > 1)
                 {
@@ -3348,9 +3348,9 @@ public class FieldController : MonoBehaviour
 
         Dictionary<ItemCoords, CabbageButterfly> CabbageButterflyFlightPlan = new Dictionary<ItemCoords, CabbageButterfly>();
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Cabbage && (_mainField[i, j] as Cabbage).WasDamaged())
                 {
@@ -3402,9 +3402,9 @@ public class FieldController : MonoBehaviour
     {
         ItemCoords result = new ItemCoords(-1, -1);
         List<ItemCoords> avIemCoords = new List<ItemCoords>();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Cabbage && !(_mainField[i, j] as Cabbage).ContainsButterfly())
                 {
@@ -3438,9 +3438,9 @@ public class FieldController : MonoBehaviour
 
         for (int i = 50; i > 0; i--)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
-                for (int k = 0; k < 8; k++)
+                for (int k = 0; k < Constants.FIELD_SIZE; k++)
                 {
                     if (_mainField[j, k] is Cabbage && (_mainField[j, k] as Cabbage).GetOrderNumber() == currentWaypoint)
                     {
@@ -3468,9 +3468,9 @@ public class FieldController : MonoBehaviour
         if (result.I == -1 && result.J == -1)
         {
             List<ItemCoords> avIemCoords = new List<ItemCoords>();
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
-                for (int j = 0; j < 8; j++)
+                for (int j = 0; j < Constants.FIELD_SIZE; j++)
                 {
                     if (_mainField[i, j] is Cabbage && !(_mainField[i, j] as Cabbage).ContainsButterfly())
                     {
@@ -3489,9 +3489,9 @@ public class FieldController : MonoBehaviour
 
     void DestroyCabbages()
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if ( _mainField[i, j] is Cabbage)
                 {
@@ -3503,9 +3503,9 @@ public class FieldController : MonoBehaviour
 
     void DelayedDestroyCabbages()
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] is Cabbage)
                 {
@@ -3526,37 +3526,37 @@ public class FieldController : MonoBehaviour
     /// </summary>
     public void SpawnCocoons(ItemCoords place)
     {
-        if (place.I + 1 < 8)
+        if (place.I + 1 < Constants.FIELD_SIZE)
         {
             SetCocoon(_mainField[place.I + 1, place.J]);
         }
-        if (place.I + 1 < 8 && (place.J - 1) < 8 && (place.J - 1) >= 0)
+        if (place.I + 1 < Constants.FIELD_SIZE && (place.J - 1) < Constants.FIELD_SIZE && (place.J - 1) >= 0)
         {
             SetCocoon(_mainField[place.I + 1, place.J - 1]);
         }
-        if (place.I + 1 < 8 && (place.J + 1) < 8)
+        if (place.I + 1 < Constants.FIELD_SIZE && (place.J + 1) < Constants.FIELD_SIZE)
         {
             SetCocoon(_mainField[place.I + 1, place.J + 1]);
         }
 
-        if (place.I - 1 < 8 && (place.I - 1) >= 0)
+        if (place.I - 1 < Constants.FIELD_SIZE && (place.I - 1) >= 0)
         {
             SetCocoon(_mainField[place.I - 1, place.J]);
         }
-        if (place.I - 1 < 8 && (place.J - 1) < 8 && (place.I - 1) >= 0 && (place.J - 1) >= 0)
+        if (place.I - 1 < Constants.FIELD_SIZE && (place.J - 1) < Constants.FIELD_SIZE && (place.I - 1) >= 0 && (place.J - 1) >= 0)
         {
             SetCocoon(_mainField[place.I - 1, place.J - 1]);
         }
-        if (place.I - 1 < 8 && (place.J + 1) < 8 && (place.I - 1) >= 0)
+        if (place.I - 1 < Constants.FIELD_SIZE && (place.J + 1) < Constants.FIELD_SIZE && (place.I - 1) >= 0)
         {
             SetCocoon(_mainField[place.I - 1, place.J + 1]);
         }
 
-        if (place.J + 1 < 8)
+        if (place.J + 1 < Constants.FIELD_SIZE)
         {
             SetCocoon(_mainField[place.I, place.J + 1]);
         }
-        if ((place.J - 1) < 8 && (place.J - 1) >= 0)
+        if ((place.J - 1) < Constants.FIELD_SIZE && (place.J - 1) >= 0)
         {
             SetCocoon(_mainField[place.I, place.J - 1]);
         }
@@ -3572,28 +3572,28 @@ public class FieldController : MonoBehaviour
 
     bool CheckFreeOfCocoonSurround(ItemCoords place)
     {
-        if (place.I + 1 < 8)
+        if (place.I + 1 < Constants.FIELD_SIZE)
         {
             if (CheckFreeOfCocoon(_mainField[place.I + 1, place.J]))
             {
                 return true;
             }
         }
-        if (place.I - 1 < 8 && (place.I - 1) >= 0)
+        if (place.I - 1 < Constants.FIELD_SIZE && (place.I - 1) >= 0)
         {
             if (CheckFreeOfCocoon(_mainField[place.I - 1, place.J]))
             {
                 return true;
             }
         }
-        if (place.J + 1 < 8)
+        if (place.J + 1 < Constants.FIELD_SIZE)
         {
             if (CheckFreeOfCocoon(_mainField[place.I, place.J + 1]))
             {
                 return true;
             }
         }
-        if ((place.J - 1) < 8 && (place.J - 1) >= 0)
+        if ((place.J - 1) < Constants.FIELD_SIZE && (place.J - 1) >= 0)
         {
             if (CheckFreeOfCocoon(_mainField[place.I, place.J - 1]))
             {
