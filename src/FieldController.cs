@@ -69,8 +69,8 @@ public class FieldController : MonoBehaviour
     List<Mole> _molesPool;
     List<WormFly> _wormsFlyPool;
     LevelFieldData data;
-    List<CabbageButterfly> _cabageButterflies;
-    List<Cabbage> _cabages;
+    List<CabbageButterfly> _cabbageButterflies;
+    List<Cabbage> _cabbages;
     bool definedRouteCabbageButterflies = false;
     public int cabbageButterfliesCount = 0;
     public int cabbageButterfliesToCocoonSpawn = 0;
@@ -198,9 +198,9 @@ public class FieldController : MonoBehaviour
         _molesPool = new List<Mole>(_maxMoleOnField);
         _wormsFlyPool = new List<WormFly>(GetTileCount(ItemType.Cannon));
 
-        _cabageButterflies = new List<CabbageButterfly>();
+        _cabbageButterflies = new List<CabbageButterfly>();
         cabbageButterfliesCount = 0;
-        _cabages = new List<Cabbage>();
+        _cabbages = new List<Cabbage>();
 
         InitMoles();
         InitLocusts();
@@ -220,7 +220,7 @@ public class FieldController : MonoBehaviour
 
     private void LoadBackground() {
         // A remote source shows the dummy at once; otherwise the result arrives through
-        // OnBackroundLoaded.
+        // OnBackgroundLoaded.
         var isLocalBundle = (BackgroundHelper.GetInstance().GetBackgroundSource(_season) != BackgroundLoadSource.AssetBundleRemote);
         if (!isLocalBundle)
         {
@@ -241,7 +241,7 @@ public class FieldController : MonoBehaviour
     }
 
     //subscribed by subscribtion in OnEnable
-    private void OnBackroundLoaded(tk2dSpriteCollectionData data, int season, BackgroundLoadSource source, bool fromStart)
+    private void OnBackgroundLoaded(tk2dSpriteCollectionData data, int season, BackgroundLoadSource source, bool fromStart)
     {
         if (_season != season)
         {
@@ -362,7 +362,7 @@ public class FieldController : MonoBehaviour
         TaskController.OnLevelWin += OnWinLevel;
         CellsListner.OnCellClick += OnCellClick;
 
-        BackgroundHelper.GetInstance().OnBackgroundLoaded += OnBackroundLoaded;
+        BackgroundHelper.GetInstance().OnBackgroundLoaded += OnBackgroundLoaded;
         BackgroundHelper.GetInstance().OnBackgroundDummyDisplay += OnBackgroundDummyDisplay;
         
     }
@@ -415,7 +415,7 @@ public class FieldController : MonoBehaviour
         blockGameTillLoose = false;
         SoundManager.Clear();
 
-        BackgroundHelper.GetInstance().OnBackgroundLoaded -= OnBackroundLoaded;
+        BackgroundHelper.GetInstance().OnBackgroundLoaded -= OnBackgroundLoaded;
         BackgroundHelper.GetInstance().OnBackgroundDummyDisplay -= OnBackgroundDummyDisplay;
     }
     
@@ -463,7 +463,7 @@ public class FieldController : MonoBehaviour
         if (container.IsHasCombos())
         {
             AddBottomItems(container);
-            DestoyCombos(container, OnCombosDestroyed);
+            DestroyCombos(container, OnCombosDestroyed);
         }
         else
         {
@@ -602,7 +602,7 @@ public class FieldController : MonoBehaviour
     /// </summary>
     public void ReportDolphinFinished()
     {
-        CheckDolphinMessCabages();
+        CheckDolphinMessCabbages();
         reasonOffiledMovement = ReasonsOfAMess.Plough;
         OnCombosDestroyed();
         _tilesDestroyer.EndDamageSequence();
@@ -902,7 +902,7 @@ public class FieldController : MonoBehaviour
             _isBonusUsedThisTurn = false;
             _isDolphinUsedThisTurn = false;
             TaskController.ReportStepStarted();
-            DestoyCombos(container, OnCombosDestroyed);
+            DestroyCombos(container, OnCombosDestroyed);
         }
         else
         {
@@ -925,7 +925,7 @@ public class FieldController : MonoBehaviour
         StartHint();
     }
 
-    void DestoyCombos(ComboInfoContainer comboItems, System.Action onCombosDestroyed)
+    void DestroyCombos(ComboInfoContainer comboItems, System.Action onCombosDestroyed)
     {
         if (comboItems.GetBottomItemsCount() > 0)
         {
@@ -948,13 +948,13 @@ public class FieldController : MonoBehaviour
 
     void OnCombosDestroyed()
     {
-        MoveButtom(OnItemsGenerated);
+        MoveBottom(OnItemsGenerated);
     }
     
     /// <summary>
     /// Gravity and refill. Row 7 is the bottom and row 0 the top, so items fall toward higher j.
     /// </summary>
-    void MoveButtom(System.Action itemsMoved)
+    void MoveBottom(System.Action itemsMoved)
     {
         _itemsMoveController.Prepare();
         // Rows are walked from the bottom up, so lower items settle before the ones above them
@@ -1026,7 +1026,7 @@ public class FieldController : MonoBehaviour
         AddBottomItems(container);
         if (container.IsHasCombos())
         {
-            DestoyCombos(container, OnCombosDestroyed);
+            DestroyCombos(container, OnCombosDestroyed);
         }
         else
         {
@@ -1059,7 +1059,7 @@ public class FieldController : MonoBehaviour
                     container = GetSuperItems();
                     if (container.IsHasCombos())
                     {
-                        DestoyCombos(container, OnCombosDestroyed);
+                        DestroyCombos(container, OnCombosDestroyed);
                     }
                     else
                     {
@@ -1325,7 +1325,7 @@ public class FieldController : MonoBehaviour
                 }
             }
         }
-        return CalcualteFigureType(combosH, combosV);
+        return CalculateFigureType(combosH, combosV);
     }
 
     /// <summary>
@@ -1333,7 +1333,7 @@ public class FieldController : MonoBehaviour
     /// around that shared tile. Plain runs of 3 are Simple, runs of 4 are Long, and runs of 5 or
     /// more are SuperLong.
     /// </summary>
-    ComboInfoContainer CalcualteFigureType(List<List<BaseItem>> combosH, List<List<BaseItem>> combosV)
+    ComboInfoContainer CalculateFigureType(List<List<BaseItem>> combosH, List<List<BaseItem>> combosV)
     {
         List<List<BaseItem>> usedV = new List<List<BaseItem>>();
         List<List<BaseItem>> usedH = new List<List<BaseItem>>();
@@ -2217,7 +2217,7 @@ public class FieldController : MonoBehaviour
         {
             _echinusEffect = true;
             SoundManager.PlaySound(SoundType.ExplosionBomb);
-            ParticlesController.ShowEchinusEffect(explodeCoords, OnEhinusEffectFinihes);
+            ParticlesController.ShowEchinusEffect(explodeCoords, OnEhinusEffectFinished);
         }
         yield return null;
     }
@@ -2241,7 +2241,7 @@ public class FieldController : MonoBehaviour
         }
     }
 
-    void OnEhinusEffectFinihes()
+    void OnEhinusEffectFinished()
     {
         _echinusEffect = false;
         TaskController.ReportTileExplosion();
@@ -2384,24 +2384,24 @@ public class FieldController : MonoBehaviour
     {
         if (_destroyers.Count > 0)
         {
-            List<BaseItem> aviablesTiles = new List<BaseItem>();
+            List<BaseItem> availableTiles = new List<BaseItem>();
             for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 for (int j = 0; j < Constants.FIELD_SIZE; j++)
                 {
                     if (TileBreaker.CanJump(_mainField[i, j]) && _backField[i, j] is SnailLair == false)
                     {
-                        aviablesTiles.Add(_mainField[i, j]);
+                        availableTiles.Add(_mainField[i, j]);
                     }
                 }
             }
             _itemsMoveController.Prepare();
             foreach (TileBreaker locust in _destroyers)
             {
-                if (aviablesTiles.Count > 0)
+                if (availableTiles.Count > 0)
                 {
-                    BaseItem rndTile = aviablesTiles[UnityEngine.Random.Range(0, aviablesTiles.Count)];
-                    aviablesTiles.Remove(rndTile);
+                    BaseItem rndTile = availableTiles[UnityEngine.Random.Range(0, availableTiles.Count)];
+                    availableTiles.Remove(rndTile);
                     MoveInfo moveInfo = new MoveInfo(locust, rndTile.Coords);
                     locust.Coords = moveInfo.Position;
                     _itemsMoveController.AddItemToMove(moveInfo);
@@ -3004,14 +3004,14 @@ public class FieldController : MonoBehaviour
     /// </summary>
     IEnumerator RefreshMoles()
     {
-        List<BaseItem> aviablesTiles = new List<BaseItem>();
+        List<BaseItem> availableTiles = new List<BaseItem>();
         for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
             for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (Mole.CanDestroy(_mainField[i, j]) && _backField[i, j] is SnailLair == false)
                 {
-                    aviablesTiles.Add(_mainField[i, j]);
+                    availableTiles.Add(_mainField[i, j]);
                 }
             }
         }
@@ -3022,8 +3022,8 @@ public class FieldController : MonoBehaviour
             {
                 if (mole.IsUsed == false)
                 {
-                    BaseItem rndTile = aviablesTiles[UnityEngine.Random.Range(0, aviablesTiles.Count)];
-                    aviablesTiles.Remove(rndTile);
+                    BaseItem rndTile = availableTiles[UnityEngine.Random.Range(0, availableTiles.Count)];
+                    availableTiles.Remove(rndTile);
                     _mainField[rndTile.Coords.I, rndTile.Coords.J] = mole;
                     mole.Init(rndTile.Coords, FieldParent, ItemType.Mole, this);
                     mole.InitMole();
@@ -3078,7 +3078,7 @@ public class FieldController : MonoBehaviour
     /// </summary>
     IEnumerator CannonLogic()
     {
-        List<BaseItem> aviablesTiles = new List<BaseItem>();
+        List<BaseItem> availableTiles = new List<BaseItem>();
         for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
             for (int j = 0; j < Constants.FIELD_SIZE; j++)
@@ -3087,7 +3087,7 @@ public class FieldController : MonoBehaviour
                 {
                     if (!(_mainField[i, j] as Tile).IsWithRedBug() && !(_mainField[i, j] as Tile).isTileSnail())
                     {
-                        aviablesTiles.Add(_mainField[i, j]);
+                        availableTiles.Add(_mainField[i, j]);
                     }
                 }
             }
@@ -3106,7 +3106,7 @@ public class FieldController : MonoBehaviour
         WormsCounter = 0;
         foreach (Cannon cannon in cannons)
         {
-            if (aviablesTiles.Count > 0)
+            if (availableTiles.Count > 0)
             {
                 // The pool holds one fly more than the cannons at start, and the index never
                 // exceeds the number of shots.
@@ -3114,8 +3114,8 @@ public class FieldController : MonoBehaviour
                 Vector3 pos = cannon.GetLocalPosition(cannon.Coords);
                 Vector3 result = new Vector3(pos.x, pos.y, -1);
                 wfly.InitAtPosition(cannon.Coords, result, FieldParent, ItemType.WormFly, this);                
-                wfly.SetTarget(aviablesTiles[UnityEngine.Random.Range(0, aviablesTiles.Count)] as Tile);
-                aviablesTiles.Remove(wfly.target);
+                wfly.SetTarget(availableTiles[UnityEngine.Random.Range(0, availableTiles.Count)] as Tile);
+                availableTiles.Remove(wfly.target);
                 ParticlesController.EmmitBuubles(cannon.Coords, Color.white);
                 WormsCounter++;
             }
@@ -3275,7 +3275,7 @@ public class FieldController : MonoBehaviour
     /// </summary>
     void InitCabbageButterflies()
     {
-        _cabageButterflies = new List<CabbageButterfly>();
+        _cabbageButterflies = new List<CabbageButterfly>();
         definedRouteCabbageButterflies = false;
         for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
@@ -3293,28 +3293,28 @@ public class FieldController : MonoBehaviour
             }
 
         }
-        cabbageButterfliesCount = _cabageButterflies.Count;
+        cabbageButterfliesCount = _cabbageButterflies.Count;
     }
 
     void AddCabbageButterfly(ItemCoords coords, int level = 1)
     {
-        if (GetCabageButterfly(coords) == null)
+        if (GetCabbageButterfly(coords) == null)
         {
-            CabbageButterfly cabageButterfly = FieldGenerator.GenerateCabbageButterfly();
-            cabageButterfly.InitAtPosition(coords, new Vector3(cabageButterfly.GetLocalPosition(coords).x, cabageButterfly.GetLocalPosition(coords).y, -1), FieldParent, ItemType.CabbageButterfly, this);
-            _cabageButterflies.Add(cabageButterfly);
+            CabbageButterfly cabbageButterfly = FieldGenerator.GenerateCabbageButterfly();
+            cabbageButterfly.InitAtPosition(coords, new Vector3(cabbageButterfly.GetLocalPosition(coords).x, cabbageButterfly.GetLocalPosition(coords).y, -1), FieldParent, ItemType.CabbageButterfly, this);
+            _cabbageButterflies.Add(cabbageButterfly);
             if (_mainField[coords.I, coords.J] is Cabbage)
             {
-                (_mainField[coords.I, coords.J] as Cabbage).SetButterfly(cabageButterfly);
+                (_mainField[coords.I, coords.J] as Cabbage).SetButterfly(cabbageButterfly);
                 (_mainField[coords.I, coords.J] as Cabbage).GetButterfly().SetButterflyLevel(level);
             }
         }
     }
 
-    CabbageButterfly GetCabageButterfly(ItemCoords coords)
+    CabbageButterfly GetCabbageButterfly(ItemCoords coords)
     {
         CabbageButterfly cabbageButterfly = null;
-        foreach (CabbageButterfly cBttrfly in _cabageButterflies)
+        foreach (CabbageButterfly cBttrfly in _cabbageButterflies)
         {
             if (cBttrfly.Coords.I == coords.I && cBttrfly.Coords.J == coords.J)
             {
@@ -3401,7 +3401,7 @@ public class FieldController : MonoBehaviour
     ItemCoords FindRandomMoveForCabbageButterfly(Dictionary<ItemCoords, CabbageButterfly> flightEchelons, int currentWaypoint)
     {
         ItemCoords result = new ItemCoords(-1, -1);
-        List<ItemCoords> avIemCoords = new List<ItemCoords>();
+        List<ItemCoords> freeCabbageCoords = new List<ItemCoords>();
         for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
             for (int j = 0; j < Constants.FIELD_SIZE; j++)
@@ -3409,11 +3409,11 @@ public class FieldController : MonoBehaviour
                 if (_mainField[i, j] is Cabbage && !(_mainField[i, j] as Cabbage).ContainsButterfly())
                 {
                     ItemCoords cabEl = new ItemCoords(i, j);
-                    avIemCoords.Add(cabEl);
+                    freeCabbageCoords.Add(cabEl);
                 }
             }
         }
-        result = avIemCoords[UnityEngine.Random.Range(0, avIemCoords.Count)];
+        result = freeCabbageCoords[UnityEngine.Random.Range(0, freeCabbageCoords.Count)];
         return result;
     }
 
@@ -3467,7 +3467,7 @@ public class FieldController : MonoBehaviour
         }
         if (result.I == -1 && result.J == -1)
         {
-            List<ItemCoords> avIemCoords = new List<ItemCoords>();
+            List<ItemCoords> freeCabbageCoords = new List<ItemCoords>();
             for (int i = 0; i < Constants.FIELD_SIZE; i++)
             {
                 for (int j = 0; j < Constants.FIELD_SIZE; j++)
@@ -3475,13 +3475,13 @@ public class FieldController : MonoBehaviour
                     if (_mainField[i, j] is Cabbage && !(_mainField[i, j] as Cabbage).ContainsButterfly())
                     {
                         ItemCoords cabEl = new ItemCoords(i, j);
-                        avIemCoords.Add(cabEl);
+                        freeCabbageCoords.Add(cabEl);
                     }
                 }
             }
             do
             {
-                result = avIemCoords[UnityEngine.Random.Range(0, avIemCoords.Count)];
+                result = freeCabbageCoords[UnityEngine.Random.Range(0, freeCabbageCoords.Count)];
             } while (flightEchelons.ContainsKey(result));
         }
         return result;
@@ -3626,7 +3626,7 @@ public class FieldController : MonoBehaviour
     /// <summary>
     /// Runs the cabbage destruction that waited for the dolphin, once, and clears the request.
     /// </summary>
-    public void CheckDolphinMessCabages()
+    public void CheckDolphinMessCabbages()
     {
         if (delayCabbageDestructionByPlough)
         {
