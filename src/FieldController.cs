@@ -147,12 +147,11 @@ public class FieldController : MonoBehaviour
         }
 
         UserDataHolder.AddDayShowsParentsWindow();
-        var go = AppController.GetInstance().WindowsController.ShowWindow(WindowType.ParentsDay);
-        var Popup = go as ActionParentsDayWindow;
-        Popup.Init(fromCheckpoint, null);
+        var popup = AppController.GetInstance().WindowsController.ShowWindow(WindowType.ParentsDay) as ActionParentsDayWindow;
+        popup.Init(fromCheckpoint, null);
         // First throws when no object named tk2dCameraGUI exists.
-        Popup.transform.parent = FindObjectsOfType<GameObject>().First(obj => obj.name == "tk2dCameraGUI").transform;
-        Popup.transform.localPosition = new Vector3(0, 0, 30);
+        popup.transform.parent = FindObjectsOfType<GameObject>().First(obj => obj.name == "tk2dCameraGUI").transform;
+        popup.transform.localPosition = new Vector3(0, 0, 30);
     }
 
     /// <summary>
@@ -181,7 +180,7 @@ public class FieldController : MonoBehaviour
         _hintingItems = new List<BaseItem>();
         float diff = CorrectCamera();
 
-        var success = TutorialsContoller.Init(diff, _season, level);
+        TutorialsContoller.Init(diff, _season, level);
 
 
         TaskController.Init(data.Task, diff);
@@ -294,59 +293,59 @@ public class FieldController : MonoBehaviour
     
     void SendStartLevelAnalytics(LevelFieldData data)
     {
-        var analyticsSender = AppController.GetInstance();
-        AnalyticsEvent ng = new AnalyticsEvent();
-        ng.screen = "level";
-        if (UserDataHolder.IsLevelPlayedBefore(analyticsSender.currentSeason, analyticsSender.currentLevel) == false)
+        var appController = AppController.GetInstance();
+        AnalyticsEvent analyticsEvent = new AnalyticsEvent();
+        analyticsEvent.screen = "level";
+        if (UserDataHolder.IsLevelPlayedBefore(appController.currentSeason, appController.currentLevel) == false)
         {
-            ng.event_name = "new game";
-            ng.event_category = "start game";
-            ng.event_count = 1;
-            ng.event_id = "2.4";
-            ng.value5 = analyticsSender.currentSeason + 1;
+            analyticsEvent.event_name = "new game";
+            analyticsEvent.event_category = "start game";
+            analyticsEvent.event_count = 1;
+            analyticsEvent.event_id = "2.4";
+            analyticsEvent.value5 = appController.currentSeason + 1;
         }
         else
         {
             //0..1 => episode 1..2
-            ng.value5 = analyticsSender.currentSeason + 1;
-            ng.event_name = "replay game";
-            ng.event_category = "start game";
-            ng.event_id = "2.5";
+            analyticsEvent.value5 = appController.currentSeason + 1;
+            analyticsEvent.event_name = "replay game";
+            analyticsEvent.event_category = "start game";
+            analyticsEvent.event_id = "2.5";
             // Reasons not listed leave event_label unset.
-            switch (analyticsSender.AnalyticsSender.FReplayReason)
+            switch (appController.AnalyticsSender.FReplayReason)
             {
                 case FieldReplayReason.FromMap:
-                    ng.event_label = "replay from map";
+                    analyticsEvent.event_label = "replay from map";
                     break;
                 case FieldReplayReason.MovesEnd:
                     if (UserDataHolder.statisticsPlayerReplay)
                     {
-                        ng.event_label = "replay after level exit";
+                        analyticsEvent.event_label = "replay after level exit";
                     }
                     else
                     {
-                        ng.event_label = "replay after lose game";
+                        analyticsEvent.event_label = "replay after lose game";
                     }
                     break;
                 case FieldReplayReason.TimeEnd:
-                    ng.event_label = "replay after lose game";
+                    analyticsEvent.event_label = "replay after lose game";
                     break;
             }
             // Replays report the attempt count plus one and whether the level was ever passed.
-            ng.event_count = UserDataHolder.GetLevelAttempt(analyticsSender.currentSeason, analyticsSender.currentLevel) + 1;
-            ng.value2 = UserDataHolder.IsLevelPassed(analyticsSender.currentSeason, analyticsSender.currentLevel) ? 1 : 0;
+            analyticsEvent.event_count = UserDataHolder.GetLevelAttempt(appController.currentSeason, appController.currentLevel) + 1;
+            analyticsEvent.value2 = UserDataHolder.IsLevelPassed(appController.currentSeason, appController.currentLevel) ? 1 : 0;
         }
 
         // value6 packs three goal counts as items + 10000 * cocoons + 1000000 * snails; for
         // example, 30, 5 and 2 give 2050030. Items must stay under 10000 and cocoons under 100 for
         // the parts to be read back.
-        ng.value4 = data.Task.Terms.Moves;
+        analyticsEvent.value4 = data.Task.Terms.Moves;
         int term = TaskController.GetTermTaskNumber(InfoType.Item);
         term += 10000 * TaskController.GetTermTaskNumber(InfoType.Cocoon);
         term += 1000000 * TaskController.GetTermTaskNumber(InfoType.Snail);
         
-        ng.value6 = term;
-        analyticsSender.AnalyticsSender.SendEvent(ng);
+        analyticsEvent.value6 = term;
+        appController.AnalyticsSender.SendEvent(analyticsEvent);
     }
 
     float CorrectCamera()
@@ -513,8 +512,7 @@ public class FieldController : MonoBehaviour
         // the array and Coords, so every item stays in the array exactly once.
         for (int i = 0; i < itemList.Count; i++)
         {
-            MoveInfo mInfo = new MoveInfo(itemList[i], itemCoordsList[i]);
-            _itemsMoveController.AddItemToMove(mInfo);
+            _itemsMoveController.AddItemToMove(new MoveInfo(itemList[i], itemCoordsList[i]));
             ItemCoords temp = itemList[i].Coords;
             BaseItem tempItem = _mainField[temp.I, temp.J];
             _mainField[temp.I, temp.J].Coords = _mainField[itemCoordsList[i].I, itemCoordsList[i].J].Coords;
@@ -699,8 +697,7 @@ public class FieldController : MonoBehaviour
     {
         _mainField = new BaseItem[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
         _backField = new BaseItem[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
-        var data = FieldGenerator.GenerateField(_mainField, _backField);
-        return data;
+        return FieldGenerator.GenerateField(_mainField, _backField);
     }
 
     /// <summary>
@@ -978,8 +975,7 @@ public class FieldController : MonoBehaviour
                     if (tempJ != j)
                     {
                         ItemCoords newCoords = new ItemCoords(i, tempJ);
-                        MoveInfo mInfo = new MoveInfo(_mainField[i, j] as MovingItem, newCoords);
-                        _itemsMoveController.AddItemToMove(mInfo);
+                        _itemsMoveController.AddItemToMove(new MoveInfo(_mainField[i, j] as MovingItem, newCoords));
                         _mainField[i, j].Coords = new ItemCoords(i, tempJ);
                         _mainField[i, tempJ] = _mainField[i, j];
                         _mainField[i, j] = null;
@@ -990,19 +986,19 @@ public class FieldController : MonoBehaviour
         // After the fall, jMaxOnField[i] holds the lowest empty row of column i, and the map marks
         // every cell to refill.
         int[] jMaxOnField = new int[Constants.FIELD_SIZE];
-        bool[,] _generationMap = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+        bool[,] generationMap = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
         for (int i = 0; i < Constants.FIELD_SIZE; i++) {
             for (int j=0;j<Constants.FIELD_SIZE;j++) {
                 if (_mainField[i, j] == null)
                 {
                     jMaxOnField[i] = j;
-                    _generationMap[i, j] = true;
+                    generationMap[i, j] = true;
                 }
             }
         }
         for (int i = 0;i<Constants.FIELD_SIZE;i++) {
             for (int j=0;j<Constants.FIELD_SIZE;j++) {
-                if (_generationMap[i, j]) {
+                if (generationMap[i, j]) {
                     BaseItem item = PoolController.GetFreeItem();
                     ItemCoords c = new ItemCoords(i, j);
                     Vector3 pos = item.GetLocalPosition(c);
@@ -1091,7 +1087,6 @@ public class FieldController : MonoBehaviour
     /// </summary>
     IEnumerator OnStepFinished()
     {
-        bool _isStepByPlayerForMole = _isStepByPlayer;
         // Only a scoring player swap opens the creature phase; a booster or reshuffle leaves a
         // reason other than None. moveStarted then stays set until the closing branch clears it.
         if (_isStepByPlayer && !moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.None)
@@ -1498,8 +1493,7 @@ public class FieldController : MonoBehaviour
         }
         if (combCenterItem == null)
         {
-            int index = list.Count / 2;
-            combCenterItem = list[index];
+            combCenterItem = list[list.Count / 2];
         }
 
         // A special tile is not used as the centre; the first simple tile in the run takes its
@@ -1930,7 +1924,7 @@ public class FieldController : MonoBehaviour
     bool CheckMatching(int i, int j, SelectableItem item, int sI, int sJ, bool vertical = false)
     {
         _hintingItems = new List<BaseItem>();
-        BaseItem item2 = _mainField[i, j];
+        BaseItem cellItem = _mainField[i, j];
         if (!CheckCanMove(i, j))
         {
             return false;
@@ -1939,7 +1933,7 @@ public class FieldController : MonoBehaviour
         {
             return false;
         }
-        if (item == null || item2 == null)
+        if (item == null || cellItem == null)
         {
             return false;
         }
@@ -2396,14 +2390,14 @@ public class FieldController : MonoBehaviour
                 }
             }
             _itemsMoveController.Prepare();
-            foreach (TileBreaker locust in _destroyers)
+            foreach (TileBreaker breaker in _destroyers)
             {
                 if (availableTiles.Count > 0)
                 {
                     BaseItem rndTile = availableTiles[UnityEngine.Random.Range(0, availableTiles.Count)];
                     availableTiles.Remove(rndTile);
-                    MoveInfo moveInfo = new MoveInfo(locust, rndTile.Coords);
-                    locust.Coords = moveInfo.Position;
+                    MoveInfo moveInfo = new MoveInfo(breaker, rndTile.Coords);
+                    breaker.Coords = moveInfo.Position;
                     _itemsMoveController.AddItemToMove(moveInfo);
                 }
             }
@@ -2980,15 +2974,15 @@ public class FieldController : MonoBehaviour
         }
         if (isCallCallback)
         {
-            int iter = 0;
+            int usedMoles = 0;
             foreach (Mole mole in _molesPool)
             {
                 if (mole.IsUsed)
                 {
-                    iter++;
+                    usedMoles++;
                 }
             }
-            if (iter == 0)
+            if (usedMoles == 0)
             {
                 _isMoleAnimated = false;
                 reasonOffiledMovement = ReasonsOfAMess.SecondStageMecs;
@@ -3112,8 +3106,7 @@ public class FieldController : MonoBehaviour
                 // exceeds the number of shots.
                 WormFly wfly = _wormsFlyPool[WormsCounter];
                 Vector3 pos = cannon.GetLocalPosition(cannon.Coords);
-                Vector3 result = new Vector3(pos.x, pos.y, -1);
-                wfly.InitAtPosition(cannon.Coords, result, FieldParent, ItemType.WormFly, this);                
+                wfly.InitAtPosition(cannon.Coords, new Vector3(pos.x, pos.y, -1), FieldParent, ItemType.WormFly, this);                
                 wfly.SetTarget(availableTiles[UnityEngine.Random.Range(0, availableTiles.Count)] as Tile);
                 availableTiles.Remove(wfly.target);
                 ParticlesController.EmmitBuubles(cannon.Coords, Color.white);
@@ -3375,9 +3368,9 @@ public class FieldController : MonoBehaviour
 
                         (_mainField[i, j] as Cabbage).GetButterfly().needToMove = true;
                         cabbageButterfliesToCocoonSpawn++;
-                        CabbageButterfly tempAndBug = (_mainField[i, j] as Cabbage).GetButterfly();
-                        CabbageButterflyFlightPlan.Add(target, tempAndBug);
-                        MoveInfo mInfo = new MoveInfo(tempAndBug, target);
+                        CabbageButterfly butterfly = (_mainField[i, j] as Cabbage).GetButterfly();
+                        CabbageButterflyFlightPlan.Add(target, butterfly);
+                        MoveInfo mInfo = new MoveInfo(butterfly, target);
                         (_mainField[i, j] as Cabbage).TakeOFFButterfly();
                         _itemsMoveController.AddItemToMove(mInfo);
                     }
@@ -3400,7 +3393,6 @@ public class FieldController : MonoBehaviour
 
     ItemCoords FindRandomMoveForCabbageButterfly(Dictionary<ItemCoords, CabbageButterfly> flightEchelons, int currentWaypoint)
     {
-        ItemCoords result = new ItemCoords(-1, -1);
         List<ItemCoords> freeCabbageCoords = new List<ItemCoords>();
         for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
@@ -3408,13 +3400,11 @@ public class FieldController : MonoBehaviour
             {
                 if (_mainField[i, j] is Cabbage && !(_mainField[i, j] as Cabbage).ContainsButterfly())
                 {
-                    ItemCoords cabEl = new ItemCoords(i, j);
-                    freeCabbageCoords.Add(cabEl);
+                    freeCabbageCoords.Add(new ItemCoords(i, j));
                 }
             }
         }
-        result = freeCabbageCoords[UnityEngine.Random.Range(0, freeCabbageCoords.Count)];
-        return result;
+        return freeCabbageCoords[UnityEngine.Random.Range(0, freeCabbageCoords.Count)];
     }
 
     /// <summary>
@@ -3474,8 +3464,7 @@ public class FieldController : MonoBehaviour
                 {
                     if (_mainField[i, j] is Cabbage && !(_mainField[i, j] as Cabbage).ContainsButterfly())
                     {
-                        ItemCoords cabEl = new ItemCoords(i, j);
-                        freeCabbageCoords.Add(cabEl);
+                        freeCabbageCoords.Add(new ItemCoords(i, j));
                     }
                 }
             }
