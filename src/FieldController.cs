@@ -59,11 +59,11 @@ public class FieldController : MonoBehaviour
     bool _echinusEffect;
     
     /// <summary>
-    /// The stage sets reasonOffiledMovement; OnItemsGenerated copies it into
-    /// resultReasonOffiledMovement, which OnStepFinished reads.
+    /// The stage sets reasonOfFieldMovement; OnItemsGenerated copies it into
+    /// resultReasonOfFieldMovement, which OnStepFinished reads.
     /// </summary>
-    ReasonsOfAMess reasonOffiledMovement = ReasonsOfAMess.None;
-    ReasonsOfAMess resultReasonOffiledMovement = ReasonsOfAMess.None;
+    ReasonsOfAMess reasonOfFieldMovement = ReasonsOfAMess.None;
+    ReasonsOfAMess resultReasonOfFieldMovement = ReasonsOfAMess.None;
     List<Locust> _locusts;
     List<TileBreaker> _destroyers;
     List<Mole> _molesPool;
@@ -533,7 +533,7 @@ public class FieldController : MonoBehaviour
         _isTornadoUsing = true;
         StopHint();
         SoundManager.PlaySound(SoundType.Tornado);
-        reasonOffiledMovement = ReasonsOfAMess.Huricane;
+        reasonOfFieldMovement = ReasonsOfAMess.Huricane;
         Tornado.Activate(() =>
         {
             callback();
@@ -601,7 +601,7 @@ public class FieldController : MonoBehaviour
     public void ReportDolphinFinished()
     {
         CheckDolphinMessCabbages();
-        reasonOffiledMovement = ReasonsOfAMess.Plough;
+        reasonOfFieldMovement = ReasonsOfAMess.Plough;
         OnCombosDestroyed();
         _tilesDestroyer.EndDamageSequence();
     }
@@ -631,7 +631,7 @@ public class FieldController : MonoBehaviour
 
     public void EndHoop()
     {
-        reasonOffiledMovement = ReasonsOfAMess.Hoop;
+        reasonOfFieldMovement = ReasonsOfAMess.Hoop;
         OnCombosDestroyed();
         _tilesDestroyer.EndDamageSequence();
     }
@@ -1029,21 +1029,21 @@ public class FieldController : MonoBehaviour
             // Inside a player turn, every settle hands the current stage reason on unchanged.
             if (moveStarted)
             {
-                resultReasonOffiledMovement = reasonOffiledMovement;
+                resultReasonOfFieldMovement = reasonOfFieldMovement;
                 StartCoroutine(OnStepFinished());
             }
             else
             {
                 if (_isWinMode == false)
                 {
-                    resultReasonOffiledMovement = ReasonsOfAMess.None;
+                    resultReasonOfFieldMovement = ReasonsOfAMess.None;
                     // Outside a turn, only booster and reshuffle reasons survive. Anything else
                     // becomes None, so OnStepFinished can open a fresh player turn.
-                    if (reasonOffiledMovement == ReasonsOfAMess.Huricane ||
-                        reasonOffiledMovement == ReasonsOfAMess.Hoop || reasonOffiledMovement == ReasonsOfAMess.Plough
-                        || reasonOffiledMovement == ReasonsOfAMess.MixField)
+                    if (reasonOfFieldMovement == ReasonsOfAMess.Huricane ||
+                        reasonOfFieldMovement == ReasonsOfAMess.Hoop || reasonOfFieldMovement == ReasonsOfAMess.Plough
+                        || reasonOfFieldMovement == ReasonsOfAMess.MixField)
                     {
-                        resultReasonOffiledMovement = reasonOffiledMovement;
+                        resultReasonOfFieldMovement = reasonOfFieldMovement;
                     }
                     StartCoroutine(OnStepFinished());
                 }
@@ -1061,12 +1061,12 @@ public class FieldController : MonoBehaviour
                     {
                         if (moveStarted)
                         {
-                            resultReasonOffiledMovement = reasonOffiledMovement;
+                            resultReasonOfFieldMovement = reasonOfFieldMovement;
                             StartCoroutine(OnStepFinished());
                         }
                         else
                         {
-                            resultReasonOffiledMovement = ReasonsOfAMess.None;
+                            resultReasonOfFieldMovement = ReasonsOfAMess.None;
                             StartCoroutine(OnStepFinished());
                         }
                     }
@@ -1076,9 +1076,9 @@ public class FieldController : MonoBehaviour
     }
 
     /// <summary>
-    /// Drives the creature phase of a turn. Each stage sets reasonOffiledMovement and ends by
+    /// Drives the creature phase of a turn. Each stage sets reasonOfFieldMovement and ends by
     /// letting the board settle. OnItemsGenerated then copies that reason into
-    /// resultReasonOffiledMovement and starts this coroutine again, and exactly one branch below
+    /// resultReasonOfFieldMovement and starts this coroutine again, and exactly one branch below
     /// runs per call. The order is: explosives and the snail threat, then SnailsDestruction leads to snail
     /// moves, SnailsMove to lairs, SnailsLair to locusts, Locust to nests, LocustNest to
     /// butterflies, CabbageButterfly to tile breakers, and TileBreakerFinished to spiders, cannons,
@@ -1089,7 +1089,7 @@ public class FieldController : MonoBehaviour
     {
         // Only a scoring player swap opens the creature phase; a booster or reshuffle leaves a
         // reason other than None. moveStarted then stays set until the closing branch clears it.
-        if (_isStepByPlayer && !moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.None)
+        if (_isStepByPlayer && !moveStarted && resultReasonOfFieldMovement == ReasonsOfAMess.None)
         {
             _isWasStepByPlayer = true;
             _isStepByPlayer = false;
@@ -1099,54 +1099,54 @@ public class FieldController : MonoBehaviour
             yield break;
         }
         yield return new WaitForEndOfFrame();
-        if (moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.SnailsDestruction)
+        if (moveStarted && resultReasonOfFieldMovement == ReasonsOfAMess.SnailsDestruction)
         {
-            resultReasonOffiledMovement = ReasonsOfAMess.None;
+            resultReasonOfFieldMovement = ReasonsOfAMess.None;
             yield return StartCoroutine(MoveSnails());
             yield break;
         }
         yield return new WaitForEndOfFrame();
 
-        if (moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.SnailsMove)
+        if (moveStarted && resultReasonOfFieldMovement == ReasonsOfAMess.SnailsMove)
         {
-            resultReasonOffiledMovement = ReasonsOfAMess.None;
+            resultReasonOfFieldMovement = ReasonsOfAMess.None;
             yield return StartCoroutine(SnailLairLogic());
             yield break;
         }
         yield return new WaitForEndOfFrame();
-        if (moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.SnailsLair)
+        if (moveStarted && resultReasonOfFieldMovement == ReasonsOfAMess.SnailsLair)
         {
-            resultReasonOffiledMovement = ReasonsOfAMess.None;
+            resultReasonOfFieldMovement = ReasonsOfAMess.None;
             yield return StartCoroutine(LocustLogic());
             yield break;
         }
         yield return new WaitForEndOfFrame();
-        if (moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.Locust)
+        if (moveStarted && resultReasonOfFieldMovement == ReasonsOfAMess.Locust)
         {
-            resultReasonOffiledMovement = ReasonsOfAMess.None;
+            resultReasonOfFieldMovement = ReasonsOfAMess.None;
             yield return StartCoroutine(NestLogic());
             yield break;
         }
         yield return new WaitForEndOfFrame();
-        if (moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.LocustNest)
+        if (moveStarted && resultReasonOfFieldMovement == ReasonsOfAMess.LocustNest)
         {
-            resultReasonOffiledMovement = ReasonsOfAMess.None;
+            resultReasonOfFieldMovement = ReasonsOfAMess.None;
             yield return StartCoroutine(CabbageButterflyLogic());
             yield break;
         }
         yield return new WaitForEndOfFrame();
-        if (moveStarted && resultReasonOffiledMovement == ReasonsOfAMess.CabbageButterfly)
+        if (moveStarted && resultReasonOfFieldMovement == ReasonsOfAMess.CabbageButterfly)
         {
-            resultReasonOffiledMovement = ReasonsOfAMess.None;
+            resultReasonOfFieldMovement = ReasonsOfAMess.None;
             yield return StartCoroutine(TileBreakerLogic());
             yield break;
         }
         yield return new WaitForEndOfFrame();
         // The second stage runs at most once per player turn, because _isWasStepByPlayer is
         // cleared here. It also needs a move count that is not negative.
-        if (_isWasStepByPlayer && TaskController.GetCurrentMoves() >= 0 && resultReasonOffiledMovement == ReasonsOfAMess.TileBreakerFinished)
+        if (_isWasStepByPlayer && TaskController.GetCurrentMoves() >= 0 && resultReasonOfFieldMovement == ReasonsOfAMess.TileBreakerFinished)
         {
-            resultReasonOffiledMovement = ReasonsOfAMess.SecondStageMecs;
+            resultReasonOfFieldMovement = ReasonsOfAMess.SecondStageMecs;
             _isWasStepByPlayer = false;
             yield return StartCoroutine(SpiderLogic());
             yield return new WaitForEndOfFrame();
@@ -1166,10 +1166,10 @@ public class FieldController : MonoBehaviour
         yield return new WaitForEndOfFrame();
         // The closing branch. It is reached after boosters, reshuffles, the second stage, or in
         // win mode.
-        if (resultReasonOffiledMovement == ReasonsOfAMess.Huricane || resultReasonOffiledMovement == ReasonsOfAMess.Hoop 
-            || resultReasonOffiledMovement == ReasonsOfAMess.Plough
-            || resultReasonOffiledMovement == ReasonsOfAMess.SecondStageMecs||
-            resultReasonOffiledMovement == ReasonsOfAMess.MixField || _isWinMode)
+        if (resultReasonOfFieldMovement == ReasonsOfAMess.Huricane || resultReasonOfFieldMovement == ReasonsOfAMess.Hoop 
+            || resultReasonOfFieldMovement == ReasonsOfAMess.Plough
+            || resultReasonOfFieldMovement == ReasonsOfAMess.SecondStageMecs||
+            resultReasonOfFieldMovement == ReasonsOfAMess.MixField || _isWinMode)
         {
             // Moles are not respawned in a turn where the hoop or the dolphin was used.
             if (GetHoopUsage() == false && GetDolphinUsage() == false)
@@ -1177,8 +1177,8 @@ public class FieldController : MonoBehaviour
                 yield return StartCoroutine(RefreshMoles());
             }
             yield return new WaitForEndOfFrame();
-            reasonOffiledMovement = ReasonsOfAMess.None;
-            resultReasonOffiledMovement = ReasonsOfAMess.None;
+            reasonOfFieldMovement = ReasonsOfAMess.None;
+            resultReasonOfFieldMovement = ReasonsOfAMess.None;
 
             if (!TutorialsContoller.GetTutorialState())
             {
@@ -1212,7 +1212,7 @@ public class FieldController : MonoBehaviour
             }
             else
             {
-                reasonOffiledMovement = ReasonsOfAMess.MixField;
+                reasonOfFieldMovement = ReasonsOfAMess.MixField;
                 MixField(OnFieldMixed);
                 return true;
             }
@@ -2284,7 +2284,7 @@ public class FieldController : MonoBehaviour
             }
         }
         
-        reasonOffiledMovement = ReasonsOfAMess.Locust;
+        reasonOfFieldMovement = ReasonsOfAMess.Locust;
         _itemsMoveController.StartMove(OnCombosDestroyed);
         yield return null;
     }
@@ -2365,7 +2365,7 @@ public class FieldController : MonoBehaviour
                 }
             }
         }
-        reasonOffiledMovement = ReasonsOfAMess.LocustNest;
+        reasonOfFieldMovement = ReasonsOfAMess.LocustNest;
         OnCombosDestroyed();
         yield return null;
     }
@@ -2405,7 +2405,7 @@ public class FieldController : MonoBehaviour
         }
         else
         {
-            reasonOffiledMovement = ReasonsOfAMess.TileBreakerFinished;
+            reasonOfFieldMovement = ReasonsOfAMess.TileBreakerFinished;
             OnCombosDestroyed();
         }
         yield return null;
@@ -2414,7 +2414,7 @@ public class FieldController : MonoBehaviour
     public void OnTileBreakerMoveFinished()
     {
         UpdateBreakedStep();
-        reasonOffiledMovement = ReasonsOfAMess.TileBreakerFinished;
+        reasonOfFieldMovement = ReasonsOfAMess.TileBreakerFinished;
         OnCombosDestroyed();
     }
 
@@ -2594,7 +2594,7 @@ public class FieldController : MonoBehaviour
             }
         }
         TilesDestroyedInTurn = 0;
-        reasonOffiledMovement = ReasonsOfAMess.SnailsLair;
+        reasonOfFieldMovement = ReasonsOfAMess.SnailsLair;
         OnCombosDestroyed();
         yield return null;
     }
@@ -2752,7 +2752,7 @@ public class FieldController : MonoBehaviour
             }
         }
 
-        reasonOffiledMovement = ReasonsOfAMess.SnailsDestruction;
+        reasonOfFieldMovement = ReasonsOfAMess.SnailsDestruction;
         if (itemsForDestroyer.Count > 0)
         {
             _tilesDestroyer.PrepareDestroySequence(itemsForDestroyer, OnCombosDestroyed);
@@ -2805,7 +2805,7 @@ public class FieldController : MonoBehaviour
             StartCoroutine((item.Value as Tile).SnailMoveAnimation());
         }
 
-        reasonOffiledMovement = ReasonsOfAMess.SnailsMove;
+        reasonOfFieldMovement = ReasonsOfAMess.SnailsMove;
         _itemsMoveController.StartMove(OnCombosDestroyed);
         yield return null;
     }
@@ -2985,7 +2985,7 @@ public class FieldController : MonoBehaviour
             if (usedMoles == 0)
             {
                 _isMoleAnimated = false;
-                reasonOffiledMovement = ReasonsOfAMess.SecondStageMecs;
+                reasonOfFieldMovement = ReasonsOfAMess.SecondStageMecs;
                 OnCombosDestroyed();
             }
         }
@@ -3386,7 +3386,7 @@ public class FieldController : MonoBehaviour
             (_mainField[item.Key.I, item.Key.J] as Cabbage).SetButterfly(item.Value);
         }
 
-        reasonOffiledMovement = ReasonsOfAMess.CabbageButterfly;
+        reasonOfFieldMovement = ReasonsOfAMess.CabbageButterfly;
         _itemsMoveController.StartMove(OnCombosDestroyed);
         yield return null;
     }
