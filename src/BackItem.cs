@@ -51,13 +51,13 @@ public class BackItem : BaseItem {
         yield return new WaitForSeconds(0.1f);
         SoundManager.PlaySound(SoundType.Stone);
         if (isDestroy) {
-            MyFieldController.ParticlesController.EmmmitBackLayer1(Coords);
-            MyFieldController.ParticlesController.EmmitBuubles(Coords, new Color32(195,155,118,255));
+            MyFieldController.ParticlesController.EmmitBackLayer1(Coords);
+            MyFieldController.ParticlesController.EmmitBubbles(Coords, new Color32(195,155,118,255));
             MainSprite.GetComponent<Renderer>().enabled = false;
         }
         else {
             MyFieldController.ParticlesController.EmmitBackLayer2(Coords);
-            MyFieldController.ParticlesController.EmmitBuubles(Coords, new Color32(254,183,116,255));
+            MyFieldController.ParticlesController.EmmitBubbles(Coords, new Color32(254,183,116,255));
             RefreshGraphics();
         }
 

@@ -60,7 +60,7 @@ public class Cannon : SelectableItem
 
             bool isDestroyed = (_lives <= 0);
             if (isDestroyed)
-                MyFieldController.ParticlesController.EmmitBuubles(Coords, Color.white);
+                MyFieldController.ParticlesController.EmmitBubbles(Coords, Color.white);
         }
         yield return new WaitForSeconds(0.1f);
         _canDamage = true;

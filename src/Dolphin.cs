@@ -62,11 +62,11 @@ public class Dolphin : MonoBehaviour
 			this._transform = base.transform;
 		}
 		SoundManager.PlaySound(SoundType.Plow);
-		Vector3 postitionByItemCoords = this.GetPostitionByItemCoords(item.Coords);
+		Vector3 postitionByItemCoords = this.GetPositionByItemCoords(item.Coords);
 		this._transform.localPosition = new Vector3(postitionByItemCoords.x, postitionByItemCoords.y, this._transform.localPosition.z);
 		base.gameObject.SetActive(true);
 		this._isNeedMove = true;
-		// Target y of 600 sits above the field; the start y comes from GetPostitionByItemCoords.
+		// Target y of 600 sits above the field; the start y comes from GetPositionByItemCoords.
 		this._target = new Vector3(this._transform.localPosition.x, 600f, this._transform.localPosition.z);
 		this._onMoveFinished = onEndUse;
 		this._destroyList = this.FieldController.UseDolphin(item.Coords, this);
@@ -136,7 +136,7 @@ public class Dolphin : MonoBehaviour
 		}
 	}
 
-	private Vector3 GetPostitionByItemCoords(ItemCoords coords)
+	private Vector3 GetPositionByItemCoords(ItemCoords coords)
 	{
 		// Columns are 80 units apart; column 3 maps to x 240, and every start sits at y −860.
 		float num = (float)(coords.I * 80);

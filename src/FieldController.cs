@@ -2274,10 +2274,10 @@ public class FieldController : MonoBehaviour
             { 
                 if (_mainField[locust.Coords.I, locust.Coords.J] is Tile)
                 {
-                    (_mainField[locust.Coords.I, locust.Coords.J] as Tile).SetLocusState(false);
+                    (_mainField[locust.Coords.I, locust.Coords.J] as Tile).SetLocustState(false);
                 }
                 MoveInfo moveInfo = new MoveInfo(locust, possibleMoves[UnityEngine.Random.Range(0, possibleMoves.Count)]);
-                (_mainField[moveInfo.Position.I, moveInfo.Position.J] as Tile).SetLocusState(true);
+                (_mainField[moveInfo.Position.I, moveInfo.Position.J] as Tile).SetLocustState(true);
                 locust.Coords = moveInfo.Position;
                 locust.AnimateJump();
                 _itemsMoveController.AddItemToMove(moveInfo);
@@ -2319,7 +2319,7 @@ public class FieldController : MonoBehaviour
             _locusts.Add(locustItem as Locust);
             if (_mainField[coords.I, coords.J] is Tile)
             {
-                (_mainField[coords.I, coords.J] as Tile).SetLocusState(true);
+                (_mainField[coords.I, coords.J] as Tile).SetLocustState(true);
             }
         }
     }
@@ -2329,7 +2329,7 @@ public class FieldController : MonoBehaviour
     /// </summary>
     public void DestroyLocust(Locust locust)
     {
-        (_mainField[locust.Coords.I, locust.Coords.J] as Tile).SetLocusState(false);
+        (_mainField[locust.Coords.I, locust.Coords.J] as Tile).SetLocustState(false);
         _locusts.Remove(locust);
         Destroy(locust.gameObject);
     }
@@ -3109,7 +3109,7 @@ public class FieldController : MonoBehaviour
                 wfly.InitAtPosition(cannon.Coords, new Vector3(pos.x, pos.y, -1), FieldParent, ItemType.WormFly, this);                
                 wfly.SetTarget(availableTiles[UnityEngine.Random.Range(0, availableTiles.Count)] as Tile);
                 availableTiles.Remove(wfly.target);
-                ParticlesController.EmmitBuubles(cannon.Coords, Color.white);
+                ParticlesController.EmmitBubbles(cannon.Coords, Color.white);
                 WormsCounter++;
             }
         }

@@ -129,7 +129,7 @@ public class FieldParticlesController : MonoBehaviour
         if (!_isShake)
             PrepareTransforms();
         _isShake = true;
-        var point = GetPostitionByItemCoords(coords);
+        var point = GetPositionByItemCoords(coords);
         // Moves the effect 50 units toward the camera on z so it draws in front of the tiles.
         point -= new Vector3(0, 0, 50);
 
@@ -177,9 +177,9 @@ public class FieldParticlesController : MonoBehaviour
     /// <summary>
     /// Emits one tinted burst and ten bubbles at a tile. No shake is started.
     /// </summary>
-    public void EmmitBuubles(ItemCoords coords, Color color)
+    public void EmmitBubbles(ItemCoords coords, Color color)
     {
-        var point = GetPostitionByItemCoords(coords);
+        var point = GetPositionByItemCoords(coords);
 
         {
             var p = new ParticleSystem.Particle
@@ -221,10 +221,10 @@ public class FieldParticlesController : MonoBehaviour
     /// Maps grid coordinates to field-local space with 80 units per tile. J grows downward, so y is
     /// negated. For example, I=2, J=3 gives (160, -240, 0).
     /// </summary>
-    private Vector3 GetPostitionByItemCoords(ItemCoords coords)
+    private Vector3 GetPositionByItemCoords(ItemCoords coords)
     {
-        var x = coords.I * 80;
-        var y = -coords.J * 80;
+        var x = coords.I * Constants.CELL_SIZE;
+        var y = -coords.J * Constants.CELL_SIZE;
         return new Vector3(x, y);
     }
 
@@ -232,9 +232,9 @@ public class FieldParticlesController : MonoBehaviour
     /// Emits one particle each from Jar1[0..2]: one rising, one drifting down-right, one moving
     /// left.
     /// </summary>
-    public void EmmmitBackLayer1(ItemCoords coords)
+    public void EmmitBackLayer1(ItemCoords coords)
     {
-        var point = GetPostitionByItemCoords(coords);
+        var point = GetPositionByItemCoords(coords);
 
         var p1 = new ParticleSystem.Particle
         {
@@ -272,11 +272,11 @@ public class FieldParticlesController : MonoBehaviour
     }
 
     /// <summary>
-    /// Same pattern as EmmmitBackLayer1, using the Jar2 systems.
+    /// Same pattern as EmmitBackLayer1, using the Jar2 systems.
     /// </summary>
     public void EmmitBackLayer2(ItemCoords coords)
     {
-        var point = GetPostitionByItemCoords(coords);
+        var point = GetPositionByItemCoords(coords);
 
         var p1 = new ParticleSystem.Particle
         {
@@ -320,7 +320,7 @@ public class FieldParticlesController : MonoBehaviour
     /// </summary>
     public void EmmitUpperLock(ItemCoords coords)
     {
-        var point = GetPostitionByItemCoords(coords);
+        var point = GetPositionByItemCoords(coords);
 
         var p1 = new ParticleSystem.Particle
         {
@@ -370,7 +370,7 @@ public class FieldParticlesController : MonoBehaviour
 
     public void EmmitSpread(ItemCoords coords)
     {
-        var point = GetPostitionByItemCoords(coords);
+        var point = GetPositionByItemCoords(coords);
 
         var p1 = new ParticleSystem.Particle
         {
@@ -422,9 +422,9 @@ public class FieldParticlesController : MonoBehaviour
     /// countToSides is read by index: 0 is left, 1 is down, 2 is right, 3 is up. It must hold four
     /// entries even for a single-axis blast. The rotation angle of each line matches its direction.
     /// </summary>
-    public void EmmitLigtning(ItemCoords coords, LightType type, int[] countToSides)
+    public void EmmitLightning(ItemCoords coords, LightType type, int[] countToSides)
     {
-        var point = GetPostitionByItemCoords(coords);
+        var point = GetPositionByItemCoords(coords);
 
         switch (type)
         {
@@ -461,7 +461,7 @@ public class FieldParticlesController : MonoBehaviour
 
     public void EmmitRootsExplode(ItemCoords coords)
     {
-        var point = GetPostitionByItemCoords(coords);
+        var point = GetPositionByItemCoords(coords);
 
         var p1 = new ParticleSystem.Particle
         {
@@ -504,9 +504,9 @@ public class FieldParticlesController : MonoBehaviour
     /// Lifetime grows with the number of tiles, 0.075 s per tile. For example, 8 tiles gives 0.6 s,
     /// so a line travelling at startSpeed stops near the board edge. The rotation is in degrees.
     /// </summary>
-    private ParticleSystem.Particle PrepareLineParticle(int rotation, Vector3 pos, Vector3 vel, int tilesToCover = 8)
+    private ParticleSystem.Particle PrepareLineParticle(int rotation, Vector3 pos, Vector3 vel, int tilesToCover = Constants.FIELD_SIZE)
     {
-        var p = new ParticleSystem.Particle
+        return new ParticleSystem.Particle
         {
             position = pos,
             rotation = rotation,
@@ -516,7 +516,6 @@ public class FieldParticlesController : MonoBehaviour
             lifetime = 0.075f * tilesToCover,
             velocity = vel * LineEffect.startSpeed
         };
-        return p;
     }
 
     /// <summary>
@@ -526,7 +525,7 @@ public class FieldParticlesController : MonoBehaviour
     /// </summary>
     public void EmmitUpperBlock(ItemCoords coords, int level = 1)
     {
-        var point = GetPostitionByItemCoords(coords);
+        var point = GetPositionByItemCoords(coords);
 
         var p1 = new ParticleSystem.Particle
         {

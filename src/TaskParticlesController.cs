@@ -27,7 +27,7 @@ public class TaskParticlesController : MonoBehaviour {
         // GetFreeItem returns null when every particle is in flight, and this code calls it
         // without a check, so the pool size must cover the peak number of simultaneous icons.
         var particle = this.PoolController.GetFreeItem();
-        particle.StartFly(this.GetPostitionByItemCoords(coords), target, callback);
+        particle.StartFly(this.GetPositionByItemCoords(coords), target, callback);
         particle.SetGraphics(type);
         if (type == TaskType.UpperItem2) {
             particle.transform.localScale = new Vector3(0.7f, 0.7f);
@@ -42,7 +42,7 @@ public class TaskParticlesController : MonoBehaviour {
         if (value > 0) {
             var points = this.PoolController.GetFreePointItem();
             if (points != null) {
-                points.StartAnimation(value, this.GetPostitionByItemCoords(coords), type);
+                points.StartAnimation(value, this.GetPositionByItemCoords(coords), type);
             }
         }
     }
@@ -72,7 +72,7 @@ public class TaskParticlesController : MonoBehaviour {
         this._isCanPlayTaskSound = true;
     }
 
-    private Vector3 GetPostitionByItemCoords(ItemCoords coords) {
+    private Vector3 GetPositionByItemCoords(ItemCoords coords) {
         // One cell spans 80 units times the scale; the second term offsets for the controller's
         // own position under that scale. Example at scale 0.5 with position x = 100: cell I = 3
         // gives 120 - 50 = 70.

@@ -346,15 +346,15 @@ public class Tile : SelectableItem
             switch (_superType)
             {
                 case FigureType.Cross:
-                    MyFieldController.ParticlesController.EmmitLigtning(Coords, LightType.Cross, countToSides);
+                    MyFieldController.ParticlesController.EmmitLightning(Coords, LightType.Cross, countToSides);
                     superEffect = true;
                     break;
                 case FigureType.LongHorizontal:
-                    MyFieldController.ParticlesController.EmmitLigtning(Coords, LightType.Horizontal, countToSides);
+                    MyFieldController.ParticlesController.EmmitLightning(Coords, LightType.Horizontal, countToSides);
                     superEffect = true;
                     break;
                 case FigureType.LongVertical:
-                    MyFieldController.ParticlesController.EmmitLigtning(Coords, LightType.Vertical, countToSides);
+                    MyFieldController.ParticlesController.EmmitLightning(Coords, LightType.Vertical, countToSides);
                     superEffect = true;
                     break;
                 default:
@@ -376,7 +376,7 @@ public class Tile : SelectableItem
 
             if (!IsOnNet())
             {
-                MyFieldController.ParticlesController.EmmitBuubles(Coords, Color.white);
+                MyFieldController.ParticlesController.EmmitBubbles(Coords, Color.white);
             }
 
             if (IsOnRoot())
@@ -879,7 +879,7 @@ public class Tile : SelectableItem
         // Grey bubbles appear only when the locust leaves.
         if(!isOnLocust)
         {
-            MyFieldController.ParticlesController.EmmitBuubles(Coords, Color.grey);
+            MyFieldController.ParticlesController.EmmitBubbles(Coords, Color.grey);
         }
         _isOnLocust = isOnLocust;
     }
