@@ -50,7 +50,7 @@ public class LightingEffect : MonoBehaviour
 
 	private Vector2 _backBeamEnd;
 
-	private float[] _distrotion;
+	private float[] _distortion;
 
 	private bool _isPlayed;
 
@@ -78,8 +78,8 @@ public class LightingEffect : MonoBehaviour
 		this._backBeamOffset = new Vector2(0f, 906f) * this._factor;
 		this._backBeamEnd = this._backBeamOffset + new Vector2(13f, -32f) * this._factor;
 		// Holds 32 values stored in equal pairs; RefreshBeam does not read this array.
-		this._distrotion = new float[32];
-		this.RandomizeDistrotion();
+		this._distortion = new float[32];
+		this.RandomizeDistortion();
 		// _realLength is still zero here, so dX starts at zero and the beam begins collapsed.
 		this.dX = this._realLength / 64f;
 		this.LeftBeam.mesh = new Mesh();
@@ -106,17 +106,17 @@ public class LightingEffect : MonoBehaviour
 		}
 	}
 
-	private void RandomizeDistrotion()
+	private void RandomizeDistortion()
 	{
 		// Index 0 is skipped and stays zero; each random value is written to two neighbouring
 		// slots.
-		for (int i = 0; i < this._distrotion.Length; i += 2)
+		for (int i = 0; i < this._distortion.Length; i += 2)
 		{
 			if (i != 0)
 			{
-				float num = UnityEngine.Random.Range(-this.Amp / 4f, this.Amp / 4f);
-				this._distrotion[i] = num;
-				this._distrotion[i + 1] = num;
+				float offset = UnityEngine.Random.Range(-this.Amp / 4f, this.Amp / 4f);
+				this._distortion[i] = offset;
+				this._distortion[i + 1] = offset;
 			}
 		}
 	}
@@ -147,7 +147,7 @@ public class LightingEffect : MonoBehaviour
 			{
 				this._realLength = 0f;
 				this._realAngle = 0f;
-				this.RandomizeDistrotion();
+				this.RandomizeDistortion();
 				this._currentColor = this._defaultColor;
 				this._addX = 0f;
 				if (!this.TestMode)
@@ -172,67 +172,67 @@ public class LightingEffect : MonoBehaviour
 	/// </summary>
 	private void RefreshBeam(Mesh mesh, bool right)
 	{
-		Vector3[] array = new Vector3[64];
-		Vector2[] array2 = new Vector2[array.Length];
-		Color[] array3 = new Color[64];
-		int num = array.Length - 2;
-		int[] array4 = new int[(array.Length / 2 - 1) * 6];
+		Vector3[] vertices = new Vector3[64];
+		Vector2[] uv = new Vector2[vertices.Length];
+		Color[] colors = new Color[64];
+		int segments = vertices.Length - 2;
+		int[] triangles = new int[(vertices.Length / 2 - 1) * 6];
 		// The left and right beams differ only by a 180° phase, which makes them mirror each
 		// other.
-		float num2 = 90f;
+		float startAngle = 90f;
 		if (right)
 		{
-			num2 = 270f;
+			startAngle = 270f;
 		}
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < vertices.Length; i++)
 		{
 			// Width tapers along the strip. With AttenuationSize 1, the last pair has width Witdh
 			// / 64; larger values reach zero earlier, and the clamp below prevents a negative
 			// width.
-			float num3 = this.Witdh * ((float)array.Length - (float)i * this.AttenuationSize) / (float)array.Length;
-			if (num3 < 0f)
+			float width = this.Witdh * (vertices.Length - i * this.AttenuationSize) / vertices.Length;
+			if (width < 0f)
 			{
-				num3 = 0f;
+				width = 0f;
 			}
 			if (i % 2 == 0)
 			{
-				array[i] = new Vector3((float)i * this.dX + this._addX, this.GetAmp((float)i + this._addX, num, num2) - num3 / 2f, 0f);
-				array2[i] = new Vector2(this._offset.x, this._end.y);
+				vertices[i] = new Vector3(i * this.dX + this._addX, this.GetAmp(i + this._addX, segments, startAngle) - width / 2f, 0f);
+				uv[i] = new Vector2(this._offset.x, this._end.y);
 			}
 			else
 			{
 				// Odd vertices reuse the x and phase of the previous even vertex, so each pair
 				// stays vertically aligned.
-				array[i] = new Vector3((float)(i - 1) * this.dX + this._addX, this.GetAmp((float)(i - 1) + this._addX, num, num2) + num3 / 2f, 0f);
-				array2[i] = new Vector2(this._end.x, this._offset.y);
+				vertices[i] = new Vector3((i - 1) * this.dX + this._addX, this.GetAmp((i - 1) + this._addX, segments, startAngle) + width / 2f, 0f);
+				uv[i] = new Vector2(this._end.x, this._offset.y);
 			}
-			array3[i] = this._currentColor;
+			colors[i] = this._currentColor;
 		}
 		// Steps through indexes three at a time, producing 31 triangles. Alternating the index
 		// order keeps the winding consistent across the strip.
-		for (int j = 0; j < array4.Length; j += 3)
+		for (int j = 0; j < triangles.Length; j += 3)
 		{
-			int num4 = j / 3;
+			int triangle = j / 3;
 			if (j % 2 == 0)
 			{
-				array4[j] = num4;
-				array4[j + 1] = num4 + 1;
-				array4[j + 2] = num4 + 2;
+				triangles[j] = triangle;
+				triangles[j + 1] = triangle + 1;
+				triangles[j + 2] = triangle + 2;
 			}
 			else
 			{
-				array4[j] = num4 + 2;
-				array4[j + 1] = num4 + 1;
-				array4[j + 2] = num4;
+				triangles[j] = triangle + 2;
+				triangles[j + 1] = triangle + 1;
+				triangles[j + 2] = triangle;
 			}
 		}
 		// Vertices must be assigned before triangles, otherwise the indices could point past the
 		// array held by the mesh.
-		mesh.vertices = array;
-		mesh.triangles = array4;
-		mesh.uv = array2;
+		mesh.vertices = vertices;
+		mesh.triangles = triangles;
+		mesh.uv = uv;
 		mesh.RecalculateNormals();
-		mesh.colors = array3;
+		mesh.colors = colors;
 	}
 
 	/// <summary>
@@ -240,7 +240,7 @@ public class LightingEffect : MonoBehaviour
 	/// </summary>
 	private void RefreshMainBeam(Mesh mesh)
 	{
-		float num = this.Amp;
+		float height = this.Amp;
 		Color[] colors = new Color[]
 		{
 			this._currentColor,
@@ -250,10 +250,10 @@ public class LightingEffect : MonoBehaviour
 		};
 		Vector3[] vertices = new Vector3[]
 		{
-			new Vector3(0f, -num / 2f, 0f),
-			new Vector3(0f, num / 2f, 0f),
-			new Vector3(this._realLength, -num / 2f, 0f),
-			new Vector3(this._realLength, num / 2f, 0f)
+			new Vector3(0f, -height / 2f, 0f),
+			new Vector3(0f, height / 2f, 0f),
+			new Vector3(this._realLength, -height / 2f, 0f),
+			new Vector3(this._realLength, height / 2f, 0f)
 		};
 		Vector2[] uv = new Vector2[]
 		{
@@ -283,7 +283,7 @@ public class LightingEffect : MonoBehaviour
 	/// </summary>
 	private void RefreshBackBeam(Mesh mesh)
 	{
-		float num = this.Amp * 2f;
+		float height = this.Amp * 2f;
 		Color[] colors = new Color[]
 		{
 			this._currentColor,
@@ -293,10 +293,10 @@ public class LightingEffect : MonoBehaviour
 		};
 		Vector3[] vertices = new Vector3[]
 		{
-			new Vector3(0f, -num / 2f, 0f),
-			new Vector3(0f, num / 2f, 0f),
-			new Vector3(this._realLength, -num / 2f, 0f),
-			new Vector3(this._realLength, num / 2f, 0f)
+			new Vector3(0f, -height / 2f, 0f),
+			new Vector3(0f, height / 2f, 0f),
+			new Vector3(this._realLength, -height / 2f, 0f),
+			new Vector3(this._realLength, height / 2f, 0f)
 		};
 		Vector2[] uv = new Vector2[]
 		{
@@ -327,13 +327,13 @@ public class LightingEffect : MonoBehaviour
 	/// </summary>
 	private float GetAmp(float i, int segments, float startAngle)
 	{
-		float num = this._realAngle / (float)segments;
-		float num2 = ((float)segments - i * this.Attenuation) / (float)segments;
-		if (num2 < 0f)
+		float angleStep = this._realAngle / segments;
+		float falloff = (segments - i * this.Attenuation) / segments;
+		if (falloff < 0f)
 		{
-			num2 = 0f;
+			falloff = 0f;
 		}
-		return Mathf.Sin(0.017453292f * (i * num + startAngle)) * this.Amp * num2;
+		return Mathf.Sin(Mathf.Deg2Rad * (i * angleStep + startAngle)) * this.Amp * falloff;
 	}
 
 	/// <summary>
