@@ -146,8 +146,8 @@ public class TaskController : MonoBehaviour
 			ProgressbarGameObject.gameObject.SetActive(false);
         }
 
-		int fgSortingOrder = 64;
-		ParticlesController.Init (fgSortingOrder, scale);
+		int poolSize = 64;
+		ParticlesController.Init (poolSize, scale);
 
         firstLoose = true;
 
@@ -206,13 +206,13 @@ public class TaskController : MonoBehaviour
 	/// </summary>
 	public void ReportTileDamaged(Tile item, bool destroy = false) 
 	{
-		int point = 100;
+		int point = Constants.TILE_POINTS;
 		
 		switch (item.GetSuperType()) {
 		case FigureType.LongHorizontal:
 		case FigureType.LongVertical:
 		case FigureType.Cross:
-			point = 300;
+			point = Constants.LONG_POINTS;
 			break;
 		case FigureType.SuperLong:
 			point = 0;
@@ -226,7 +226,7 @@ public class TaskController : MonoBehaviour
 		
 		// Colours without a mapping fall back to anyColor, so such a tile can hit the anyColor
 		// counter twice in one report.
-		TaskType dispayedTaskIndex = GetTaskTypeFromItemColor(item.Type);
+		TaskType displayedTaskType = GetTaskTypeFromItemColor(item.Type);
 		
 		//Проверяется необходимость изменения значения любого цвета, если на данном уровне нужны любые цвета
 		if (_currentTask.HasTaskItem(TaskType.anyColor)) 
@@ -242,31 +242,31 @@ public class TaskController : MonoBehaviour
 					// lands; special figures change the number at once.
 					if (item.GetSuperType() == FigureType.normal)
 					{
-						ParticlesController.EmmitParticle(item.Coords, dispayedTaskIndex, _taskPanelController.GetTargetPos(TaskType.anyColor), 
-						                                  new Action<TaskType>(DicreaseDisplayNumberAnyColor));
+						ParticlesController.EmmitParticle(item.Coords, displayedTaskType, _taskPanelController.GetTargetPos(TaskType.anyColor), 
+						                                  new Action<TaskType>(DecreaseDisplayNumberAnyColor));
 					} else {
-						DicreaseDisplayNumberAnyColor(dispayedTaskIndex);
+						DecreaseDisplayNumberAnyColor(displayedTaskType);
 					}
 				}
 			}
 		}
 		
 		//Тут проверяется, можно ли вычитать со счетчика данного задания
-		if (_currentTask.HasTaskItem(dispayedTaskIndex))
+		if (_currentTask.HasTaskItem(displayedTaskType))
 		{
-			if (_taskValues.Tasks[dispayedTaskIndex] > 0) 
+			if (_taskValues.Tasks[displayedTaskType] > 0) 
 			{
 				if(! item.IsExplosive())
 				{
-					_taskValues.Tasks[dispayedTaskIndex]--;
-					point = 500;
+					_taskValues.Tasks[displayedTaskType]--;
+					point = Constants.TILE_TARGET_POINTS;
 				
 					if (item.GetSuperType() == FigureType.normal)
 					{
-						ParticlesController.EmmitParticle(item.Coords, dispayedTaskIndex, _taskPanelController.GetTargetPos(dispayedTaskIndex), 
-						                          new Action<TaskType>(DicreaseDispalyedNumber));
+						ParticlesController.EmmitParticle(item.Coords, displayedTaskType, _taskPanelController.GetTargetPos(displayedTaskType), 
+						                          new Action<TaskType>(DecreaseDisplayedNumber));
 					} else {
-						DicreaseDispalyedNumber(dispayedTaskIndex);
+						DecreaseDisplayedNumber(displayedTaskType);
 					}
 				}
 			}
@@ -276,16 +276,16 @@ public class TaskController : MonoBehaviour
 		if (_currentTask.HasTaskItem(TaskType.UpperItem) && _taskValues.Tasks[TaskType.UpperItem] > 0 && item.GetUpperLayerLevel() == 1) 
 		{
 			_taskValues.Tasks[TaskType.UpperItem]--;
-			point += 1000;
-			ParticlesController.EmmitParticle(item.Coords, TaskType.UpperItem, _taskPanelController.GetTargetPos(TaskType.UpperItem), new Action<TaskType>(DicreaseDispalyedNumber));
+			point += Constants.UPPER_POINTS;
+			ParticlesController.EmmitParticle(item.Coords, TaskType.UpperItem, _taskPanelController.GetTargetPos(TaskType.UpperItem), new Action<TaskType>(DecreaseDisplayedNumber));
 		}
 		
 		//Проверяем есть ли задание найти второй (покрепче) значенный тайл
 		if (_currentTask.HasTaskItem(TaskType.UpperItem2) && _taskValues.Tasks[TaskType.UpperItem2] > 0 && item.GetUpperLayerLevel() == 2) 
 		{
 			_taskValues.Tasks[TaskType.UpperItem2]--;
-			point += 1000;
-			ParticlesController.EmmitParticle(item.Coords, TaskType.UpperItem2, _taskPanelController.GetTargetPos(TaskType.UpperItem2), new Action<TaskType>(DicreaseDispalyedNumber));
+			point += Constants.UPPER_POINTS;
+			ParticlesController.EmmitParticle(item.Coords, TaskType.UpperItem2, _taskPanelController.GetTargetPos(TaskType.UpperItem2), new Action<TaskType>(DecreaseDisplayedNumber));
 		}
 		
 		// The score sound plays at most once every 0.3 seconds, however many tiles are scored in a
@@ -337,9 +337,9 @@ public class TaskController : MonoBehaviour
 			_taskValues.Tasks[type]--;
 
 			ParticlesController.EmmitParticle(item.Coords, type, _taskPanelController.GetTargetPos(type), 
-                                      new Action<TaskType>(DicreaseDispalyedNumber));
+                                      new Action<TaskType>(DecreaseDisplayedNumber));
 
-			AddPointsWithAnimation(5000, item.Coords);
+			AddPointsWithAnimation(Constants.DOWN_ITEM_POINTS, item.Coords);
 		}
 		CalculateTask();
         RefreshProgressbar();
@@ -351,10 +351,10 @@ public class TaskController : MonoBehaviour
 		{
 			_taskValues.Tasks[TaskType.Mole]--;
 
-			AddPointsWithAnimation(3000, mole.Coords, TaskPointsType.Back);
+			AddPointsWithAnimation(Constants.MOLE_POINTS, mole.Coords, TaskPointsType.Back);
 
             ParticlesController.EmmitParticle(mole.Coords, TaskType.Mole, _taskPanelController.GetTargetPos(TaskType.Mole),
-            new Action<TaskType>(DicreaseDispalyedNumber));
+            new Action<TaskType>(DecreaseDisplayedNumber));
 		}
 		
 		CalculateTask();
@@ -367,9 +367,9 @@ public class TaskController : MonoBehaviour
 
 			_taskValues.Tasks[TaskType.CabbageButterfly]--;
 
-			AddPointsWithAnimation(10000, cabbageButterfly.Coords, TaskPointsType.Back);
+			AddPointsWithAnimation(Constants.CABBAGE_BUTTERFLY_POINTS, cabbageButterfly.Coords, TaskPointsType.Back);
 			ParticlesController.EmmitParticle(cabbageButterfly.Coords, TaskType.CabbageButterfly, _taskPanelController.GetTargetPos(TaskType.CabbageButterfly),
-				new Action<TaskType> (DicreaseDispalyedNumber));
+				new Action<TaskType> (DecreaseDisplayedNumber));
 		}
 
 		CalculateTask ();
@@ -381,7 +381,7 @@ public class TaskController : MonoBehaviour
         // The snail count on the field drops and points are given even when no snail goal applies.
         FieldController.SnailsOnField--;
 
-		AddPointsWithAnimation(3000, snail.Coords, TaskPointsType.Back);
+		AddPointsWithAnimation(Constants.SNAIL_POINTS, snail.Coords, TaskPointsType.Back);
 		
 		// One snail can lower both the all-snails goal and the goal for its own colour.
 		if (_currentTask.HasTaskItem(TaskType.SnailAll) && _taskValues.Tasks[TaskType.SnailAll] > 0)
@@ -389,7 +389,7 @@ public class TaskController : MonoBehaviour
 			_taskValues.Tasks[TaskType.SnailAll]--;
 				
 			ParticlesController.EmmitParticle(snail.Coords, TaskType.SnailAll, _taskPanelController.GetTargetPos(TaskType.SnailAll), 
-                                          new Action<TaskType>(DicreaseDispalyedNumber));
+                                          new Action<TaskType>(DecreaseDisplayedNumber));
         }
 		
 		switch (snail.Type)
@@ -400,7 +400,7 @@ public class TaskController : MonoBehaviour
                     _taskValues.Tasks[TaskType.SnailBlue]--;
                    
                     ParticlesController.EmmitParticle(snail.Coords, TaskType.SnailBlue, _taskPanelController.GetTargetPos(TaskType.SnailBlue), 
-                                               new Action<TaskType>(DicreaseDispalyedNumber));
+                                               new Action<TaskType>(DecreaseDisplayedNumber));
 			    }
 			    break;
 		    case ItemType.TileGreen:
@@ -409,7 +409,7 @@ public class TaskController : MonoBehaviour
 				    _taskValues.Tasks[TaskType.SnailGreen]--;
 					
                     ParticlesController.EmmitParticle(snail.Coords, TaskType.SnailGreen, _taskPanelController.GetTargetPos(TaskType.SnailGreen), 
-                                               new Action<TaskType>(DicreaseDispalyedNumber));
+                                               new Action<TaskType>(DecreaseDisplayedNumber));
                 }
 			    break;
 		    case ItemType.TileOrange:
@@ -418,7 +418,7 @@ public class TaskController : MonoBehaviour
 				    _taskValues.Tasks[TaskType.SnailOrange]--;
 					
                     ParticlesController.EmmitParticle(snail.Coords, TaskType.SnailOrange, _taskPanelController.GetTargetPos(TaskType.SnailOrange), 
-                                          new Action<TaskType>(DicreaseDispalyedNumber));
+                                          new Action<TaskType>(DecreaseDisplayedNumber));
                 }
 			    break;
 		    case ItemType.TilePurple:
@@ -427,7 +427,7 @@ public class TaskController : MonoBehaviour
 				    _taskValues.Tasks[TaskType.SnailPurple]--;
 					
                     ParticlesController.EmmitParticle(snail.Coords, TaskType.SnailPurple, _taskPanelController.GetTargetPos(TaskType.SnailPurple), 
-                                               new Action<TaskType>(DicreaseDispalyedNumber));
+                                               new Action<TaskType>(DecreaseDisplayedNumber));
                 }
 			    break;
 		    case ItemType.TileRed:
@@ -436,7 +436,7 @@ public class TaskController : MonoBehaviour
 				    _taskValues.Tasks[TaskType.SnailRed]--;
 					
                     ParticlesController.EmmitParticle(snail.Coords, TaskType.SnailRed, _taskPanelController.GetTargetPos(TaskType.SnailRed),
-                                               new Action<TaskType>(DicreaseDispalyedNumber));
+                                               new Action<TaskType>(DecreaseDisplayedNumber));
                 }
 			    break;
 		    case ItemType.TileWhite:
@@ -445,7 +445,7 @@ public class TaskController : MonoBehaviour
 				    _taskValues.Tasks[TaskType.SnailWhite]--;
 					
                     ParticlesController.EmmitParticle(snail.Coords, TaskType.SnailWhite, _taskPanelController.GetTargetPos(TaskType.SnailWhite), 
-                                               new Action<TaskType>(DicreaseDispalyedNumber));
+                                               new Action<TaskType>(DecreaseDisplayedNumber));
                 }
 			    break;
 		    case ItemType.TileYellow:
@@ -454,7 +454,7 @@ public class TaskController : MonoBehaviour
 				    _taskValues.Tasks[TaskType.SnailYellow]--;
 					
                     ParticlesController.EmmitParticle(snail.Coords, TaskType.SnailYellow, _taskPanelController.GetTargetPos(TaskType.SnailYellow), 
-                                               new Action<TaskType>(DicreaseDispalyedNumber));
+                                               new Action<TaskType>(DecreaseDisplayedNumber));
                 }
 			    break;
 		}
@@ -470,10 +470,10 @@ public class TaskController : MonoBehaviour
 		{
 			_taskValues.Tasks[TaskType.Root]--;
 			// Points are added straight away, with no points animation, unlike the other reports.
-			_points += 10000;
+			_points += Constants.ROOT_POINTS;
 
             ParticlesController.EmmitParticle(secondRoot.Coords, TaskType.Root, _taskPanelController.GetTargetPos(TaskType.Root), 
-                                      new Action<TaskType>(DicreaseDispalyedNumber));
+                                      new Action<TaskType>(DecreaseDisplayedNumber));
         }
 		
 		CalculateTask();
@@ -487,9 +487,9 @@ public class TaskController : MonoBehaviour
 			_taskValues.Tasks[TaskType.BackItem]--;
 
             ParticlesController.EmmitParticle(item.Coords, TaskType.BackItem, _taskPanelController.GetTargetPos(TaskType.BackItem), 
-                                      new Action<TaskType>(DicreaseDispalyedNumber));
+                                      new Action<TaskType>(DecreaseDisplayedNumber));
 
-            AddPointsWithAnimation(1000, item.Coords, TaskPointsType.Back);
+            AddPointsWithAnimation(Constants.BACK_ITEM_POINTS, item.Coords, TaskPointsType.Back);
         }
 		
 		CalculateTask();
@@ -498,7 +498,7 @@ public class TaskController : MonoBehaviour
 
     public void ReportLocustDamaged(BaseItem item, int level)
     {
-        int points = level == 1 ? 1500 : 2000;
+        int points = level == 1 ? Constants.LOCUST1_POINTS : Constants.LOCUST2_POINTS;
 
         AddPointsWithAnimation(points, item.Coords);
 
@@ -536,7 +536,6 @@ public class TaskController : MonoBehaviour
 			return;
 		
 		bool isAllComplete = true;
-		string result = String.Empty;
 		
 		foreach (KeyValuePair<TaskType, int> item in _taskValues.Tasks)
 		{
@@ -654,7 +653,7 @@ public class TaskController : MonoBehaviour
 
 		// The player is marked champion only with a cached friends score for this level, a score
 		// strictly above every friend's and at least 6000 points.
-		bool isChampio = false;
+		bool isChampion = false;
 
 		//Каскад проверок перед тем как отмечать чувака как гарантированного чемпиона
 		if (_socialWorker.WasLoginedBefore())
@@ -663,25 +662,25 @@ public class TaskController : MonoBehaviour
 
 			if (score != null)
 			{
-				isChampio = true;
+				isChampion = true;
 
 				foreach (FriendProgress progress in score.Friends) 
 				{
 					// A tie with a friend is enough to lose the champion mark.
 					if (_points <= progress.Score)
 					{
-						isChampio = false;
+						isChampion = false;
 						break;
 					}
 				}
 
 				if (_points < 6000) {
-					isChampio = false;
+					isChampion = false;
 				}
 			}
 		}
 
-		result.IsChampion = isChampio;
+		result.IsChampion = isChampion;
 		
 		_windowsHelper.ShowVictoryWindows(result);
 
@@ -744,10 +743,10 @@ public class TaskController : MonoBehaviour
 		
 		UserDataHolder.EndBattle(data);
 
-		SendLooseLevelAnalyctis (data);
+		SendLooseLevelAnalytics (data);
     }
 
-	private void SendLooseLevelAnalyctis(LevelEndData data)
+	private void SendLooseLevelAnalytics(LevelEndData data)
 	{
 		AppController controller = AppController.GetInstance ();
 
@@ -773,7 +772,7 @@ public class TaskController : MonoBehaviour
 	/// Runs when the particle lands, so the panel shows the counter as it is then, which may
 	/// already be lower than when the particle was sent.
 	/// </summary>
-	private void DicreaseDispalyedNumber(TaskType type)
+	private void DecreaseDisplayedNumber(TaskType type)
 	{
 		_taskPanelController.RefreshText (type, _taskValues.Tasks[type]);
         if (_taskValues.Tasks[type] <= 0)
@@ -785,9 +784,9 @@ public class TaskController : MonoBehaviour
     /// <summary>
     /// The colour passed in is ignored; the panel entry for anyColor is refreshed.
     /// </summary>
-    private void DicreaseDisplayNumberAnyColor(TaskType type)
+    private void DecreaseDisplayNumberAnyColor(TaskType type)
     {
-        DicreaseDispalyedNumber(TaskType.anyColor);
+        DecreaseDisplayedNumber(TaskType.anyColor);
     }
 
 	private void RefreshProgressbar()
@@ -1081,7 +1080,7 @@ public class TaskController : MonoBehaviour
 		eventData.event_value = 10;
 		eventData.event_count = sender.GetInnerTransactionId();
 		sender.IncreaseInnerTransactionId();
-		eventData.coin_operations = 300;
+		eventData.coin_operations = Constants.COINS_TEN_MOVES;
 		
 		eventData.screen = "move store";
 		
@@ -1298,7 +1297,7 @@ public class TaskController : MonoBehaviour
         eventData.event_count = sender.GetInnerTransactionId();
         sender.IncreaseInnerTransactionId();
 
-        eventData.coin_operations = 300;
+        eventData.coin_operations = Constants.COINS_TEN_MOVES;
 
         TaskController contr = FindObjectOfType(typeof(TaskController)) as TaskController;
 
