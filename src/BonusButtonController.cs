@@ -70,11 +70,11 @@ public class BonusButtonController : MonoBehaviour
 	public void RefreshButton()
 	{
 		this.lockedIcon.SetActive(!this._isCanUse);
-		int num = UserDataHolder.GetBonus(this.Type);
+		int bonusCount = UserDataHolder.GetBonus(this.Type);
 		// "+" signals that the bonus has to be bought because none is in stock.
-		if (num > 0)
+		if (bonusCount > 0)
 		{
-			this.quantityTextMesh.text = num.ToString();
+			this.quantityTextMesh.text = bonusCount.ToString();
 		}
 		else
 		{

@@ -119,7 +119,7 @@ public class BonusDescriptionController : MonoBehaviour
 		{
 			// The tooltip hides after TIP_SHOW_TIME (2 seconds). Closing it by tapping does not
 			// reset _timer, so the next showing can be shorter.
-			if (this._timer < 2f)
+			if (this._timer < TIP_SHOW_TIME)
 			{
 				this._timer += Time.deltaTime;
 			}

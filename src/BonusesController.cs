@@ -205,7 +205,7 @@ public class BonusesController : MonoBehaviour
 			this.EndTutorialMode();
 		}
 		this.RefreshIcons();
-		this.TutorialController.OnBonuseUseStarted();
+		this.TutorialController.OnBonusUseStarted();
 	}
 
 	private void SendUseBonusWithCoinsAnalytics(BonusTypes type)
@@ -278,18 +278,18 @@ public class BonusesController : MonoBehaviour
 	private void ShowBonusDescription(BonusTypes type)
 	{
 		this._descriptionController.ShowDescription(type);
-		this.EnableAnoterGUI(false);
+		this.EnableAnotherGUI(false);
 	}
 
 	private void ShowButtons()
 	{
 		this.RefreshIcons();
 		this._descriptionController.HideDescription();
-		this.EnableAnoterGUI(true);
+		this.EnableAnotherGUI(true);
 		this.TutorialController.OnBonusUseEnded();
 	}
 
-	private void EnableAnoterGUI(bool enabled)
+	private void EnableAnotherGUI(bool enabled)
 	{
 		for (int i = 0; i < this.AnotherGUI.Length; i++)
 		{
@@ -303,7 +303,7 @@ public class BonusesController : MonoBehaviour
 		{
 			this.FieldController.EndSelectionMode();
 		}
-		this.EnableAnoterGUI(true);
+		this.EnableAnotherGUI(true);
 		this._descriptionController.HideDescription();
 	}
 }

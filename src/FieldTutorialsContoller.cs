@@ -107,7 +107,7 @@ public class FieldTutorialsContoller : MonoBehaviour
             // it, but _isTutorialComplete stays false.
             var res = Tutorials[(int) _currentTutorial].ShowNextStep();
 
-            var screenAspect = (float) Screen.width/(float) Screen.height;
+            var screenAspect = (float) Screen.width/Screen.height;
 
             // Below a 1.5 width-to-height ratio, steps are scaled down in proportion. For example,
             // 4:3 (1.333) gives a scale of about 0.89.
@@ -120,7 +120,7 @@ public class FieldTutorialsContoller : MonoBehaviour
 
             if (!res.TutorialEnds)
             {
-                if (IsBonusTutoral(_currentTutorial))
+                if (IsBonusTutorial(_currentTutorial))
                 {
                     BonusesController.StartTutorialMode();
                 }
@@ -184,7 +184,7 @@ public class FieldTutorialsContoller : MonoBehaviour
     /// </summary>
     public void OnBonusSelected()
     {
-        if (!_isTutorialComplete && IsBonusTutoral(_currentTutorial))
+        if (!_isTutorialComplete && IsBonusTutorial(_currentTutorial))
         {
             var res = Tutorials[(int)_currentTutorial].ShowNextStep();
 
@@ -205,7 +205,7 @@ public class FieldTutorialsContoller : MonoBehaviour
 
     public void OnBonusUseEnded()
     {
-        if (!_isTutorialComplete && IsBonusTutoral(_currentTutorial))
+        if (!_isTutorialComplete && IsBonusTutorial(_currentTutorial))
         {
             var res = Tutorials[(int)_currentTutorial].ShowNextStep();
 
@@ -224,7 +224,7 @@ public class FieldTutorialsContoller : MonoBehaviour
         }
     }
 
-    public void OnBonuseUseStarted()
+    public void OnBonusUseStarted()
     {
         if (!_isTutorialComplete)
         {
@@ -232,7 +232,7 @@ public class FieldTutorialsContoller : MonoBehaviour
         }
     }
 
-    private bool IsBonusTutoral(FieldTutorialType type)
+    private bool IsBonusTutorial(FieldTutorialType type)
     {
         return type == FieldTutorialType.BonusSingle || type == FieldTutorialType.BonusLine ||
                type == FieldTutorialType.Mixer;
@@ -303,8 +303,8 @@ public class TutorialLevelData
     /// </summary>
     public TutorialLevelData(int readableLevelNumber, FieldTutorialType type)
     {
-        _season = (readableLevelNumber - 1) / 20;
-        _level = (readableLevelNumber - 1) % 20;
+        _season = (readableLevelNumber - 1) / Constants.MAX_LEVEL_IN_SEASON;
+        _level = (readableLevelNumber - 1) % Constants.MAX_LEVEL_IN_SEASON;
         _type = type;
     }
 
