@@ -5,7 +5,7 @@ public class BackItem : BaseItem {
 
     private int _level;
     private TilesDestroyer _tilesDestroyer;
-    private bool _destoyReported;
+    private bool _destroyReported;
 
     protected override void RefreshGraphics()
     {
@@ -66,9 +66,9 @@ public class BackItem : BaseItem {
         if (isDestroy) {
             // Reported to the task controller only once, even if this coroutine runs again before
             // the object is gone.
-            if (!_destoyReported) {
+            if (!_destroyReported) {
                 MyFieldController.TaskController.ReportBackItemDestroyed(this);
-                _destoyReported = true;
+                _destroyReported = true;
             }                        
             Destroy(gameObject);
         }

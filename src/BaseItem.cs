@@ -57,7 +57,7 @@ public class BaseItem : MonoBehaviour
 	
 	public Vector3 GetLocalPosition(ItemCoords coords)
 	{
-		return new Vector3(coords.I * 80, coords.J * -80);
+		return new Vector3(coords.I * Constants.CELL_SIZE, coords.J * -Constants.CELL_SIZE);
 	}
 	
 	protected virtual void RefreshGraphics()

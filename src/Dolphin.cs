@@ -62,8 +62,8 @@ public class Dolphin : MonoBehaviour
 			this._transform = base.transform;
 		}
 		SoundManager.PlaySound(SoundType.Plow);
-		Vector3 postitionByItemCoords = this.GetPositionByItemCoords(item.Coords);
-		this._transform.localPosition = new Vector3(postitionByItemCoords.x, postitionByItemCoords.y, this._transform.localPosition.z);
+		Vector3 startPosition = this.GetPositionByItemCoords(item.Coords);
+		this._transform.localPosition = new Vector3(startPosition.x, startPosition.y, this._transform.localPosition.z);
 		base.gameObject.SetActive(true);
 		this._isNeedMove = true;
 		// Target y of 600 sits above the field; the start y comes from GetPositionByItemCoords.
@@ -76,12 +76,12 @@ public class Dolphin : MonoBehaviour
 	{
 		if (this._isNeedMove)
 		{
-			float magnitude = (this._transform.localPosition - this._target).magnitude;
+			float distance = (this._transform.localPosition - this._target).magnitude;
 			// Movement is treated as finished within 10 units, at a speed of 1500 units per
 			// second.
-			if (magnitude > 10f)
+			if (distance > 10f)
 			{
-				this._transform.localPosition = Vector3.MoveTowards(this._transform.localPosition, this._target, Time.deltaTime * 750f * 2f);
+				this._transform.localPosition = Vector3.MoveTowards(this._transform.localPosition, this._target, Time.deltaTime * Constants.ITEM_SPEED * 2f);
 			}
 			else
 			{
@@ -120,26 +120,25 @@ public class Dolphin : MonoBehaviour
 	/// </summary>
 	private void DetectItemsCollision()
 	{
-		BaseItem baseItem = null;
-		foreach (BaseItem baseItem2 in this._destroyList)
+		BaseItem passedItem = null;
+		foreach (BaseItem item in this._destroyList)
 		{
-			if (baseItem2.transform.localPosition.y < this._transform.localPosition.y)
+			if (item.transform.localPosition.y < this._transform.localPosition.y)
 			{
-				baseItem = baseItem2;
+				passedItem = item;
 				break;
 			}
 		}
-		if (baseItem != null)
+		if (passedItem != null)
 		{
-			this._destroyList.Remove(baseItem);
-			this.FieldController.ReportDolphinCollides(baseItem);
+			this._destroyList.Remove(passedItem);
+			this.FieldController.ReportDolphinCollides(passedItem);
 		}
 	}
 
 	private Vector3 GetPositionByItemCoords(ItemCoords coords)
 	{
 		// Columns are 80 units apart; column 3 maps to x 240, and every start sits at y −860.
-		float num = (float)(coords.I * 80);
-		return new Vector3(num, -860f, 0f);
+		return new Vector3(coords.I * Constants.CELL_SIZE, -860f, 0f);
 	}
 }

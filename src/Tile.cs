@@ -730,9 +730,9 @@ public class Tile : SelectableItem
     /// restores both before the redraw. Uncovering without a prior cover restores
     /// _preserveCocoonType's default value.
     /// </summary>
-    public void SetCocoonState(bool level)
+    public void SetCocoonState(bool enabled)
     {
-        if(level)
+        if(enabled)
         { 
             _preserveCocoonFigureType = _superType;
             _preserveCocoonType = Type;
@@ -746,7 +746,7 @@ public class Tile : SelectableItem
             // The death effect is placed at z - 15 relative to the tile.
             Instantiate(CocoonDeathAnimation, new Vector3(transform.position.x, transform.position.y, transform.position.z - 15), Quaternion.identity);
         }
-        _isOnCocoon = level;
+        _isOnCocoon = enabled;
         RefreshCocoonGraphics();
     }
 
@@ -874,7 +874,7 @@ public class Tile : SelectableItem
         return _isOnLocust;
     }
 
-    public void SetLocusState(bool isOnLocust)
+    public void SetLocustState(bool isOnLocust)
     {
         // Grey bubbles appear only when the locust leaves.
         if(!isOnLocust)

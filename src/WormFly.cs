@@ -23,7 +23,7 @@ public class WormFly : BaseItem
             float dist = (_transform.localPosition - target.transform.localPosition).magnitude;
             // Moves 750 units per second in local space and lands within 10 units.
             if (dist > 10)
-                _transform.localPosition = Vector3.MoveTowards(_transform.localPosition, target.transform.localPosition, Time.deltaTime * 750);
+                _transform.localPosition = Vector3.MoveTowards(_transform.localPosition, target.transform.localPosition, Time.deltaTime * Constants.ITEM_SPEED);
             else
                 Finish();
         }
