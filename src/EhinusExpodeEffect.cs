@@ -86,13 +86,13 @@ public class EhinusExpodeEffect : MonoBehaviour
 		{
 			// Each frame picks a fresh random point up to 50 units away on every axis around the
 			// rest position.
-			Vector3 from = this._defaultLocalPosition + new Vector3((float)Random.Range(-50, 50), (float)Random.Range(-50, 50), (float)Random.Range(-50, 50));
+			Vector3 from = this._defaultLocalPosition + new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), Random.Range(-50, 50));
 			// The offset is capped at deltaTime * 500 from rest, for example 8.3 units at 60 fps,
 			// so the jitter scales with frame time.
 			this.ShakePoint.transform.localPosition = Vector3.MoveTowards(this._defaultLocalPosition, from, Time.deltaTime * 500f);
 			// Shake lasts about SHAKE_TIME (1 second) of accumulated frame time before the objects
 			// are released.
-			if (this._timer < 1f)
+			if (this._timer < SHAKE_TIME)
 			{
 				this._timer += Time.deltaTime;
 			}

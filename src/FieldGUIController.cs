@@ -18,8 +18,8 @@ public class FieldGUIController : MonoBehaviour {
         // The offer action button is only enabled when some offer is available at level start.
         taskPanelController.ReportActionEnabled(UserDataHolder.IsAnyOfferAvaliable());
         _windowsHelper = GetComponent<FieldWindowsHelper>();
-        foreach (var item in windowTexts)
-            item.GetComponent<TextMeshController>().ChangeFontOfText();
+        foreach (var windowText in windowTexts)
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
     }
 	
     /// <summary>

@@ -138,8 +138,7 @@ public class FieldWindowsHelper : MonoBehaviour {
         if (endMovesWindow == null)
         {
             EndMovesWindow window = _windowsController.ShowWindow<EndMovesWindow>(WindowType.EndMoves);
-            LooseReason reason = LooseReason.Steps;
-            window.Init(reason, stepsPrice, callback);
+            window.Init(LooseReason.Steps, stepsPrice, callback);
         }
     }
 
@@ -156,8 +155,8 @@ public class FieldWindowsHelper : MonoBehaviour {
 
     public void ShowExitLevelWindow()
     {
-        ExitWindow lastWindow = _windowsController.ShowWindow<ExitWindow>(WindowType.LevelExit);
-        lastWindow.Init(delegate(bool exitConfirm)
+        ExitWindow exitWindow = _windowsController.ShowWindow<ExitWindow>(WindowType.LevelExit);
+        exitWindow.Init(delegate(bool exitConfirm)
         {
             if (exitConfirm)
             {

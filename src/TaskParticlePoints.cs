@@ -79,7 +79,7 @@ public class TaskParticlePoints : MonoBehaviour {
             // The timer runs from 0 to 1 over one second and is used directly as the curve input,
             // so curves should span 0..1.
             if (this._timer < 1f) {
-                this._timer += Time.deltaTime * 1f;
+                this._timer += Time.deltaTime * SPEED;
                 var alpha = this.AlphaChange.Evaluate(this._timer);
                 Color newColor = new Color(this.Numbers[0].color.r, this.Numbers[0].color.g, this.Numbers[0].color.b, alpha);
                 this.ChangeNumberColors(newColor);

@@ -76,9 +76,9 @@ public class TaskParticlesController : MonoBehaviour {
         // One cell spans 80 units times the scale; the second term offsets for the controller's
         // own position under that scale. Example at scale 0.5 with position x = 100: cell I = 3
         // gives 120 - 50 = 70.
-        var x = coords.I * (80f * this._scale) -
+        var x = coords.I * (Constants.CELL_SIZE * this._scale) -
             this._transform.localPosition.x * (1f - this._scale);
-        var y = -coords.J * (80f * this._scale) -
+        var y = -coords.J * (Constants.CELL_SIZE * this._scale) -
             this._transform.localPosition.y * (1f - this._scale);
         return new Vector3(x, y, 0f);
     }

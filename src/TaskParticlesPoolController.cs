@@ -58,9 +58,9 @@ public class TaskParticlesPoolController : MonoBehaviour {
     /// Each item must be released at most once; a repeat adds a duplicate entry that could later be
     /// handed out twice.
     /// </summary>
-    public void ReleaseItem(TaskParticle itemToRealease) {
-        itemToRealease.Deactivate();
-        this._pool.Add(itemToRealease);
+    public void ReleaseItem(TaskParticle itemToRelease) {
+        itemToRelease.Deactivate();
+        this._pool.Add(itemToRelease);
     }
 
     public void ReleaseItem(TaskParticlePoints itemToRelease) {

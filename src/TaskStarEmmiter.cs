@@ -23,16 +23,16 @@ public class TaskStarEmmiter : MonoBehaviour {
     /// The star counter is set up front, so finishes that arrive while later stars are still
     /// spawning do not hit zero too early.
     /// </summary>
-    public void StartEmmision(int starsConut, float timeDelta, Action callback) {
+    public void StartEmmision(int starsCount, float timeDelta, Action callback) {
         this._callback = callback;
-        this._starsCounter = starsConut;
+        this._starsCounter = starsCount;
         this._isEnded = false;
-        base.StartCoroutine(this.EmmitStars(starsConut, timeDelta));
+        base.StartCoroutine(this.EmmitStars(starsCount, timeDelta));
     }
 
     private IEnumerator EmmitStars(int starsCount, float timeDelta) {
         for (int i = 0; i < starsCount; i++) {
-            GameObject tmpGO = (GameObject) Instantiate(this.StarPrefab,
+            GameObject tmpGO = Instantiate(this.StarPrefab,
                                                         this.EmmisionPoint.position,
                                                         Quaternion.identity);
             var star = tmpGO.GetComponent<EmmitedStar>();
