@@ -567,11 +567,11 @@ public class TaskController : MonoBehaviour
         int moves = _currentTask.Terms.Moves;
 
         // The moves still left at the win are the ones converted into bonus points.
-        int usedMoves = _steps;
+        int movesLeft = _steps;
         
         // Worked example: Gold 30000, Moves 20, 4 moves left gives 30000*0.3/20*4 + 4*3*50 = 1800
         // + 600 = 2400 points for the leftover moves.
-        int total = Mathf.RoundToInt(gold*0.3f/moves*usedMoves + usedMoves*(usedMoves - 1)*50);
+        int total = Mathf.RoundToInt(gold*0.3f/moves*movesLeft + movesLeft*(movesLeft - 1)*50);
 
         // Integer division drops the remainder below a hundred, so 2450 becomes 2400.
         total = (total/100)*100;
