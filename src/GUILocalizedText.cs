@@ -13,16 +13,16 @@ public class GUILocalizedText : MonoBehaviour
 
     private void OnEnable()
     {
-        LangManager.OnLanuageChanged += LangManager_OnLanuageChanged;
+        LangManager.OnLanguageChanged += LangManager_OnLanguageChanged;
         UpdateText();
     }
 
     private void OnDisable()
     {
-        LangManager.OnLanuageChanged -= LangManager_OnLanuageChanged;
+        LangManager.OnLanguageChanged -= LangManager_OnLanguageChanged;
     }
 
-    private void LangManager_OnLanuageChanged(LangType language)
+    private void LangManager_OnLanguageChanged(LangType language)
     {
         UpdateText();
     }

@@ -15,7 +15,7 @@ public static class LangManager
 
     private static readonly Dictionary<LangType, Dictionary<string, string>> _texts = new Dictionary<LangType, Dictionary<string, string>>();
 
-    public static event Action<LangType> OnLanuageChanged;
+    public static event Action<LangType> OnLanguageChanged;
 
     public static LangType CurrentLanguage { get; private set; } = LangType.EN;
 
@@ -32,9 +32,9 @@ public static class LangManager
     public static void ChangeLanguage(LangType language)
     {
         CurrentLanguage = language;
-        if (OnLanuageChanged != null)
+        if (OnLanguageChanged != null)
         {
-            OnLanuageChanged(language);
+            OnLanguageChanged(language);
         }
     }
 

@@ -50,7 +50,7 @@ public class LanguageSelectionWindow : BaseInfoWindow {
         base.OnEnable();
         _buttonRu.OnClickUIItem += OnRussianButtonPressed;
         _buttonEn.OnClickUIItem += OnEnglishButtonPressed;
-        LangManager.OnLanuageChanged += LangManager_OnLanuageChanged;
+        LangManager.OnLanguageChanged += LangManager_OnLanguageChanged;
     }
 
     protected override void OnDisable()
@@ -58,7 +58,7 @@ public class LanguageSelectionWindow : BaseInfoWindow {
         base.OnDisable();
         _buttonRu.OnClickUIItem -= OnRussianButtonPressed;
         _buttonEn.OnClickUIItem -= OnEnglishButtonPressed;
-        LangManager.OnLanuageChanged -= LangManager_OnLanuageChanged;
+        LangManager.OnLanguageChanged -= LangManager_OnLanguageChanged;
     }
 
     private void OnRussianButtonPressed(tk2dUIItem obj)
@@ -80,7 +80,7 @@ public class LanguageSelectionWindow : BaseInfoWindow {
     /// <summary>
     /// Entries left empty in the inspector are skipped.
     /// </summary>
-    private void LangManager_OnLanuageChanged(LangType obj)
+    private void LangManager_OnLanguageChanged(LangType obj)
     {
         foreach (GUILocalizedText text in _localizedTexts)
         {

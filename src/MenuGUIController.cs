@@ -161,7 +161,7 @@ public class MenuGUIController : PreloaderController
         PlayButton.OnClickUIItem += OnPlayButtonPressed;
         ExitButton.OnClickUIItem += OnExitButtonPressed;
         FacebookButton.OnClickUIItem += OnLoginButtonFacebook;
-        LangManager.OnLanuageChanged += LangManager_OnLanuageChanged;
+        LangManager.OnLanguageChanged += LangManager_OnLanguageChanged;
         settingsButton.OnClickUIItem += SettingsButton_OnClickUIItem;
         _socialWorker.OnLogoutFinished += _socialWorker_OnLogoutFinished;
         _socialWorker.OnSocialProccessChanged += OnSoclalPrcessChanges;
@@ -172,7 +172,7 @@ public class MenuGUIController : PreloaderController
         PlayButton.OnClickUIItem -= OnPlayButtonPressed;
         ExitButton.OnClickUIItem -= OnExitButtonPressed;
         FacebookButton.OnClickUIItem -= OnLoginButtonFacebook;
-        LangManager.OnLanuageChanged -= LangManager_OnLanuageChanged;
+        LangManager.OnLanguageChanged -= LangManager_OnLanguageChanged;
         settingsButton.OnClickUIItem -= SettingsButton_OnClickUIItem;
         _socialWorker.OnLogoutFinished -= _socialWorker_OnLogoutFinished;
         _socialWorker.OnSocialProccessChanged -= OnSoclalPrcessChanges;
@@ -315,7 +315,7 @@ public class MenuGUIController : PreloaderController
         }
     }
     
-    void LangManager_OnLanuageChanged (LangType obj) {
+    void LangManager_OnLanguageChanged (LangType obj) {
         RefreshMenuWithLocalization();
         UpdateLocaleLoginButton();
         for(int i = 0; i < LocalizedTexts.Length; i ++) {

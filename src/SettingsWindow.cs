@@ -88,7 +88,7 @@ public class SettingsWindow : BaseWindow {
 
         // LangManager raises this as a static event, so a missed unsubscribe would keep this
         // window referenced after it is gone.
-        LangManager.OnLanuageChanged += LangManager_OnLanuageChanged;
+        LangManager.OnLanguageChanged += LangManager_OnLanguageChanged;
         _socialWorker.OnLogoutFinished += _socialWorker_OnLogoutFinished;
 
         _techSupportButton.OnClickUIItem += OnTechSupportButtonPressed;
@@ -111,7 +111,7 @@ public class SettingsWindow : BaseWindow {
         _musicButton.OnSettingChange -= _musicButton_OnSettingChange;
         _languageButton.OnClickUIItem -= OnLanguageButtonPressed;
         _logoutButton.OnClickUIItem -= _logoutButton_OnClickUIItem;
-        LangManager.OnLanuageChanged -= LangManager_OnLanuageChanged;
+        LangManager.OnLanguageChanged -= LangManager_OnLanguageChanged;
         _socialWorker.OnLogoutFinished -= _socialWorker_OnLogoutFinished;
         _techSupportButton.OnClickUIItem -= OnTechSupportButtonPressed;
 
@@ -414,7 +414,7 @@ public class SettingsWindow : BaseWindow {
         UserDataHolder.SaveOptions();
     }
 
-    private void LangManager_OnLanuageChanged(LangType obj) {
+    private void LangManager_OnLanguageChanged(LangType obj) {
         foreach (var localObj in _localization) {
             localObj.UpdateText(null);
         }
