@@ -59,8 +59,8 @@ public class ConfirmWindow : BaseWindow {
 		}
 
 		
-		foreach (var t in windowTexts) {
-			t.GetComponent<TextMeshController>().ChangeFontOfText();
+		foreach (var windowText in windowTexts) {
+			windowText.GetComponent<TextMeshController>().ChangeFontOfText();
 		}
 		
 	}

@@ -192,9 +192,9 @@ public class EndMovesWindow : BaseWindow
 
 		ButtonLabel.Text = btnLabel;
 		ButtonLabel.Commit();
-        foreach (GameObject obj in windowTexts)
+        foreach (GameObject windowText in windowTexts)
         {
-            obj.GetComponent<TextMeshController>().ChangeFontOfText();
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
 	}
 

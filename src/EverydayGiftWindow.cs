@@ -35,9 +35,9 @@ public class EverydayGiftWindow : BaseWindow
 				_frameTransform.localPosition = new Vector3(_nodeOffset * i, 1.5f, -2);
 			}
 		}
-        foreach (GameObject obj in windowTexts)
+        foreach (GameObject windowText in windowTexts)
         {
-            obj.GetComponent<TextMeshController>().ChangeFontOfText();
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
         SendShowViewData(_giftDay);
 	}

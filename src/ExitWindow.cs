@@ -32,9 +32,9 @@ public class ExitWindow : BaseWindow
                 SendAnalytics(tc);
             }
         }
-        foreach (GameObject obj in windowTexts)
+        foreach (GameObject windowText in windowTexts)
         {
-            obj.GetComponent<TextMeshController>().ChangeFontOfText();
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
     }
     private void SendAnalytics(TaskController tc) 

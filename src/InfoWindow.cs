@@ -21,9 +21,9 @@ public class InfoWindow : BaseWindow
 	public void Init(LangElement header, LangElement message)
 	{
 		Init(LangManager.GetText(header), LangManager.GetText(message));
-        foreach (GameObject obj in windowTexts)
+        foreach (GameObject windowText in windowTexts)
         {
-            obj.GetComponent<TextMeshController>().ChangeFontOfText();
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
 	}
 

@@ -145,9 +145,9 @@ public class MapGUIController : MonoBehaviour
 
         RefreshOfferButton();
 
-        foreach(var window in windowTexts)
+        foreach(var windowText in windowTexts)
         {
-            window.GetComponent<TextMeshController>().ChangeFontOfText();
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
 
         if (AppController.GetInstance().SocialWorker.GetCurrentSocialPrefix().Equals("ok"))

@@ -139,8 +139,8 @@ public class SettingsWindow : BaseWindow {
     }
 
     private void RefreshGraphics() {
-        foreach (GameObject texts in windowTexts) {
-            texts.GetComponent<TextMeshController>().ChangeFontOfText();
+        foreach (GameObject windowText in windowTexts) {
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
 
         // Only Russian shows the separate OK, VK and small Facebook buttons; every other language
@@ -362,19 +362,19 @@ public class SettingsWindow : BaseWindow {
             _logoutButton.gameObject.SetActive(true);
             SocialIcon.gameObject.SetActive(true);
             // Falls back to the VK icon for any network type not listed below.
-            string soiclaIcon = "VK_icon_small";
+            string iconName = "VK_icon_small";
             switch (_socialWorker.GetCurrentType()) {
                 case SocialNetworkType.Facebook:
-                    soiclaIcon = "FB_icon_small";
+                    iconName = "FB_icon_small";
                     break;
                 case SocialNetworkType.OK:
-                    soiclaIcon = "OK_icon_small";
+                    iconName = "OK_icon_small";
                     break;
                 case SocialNetworkType.VK:
-                    soiclaIcon = "VK_icon_small";
+                    iconName = "VK_icon_small";
                     break;
             }
-            SocialIcon.GetComponentInChildren<tk2dSprite>().SetSprite(soiclaIcon);
+            SocialIcon.GetComponentInChildren<tk2dSprite>().SetSprite(iconName);
         }
         else {
             _logoutButton.gameObject.SetActive(false);
@@ -415,8 +415,8 @@ public class SettingsWindow : BaseWindow {
     }
 
     private void LangManager_OnLanguageChanged(LangType obj) {
-        foreach (var localObj in _localization) {
-            localObj.UpdateText(null);
+        foreach (var localizedText in _localization) {
+            localizedText.UpdateText(null);
         }
     }
 

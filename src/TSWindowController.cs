@@ -15,8 +15,8 @@ public class TSWindowController : BaseInfoWindow {
     private TextMeshController _messageAppV;
 
     private void Start() {
-        foreach (GameObject texts in windowTexts) {
-            texts.GetComponent<TextMeshController>().ChangeFontOfText();
+        foreach (GameObject windowText in windowTexts) {
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
 
         string infoMessageID = string.Empty;

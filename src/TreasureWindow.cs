@@ -38,8 +38,8 @@ public class TreasureWindow : BaseWindow {
 
     private void Start() {
         UserDataHolder.FireOnCoinsChangedEvent();
-        foreach (GameObject texts in windowTexts) {
-            texts.GetComponent<TextMeshController>().ChangeFontOfText();
+        foreach (GameObject windowText in windowTexts) {
+            windowText.GetComponent<TextMeshController>().ChangeFontOfText();
         }
     }
 
