@@ -20,7 +20,7 @@ public class BribeExplosivesWindow : BaseWindow
         }
 
         // Price shown is 500 plus 100 for each earlier bribe, e.g. a third bribe shows 700.
-        AmountText.Text = (100 * (UserDataHolder.bribeExplosiveTimes - 1) + 500).ToString();
+        AmountText.Text = (Constants.COINS_BRIBE_BOMB_ITERATION * (UserDataHolder.bribeExplosiveTimes - 1) + Constants.COINS_BRIBE_BOMB).ToString();
         AmountText.Commit();
     }
 

@@ -20,7 +20,7 @@ public class BribeSnailsWindow : BaseWindow
         }
 
         // Price shown is 500 plus 100 for each earlier bribe, e.g. the first bribe shows 500.
-        AmountText.Text = (100 * (UserDataHolder.bribeSnailsTimes - 1) + 500).ToString();
+        AmountText.Text = (Constants.COINS_BRIBE_SNAIL_ITERATION * (UserDataHolder.bribeSnailsTimes - 1) + Constants.COINS_BRIBE_SNAIL).ToString();
         AmountText.Commit();
     }
 

@@ -82,31 +82,31 @@ public class EverydayGiftWindow : BaseWindow
         switch (giftDay)
         {
             case 0:
-                analyticsEvent.coin_operations = 10;
+                analyticsEvent.coin_operations = Constants.DAILY_COINS_1;
                 analyticsEvent.event_label = "get coins";
                 break;
             case 1:
-                analyticsEvent.coin_operations = 20;
+                analyticsEvent.coin_operations = Constants.DAILY_COINS_2;
                 analyticsEvent.event_label = "get coins";
                 break;
             case 2:
-                analyticsEvent.event_value = 5;
+                analyticsEvent.event_value = Constants.DAILY_STEPS;
                 analyticsEvent.event_label = "get moves";
                 break;
             case 3:
-                analyticsEvent.coin_operations = 80;
+                analyticsEvent.coin_operations = Constants.DAILY_COINS_3;
                 analyticsEvent.event_label = "get coins";
                 break;
             case 4:
-                analyticsEvent.item_operations = 1;
+                analyticsEvent.item_operations = Constants.DAILY_BONUS_SINGLE;
                 analyticsEvent.event_label = "get pitchfork";
                 break;
             case 5:
-                analyticsEvent.coin_operations = 150;
+                analyticsEvent.coin_operations = Constants.DAILY_COINS_4;
                 analyticsEvent.event_label = "get coins";
                 break;
             case 6:
-                analyticsEvent.item_operations = 1;
+                analyticsEvent.item_operations = Constants.DAILY_BONUS_LINE;
                 analyticsEvent.event_label = "get plow";
                 break;
         }
@@ -128,31 +128,31 @@ public class EverydayGiftWindow : BaseWindow
         switch (giftDay)
         {
             case 0:
-                analyticsEvent.value3 = 10;
+                analyticsEvent.value3 = Constants.DAILY_COINS_1;
                 analyticsEvent.event_label = "get coins";
                 break;
             case 1:
-                analyticsEvent.value3 = 20;
+                analyticsEvent.value3 = Constants.DAILY_COINS_2;
                 analyticsEvent.event_label = "get coins";
                 break;
             case 2:
-                analyticsEvent.event_value = 5;
+                analyticsEvent.event_value = Constants.DAILY_STEPS;
                 analyticsEvent.event_label = "get moves";
                 break;
             case 3:
-                analyticsEvent.value3 = 80;
+                analyticsEvent.value3 = Constants.DAILY_COINS_3;
                 analyticsEvent.event_label = "get coins";
                 break;
             case 4:
-                analyticsEvent.value5 = 1;
+                analyticsEvent.value5 = Constants.DAILY_BONUS_SINGLE;
                 analyticsEvent.event_label = "get pitchfork";
                 break;
             case 5:
-                analyticsEvent.value3 = 150;
+                analyticsEvent.value3 = Constants.DAILY_COINS_4;
                 analyticsEvent.event_label = "get coins";
                 break;
             case 6:
-                analyticsEvent.value5 = 1;
+                analyticsEvent.value5 = Constants.DAILY_BONUS_LINE;
                 analyticsEvent.event_label = "get plow";
                 break;
         }

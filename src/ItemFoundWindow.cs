@@ -170,7 +170,7 @@ public class ItemFoundWindow : BaseWindow
         analEvent.event_name = "achievments";
         analEvent.event_category = "screen view";
         int gardenLength = 0;
-        for (int i = 0; i < 89; i++)
+        for (int i = 0; i < Constants.MAX_SEASON_COUNT; i++)
         {
             if (UserDataHolder.IsLevelPassed(i, 19))
                 gardenLength++;
@@ -191,7 +191,7 @@ public class ItemFoundWindow : BaseWindow
         analEvent.event_name = "achievments";
         analEvent.event_category = "wall post";
         int gardenLength = 0;
-        for (int i = 0; i < 89; i++)
+        for (int i = 0; i < Constants.MAX_SEASON_COUNT; i++)
         {
             if (UserDataHolder.IsLevelPassed(i, 19))
                 gardenLength++;

@@ -459,7 +459,7 @@ public class MapGUIController : MonoBehaviour
     private int GetConchesForBonusLevel(int levelId)
     {
         // Example: level 0 needs 20 conches, level 4 needs 100.
-        return (levelId + 1) * 20;
+        return (levelId + 1) * Constants.CONCHES_TO_BOUNS;
     }
 
     void OnCheatButtonPressed(tk2dUIItem obj)
@@ -526,7 +526,7 @@ public class MapGUIController : MonoBehaviour
             // Seasons run from 0 to 88, so season 89 never exists; the same bound appears in
             // ShowOpenSeasonWindow and OnOpenSeasonWindowClose.
             int nextSeason = _openSeason + 1;
-            if (nextSeason < 89)
+            if (nextSeason < Constants.MAX_SEASON_COUNT)
             {
                 if (!UserDataHolder.IsSeasonOpened(nextSeason))
                 {
@@ -701,7 +701,7 @@ public class MapGUIController : MonoBehaviour
         RefreshListButtons();
         // Assumes exactly 20 level buttons per season, matching the last-level index 19 used by
         // the paywall checks. Buttons with fewer entries would throw here.
-        for (int i = 0; i < 20; ++i)
+        for (int i = 0; i < Constants.MAX_LEVEL_IN_SEASON; ++i)
         {
             _bController[i].SetLevelNumber(_seasonIndex, i);
             _bController[i].SetLevelActive(_openSeason, _openLevel);
@@ -736,7 +736,7 @@ public class MapGUIController : MonoBehaviour
                         // After 180 seconds of idle time with no window open, online and logged
                         // in, the invite window pops up, except on the "ok" network, whose button
                         // is also hidden in Start.
-                        if (_inviteWindowTimer < 180)
+                        if (_inviteWindowTimer < Constants.INVITE_WINDOW_TIMER)
                         {
                             _inviteWindowTimer += Time.deltaTime;
                         }
@@ -974,7 +974,7 @@ public class MapGUIController : MonoBehaviour
     private void ShowOpenSeasonWindow()
     {
         int nextSeason = _openSeason + 1;
-        if (nextSeason < 89)
+        if (nextSeason < Constants.MAX_SEASON_COUNT)
         {
             if (!UserDataHolder.IsSeasonOpened(nextSeason))
             {
@@ -1042,7 +1042,7 @@ public class MapGUIController : MonoBehaviour
             if (IsPaywallready())
             {
                 int nextSeason = _openSeason + 1;
-                if (nextSeason < 89)
+                if (nextSeason < Constants.MAX_SEASON_COUNT)
                 {
                     if (!UserDataHolder.IsSeasonOpened(nextSeason))
                     {
@@ -1178,7 +1178,7 @@ public class MapGUIController : MonoBehaviour
     void OnAdRewardToken()
     {
         RewardWindow window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Reward) as RewardWindow;
-        window.Init(new RewardData(50), null);
+        window.Init(new RewardData(Constants.AD_REWARD), null);
     }
 
     void SendCrossPromoData(bool clickPlay, string ProjectSlug)

@@ -55,7 +55,7 @@ public class OpenSeasonWindow : BaseWindow
 		analyticsEvent.event_id = "7.6";
 
 		analyticsEvent.value4 = season;
-		analyticsEvent.value2 = 1000;
+		analyticsEvent.value2 = Constants.SEASON_PRICE;
 
 		appController.AnalyticsSender.IncreaseViralId();
 		appController.AnalyticsSender.SendEvent(analyticsEvent);
@@ -106,7 +106,7 @@ public class OpenSeasonWindow : BaseWindow
 				AnalyticsSender.Reason = TransactionReason.Season;
 				BankWindow bankWindow = _windowsController.ShowWindow(WindowType.Bank) as BankWindow;
 				bankWindow.SetReason(BankWindowReason.Season);
-				bankWindow.SendNotEnoughCoinsAnalytics(1000);
+				bankWindow.SendNotEnoughCoinsAnalytics(Constants.SEASON_PRICE);
 			}
 		}
 	}
@@ -125,9 +125,9 @@ public class OpenSeasonWindow : BaseWindow
 		appController.AnalyticsSender.IncreaseInnerTransactionId();
 
 		analyticsEvent.value4 = season;
-		analyticsEvent.value2 = 1000;
+		analyticsEvent.value2 = Constants.SEASON_PRICE;
 
-		analyticsEvent.coin_operations = 1000;
+		analyticsEvent.coin_operations = Constants.SEASON_PRICE;
 
 		appController.AnalyticsSender.IncreaseViralId();
 		appController.AnalyticsSender.SendEvent(analyticsEvent);

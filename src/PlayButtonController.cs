@@ -23,7 +23,7 @@ public class PlayButtonController : MonoBehaviour {
 	private void RefreshText(){
 		// Displayed number is one-based and assumes 20 levels per season, e.g. season 1 level 4
 		// shows 25.
-		string levelNum = (LevelNumber + 1 + SeasonNumber * 20).ToString();
+		string levelNum = (LevelNumber + 1 + SeasonNumber * Constants.MAX_LEVEL_IN_SEASON).ToString();
 		LevelNumberTextMesh.text = levelNum;
 	}
 	
@@ -85,13 +85,13 @@ public class PlayButtonController : MonoBehaviour {
 	/// Zero-based counterpart of the displayed number: season 1 level 4 gives 24.
 	/// </summary>
 	public int GetLevelNumeration() {
-		return SeasonNumber * 20 + LevelNumber;
+		return SeasonNumber * Constants.MAX_LEVEL_IN_SEASON + LevelNumber;
 	}
 	
 	public bool GetBonusLevelOpenedState(int conches) {
 		// Each bonus level needs 20 more conches than the previous: index 0 opens at 20, index 2
 		// at 60.
-		if((LevelNumber + 1) *20 <= conches) {
+		if((LevelNumber + 1) *Constants.CONCHES_TO_BOUNS <= conches) {
 			return true;
 		}else {
 			return false;

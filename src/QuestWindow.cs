@@ -134,7 +134,7 @@ public class QuestWindow : BaseWindow
         analyticsEvent.event_label = "get coins";
         analyticsEvent.screen = "app task";
         analyticsEvent.event_id = "10.4";
-        analyticsEvent.coin_operations = 700;
+        analyticsEvent.coin_operations = Constants.QUEST_COINS;
         analyticsEvent.value5 = 3;
         analyticsEvent.event_value = 3;
         aController.AnalyticsSender.IncreaseViralId();
@@ -152,7 +152,7 @@ public class QuestWindow : BaseWindow
 
         ViralController.ReportQuestRewardToken( );
         RewardWindow pWin = _windowsController.ShowWindow(WindowType.Reward) as RewardWindow;
-        RewardData data = new RewardData(700);
+        RewardData data = new RewardData(Constants.QUEST_COINS);
         pWin.Init(data, null);
 
         SendViralQuestData();

@@ -120,16 +120,16 @@ public class RewardData
             switch (type)
             {
                 case BonusPackageType.Package1:
-                    Bonuses.Add(new BonusRewardData( BonusTypes.SingleTile, 5));
-                    Bonuses.Add(new BonusRewardData(BonusTypes.LineVertical, 5));
+                    Bonuses.Add(new BonusRewardData( BonusTypes.SingleTile, Constants.PACKAGE_1_SIZE));
+                    Bonuses.Add(new BonusRewardData(BonusTypes.LineVertical, Constants.PACKAGE_1_SIZE));
                     break;
                 case BonusPackageType.Package2:
-                    Bonuses.Add(new BonusRewardData(BonusTypes.Mixer, 6));
-                    Bonuses.Add(new BonusRewardData(BonusTypes.SingleTile, 6));
+                    Bonuses.Add(new BonusRewardData(BonusTypes.Mixer, Constants.PACKAGE_2_SIZE));
+                    Bonuses.Add(new BonusRewardData(BonusTypes.SingleTile, Constants.PACKAGE_2_SIZE));
                     break;
                 case BonusPackageType.Package3:
-                    Bonuses.Add(new BonusRewardData(BonusTypes.Mixer, 7));
-                    Bonuses.Add(new BonusRewardData(BonusTypes.LineVertical, 7));
+                    Bonuses.Add(new BonusRewardData(BonusTypes.Mixer, Constants.PACKAGE_3_SIZE));
+                    Bonuses.Add(new BonusRewardData(BonusTypes.LineVertical, Constants.PACKAGE_3_SIZE));
                     break;
 
             }
