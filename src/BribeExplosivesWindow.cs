@@ -12,7 +12,7 @@ public class BribeExplosivesWindow : BaseWindow
     {
         CloseButton.OnClickUIItem += OnCloseButtonPressed;
         replayButton.OnClickUIItem += OnReplayButtonClick;
-        buyButton.OnClickUIItem += OnBribeButtonClock;
+        buyButton.OnClickUIItem += OnBribeButtonClick;
 
         foreach (var curText in windowTexts)
         {
@@ -28,7 +28,7 @@ public class BribeExplosivesWindow : BaseWindow
     {
         CloseButton.OnClickUIItem -= OnCloseButtonPressed;
         replayButton.OnClickUIItem -= OnReplayButtonClick;
-        buyButton.OnClickUIItem -= OnBribeButtonClock;
+        buyButton.OnClickUIItem -= OnBribeButtonClick;
     }
 
     private void OnReplayButtonClick(tk2dUIItem obj)
@@ -38,7 +38,7 @@ public class BribeExplosivesWindow : BaseWindow
         CloseBribeExplWindow();
     }
 
-    private void OnBribeButtonClock(tk2dUIItem obj)
+    private void OnBribeButtonClick(tk2dUIItem obj)
     {
         // On success the coins were spent: in-game coins refresh and bribeResult tells the
         // TaskController to continue. On failure the store opens with the BribeExplosive reason

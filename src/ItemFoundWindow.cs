@@ -141,7 +141,7 @@ public class ItemFoundWindow : BaseWindow
         _shareIndication.StartShare();
     }
 
-    IEnumerator TestShareInidcation(bool success)
+    IEnumerator TestShareIndication(bool success)
     {
         yield return new WaitForSeconds(1);
         _shareIndication.OnShareFinished(success);

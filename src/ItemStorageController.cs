@@ -24,7 +24,7 @@ public class ItemStorageController : MonoBehaviour {
         AppController.GetInstance().WindowsController.SetWindowPoint(WindowPoint.position);
 		_transform = this.transform;
 
-        CalcualteButtonVisibillity();
+        CalcualteButtonVisibility();
 		EnableIcons();
 
         SendViewData();
@@ -95,7 +95,7 @@ public class ItemStorageController : MonoBehaviour {
                 if (_screenIndex < MAX_PAGE) {
                     _screenIndex++;
                 }
-                CalcualteButtonVisibillity();
+                CalcualteButtonVisibility();
                 EnableIcons();
             }
         }
@@ -108,21 +108,21 @@ public class ItemStorageController : MonoBehaviour {
     private void OnRightButtonPressed(tk2dUIItem obj) {
         if (_screenIndex < MAX_PAGE)
             _screenIndex++;
-        CalcualteButtonVisibillity();
+        CalcualteButtonVisibility();
 		EnableIcons();
     }
 
     private void OnLeftButtonPressed(tk2dUIItem obj) {
         if (_screenIndex > 0)
             _screenIndex--;
-        CalcualteButtonVisibillity();
+        CalcualteButtonVisibility();
         EnableIcons();
     }
 
     /// <summary>
     /// Hides whichever arrow cannot move further: left on page 0, right on MAX_PAGE.
     /// </summary>
-    private void CalcualteButtonVisibillity() {
+    private void CalcualteButtonVisibility() {
         if (_screenIndex == 0) {
             LeftButton.gameObject.SetActive(false);
         } else {

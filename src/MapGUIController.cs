@@ -43,7 +43,7 @@ public class MapGUIController : MonoBehaviour
     public static bool mustShowPayWall = false;
     private static bool showPayWallWindow = false;
 
-    public static bool FromsStart = false;
+    public static bool FromStart = false;
     public static bool AuthInMenu = false;
 
     public bool isParentsDayShowed = true;
@@ -308,7 +308,7 @@ public class MapGUIController : MonoBehaviour
 			// Runs after a delay so the gift window opens after other startup windows.
 			Invoke("ShowEveryDayGiftWindow", 1f);
         }
-        ChangeOfferButtonVisability();
+        ChangeOfferButtonVisibility();
     }
 
     void OnEnable()
@@ -875,7 +875,7 @@ public class MapGUIController : MonoBehaviour
             }
             else
             {
-                if (FromsStart)
+                if (FromStart)
                 {
                     if (UserDataHolder.CalculateBonusesForCoins())
                     {
@@ -902,7 +902,7 @@ public class MapGUIController : MonoBehaviour
 	{
 		showPayWallWindow = false;
 		AuthInMenu = false;
-		FromsStart = false;
+		FromStart = false;
 	}
 
 	bool ShowEveryDayGiftWindow()
@@ -1115,7 +1115,7 @@ public class MapGUIController : MonoBehaviour
         }
     }
 
-    void ChangeOfferButtonVisability()
+    void ChangeOfferButtonVisibility()
     {
         OfferWallButton.gameObject.SetActive(AppController.GetInstance().OfferWallLoader.LoadedBanners.Count > 0);
     }

@@ -43,7 +43,7 @@ public class MenuGUIController : PreloaderController
         RescaleBackground();
         ChangeLogoSprite();
         _windowsController = AppController.GetInstance().WindowsController;
-        MapGUIController.FromsStart = true;
+        MapGUIController.FromStart = true;
         if(firstLaunch)
         {
             AppController.GetInstance().PaymentController.Init();
@@ -164,7 +164,7 @@ public class MenuGUIController : PreloaderController
         LangManager.OnLanguageChanged += LangManager_OnLanguageChanged;
         settingsButton.OnClickUIItem += SettingsButton_OnClickUIItem;
         _socialWorker.OnLogoutFinished += _socialWorker_OnLogoutFinished;
-        _socialWorker.OnSocialProccessChanged += OnSoclalPrcessChanges;
+        _socialWorker.OnSocialProccessChanged += OnSocialProccessChanges;
     }
 
     private void OnDisable()
@@ -175,11 +175,11 @@ public class MenuGUIController : PreloaderController
         LangManager.OnLanguageChanged -= LangManager_OnLanguageChanged;
         settingsButton.OnClickUIItem -= SettingsButton_OnClickUIItem;
         _socialWorker.OnLogoutFinished -= _socialWorker_OnLogoutFinished;
-        _socialWorker.OnSocialProccessChanged -= OnSoclalPrcessChanges;
+        _socialWorker.OnSocialProccessChanged -= OnSocialProccessChanges;
     }
     
     #region events
-    void OnSoclalPrcessChanges (bool proccessStared, SocialProccesType type) {
+    void OnSocialProccessChanges (bool proccessStarted, SocialProccesType type) {
         RefreshLoginButton();
     }
     

@@ -13,7 +13,7 @@ public class SettingButton : MonoBehaviour
 	[SerializeField] protected tk2dBaseSprite _sliderback;
 
 	protected bool _isEnabled;
-	private bool _isAnmiationEnabled;
+	private bool _isAnimationEnabled;
 	private Vector3 _targetPosition;
 
 	public event Action<bool> OnSettingChange;
@@ -41,9 +41,9 @@ public class SettingButton : MonoBehaviour
 	{
 		// Presses are ignored while the slider is still moving, so one press gives exactly one
 		// state change.
-		if(_isAnmiationEnabled == false)
+		if(_isAnimationEnabled == false)
 		{
-			_isAnmiationEnabled = true;
+			_isAnimationEnabled = true;
 			_isEnabled = !_isEnabled;
 			// Listeners are told the new state right away, before the slide animation finishes.
 			FireOnSettingChangeEvent();
@@ -63,7 +63,7 @@ public class SettingButton : MonoBehaviour
 
 	private void Update()
 	{
-		if(_isAnmiationEnabled)
+		if(_isAnimationEnabled)
 		{
 			float distance = (_slider.localPosition - _targetPosition).magnitude;
 			// The slider counts as arrived within 1 unit. At 700 units per second and 60 fps, one
@@ -74,7 +74,7 @@ public class SettingButton : MonoBehaviour
 			}
 			else
 			{
-				_isAnmiationEnabled = false;
+				_isAnimationEnabled = false;
 				OnAnimationEnded();
 			}
 		}

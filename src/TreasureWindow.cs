@@ -167,8 +167,8 @@ public class TreasureWindow : BaseWindow {
     /// Closes only after a successful share; on failure the window stays open and the player can
     /// retry or close it.
     /// </summary>
-    private void OnShareAnimationFinished(bool succes) {
-        if (succes) {
+    private void OnShareAnimationFinished(bool success) {
+        if (success) {
             CloseWindow();
         }
     }
