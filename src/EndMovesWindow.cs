@@ -509,8 +509,8 @@ public class EndMovesWindow : BaseWindow
 
 	private void OnLoginFinished(LoginResponse response)
 	{
-		// Success is recognised by comparing the response code with SECONDS (10).
-		if (response.Code == SECONDS)
+		// Code 10 is a successful login.
+		if (response.Code == 10)
 		{
 			AuthSucessWindow aswin = _windowsController.ShowWindow<AuthSucessWindow>(WindowType.AuthSuccess);
 			aswin.Init(response.IsTakeReward);

@@ -148,13 +148,13 @@ public class ItemStorageController : MonoBehaviour {
 
         // Counts seasons 0 to 88 that pass the same check StorageItem uses to show a reward, and
         // sends the total as event_value.
-        int ggg = 0;
+        int passedSeasons = 0;
         for (int i = 0; i < Constants.MAX_SEASON_COUNT; i++) {
             if (UserDataHolder.IsLevelPassed(i, 19)) {
-                ggg++;
+                passedSeasons++;
             }
         }
-        analyticEvent.event_value = ggg;
+        analyticEvent.event_value = passedSeasons;
         analyticEvent.screen = "achievements list";
 
         analyticSender.SendEvent(analyticEvent);

@@ -1225,7 +1225,7 @@ public class MapGUIController : MonoBehaviour
 
     private void SendShowInviteData(bool freeWill)
     {
-        AnalyticsSender appController = AppController.GetAnalyticsSender();
+        AnalyticsSender analyticsSender = AppController.GetAnalyticsSender();
 
         AnalyticsEvent nInterfaceEvent = new AnalyticsEvent();
 
@@ -1242,12 +1242,12 @@ public class MapGUIController : MonoBehaviour
             nInterfaceEvent.event_label = "popup screen";
         }
         nInterfaceEvent.screen = "invite friends";
-        appController.SendEvent(nInterfaceEvent);
+        analyticsSender.SendEvent(nInterfaceEvent);
     }
 
     private void SendAdButtonAppearData(bool fromStart)
     {
-        AnalyticsSender appController = AppController.GetAnalyticsSender();
+        AnalyticsSender analyticsSender = AppController.GetAnalyticsSender();
 
         AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 
@@ -1273,12 +1273,12 @@ public class MapGUIController : MonoBehaviour
         }
         analyticsEvent.event_count = AdHelper.AdSessions();
         analyticsEvent.screen = "location";
-        appController.SendEvent(analyticsEvent);
+        analyticsSender.SendEvent(analyticsEvent);
     }
 
     private void SendOnFreeCoinsPressedData()
     {
-        AnalyticsSender appController = AppController.GetAnalyticsSender();
+        AnalyticsSender analyticsSender = AppController.GetAnalyticsSender();
 
         AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 
@@ -1288,12 +1288,12 @@ public class MapGUIController : MonoBehaviour
         analyticsEvent.event_label = "click from map";
         analyticsEvent.event_count = AdHelper.AdSessions();
         analyticsEvent.screen = "paid ad screen";
-        appController.SendEvent(analyticsEvent);
+        analyticsSender.SendEvent(analyticsEvent);
     }
 
     private void SendComingSoonData()
     {
-        AnalyticsSender appController = AppController.GetAnalyticsSender();
+        AnalyticsSender analyticsSender = AppController.GetAnalyticsSender();
 
         AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 
@@ -1302,6 +1302,6 @@ public class MapGUIController : MonoBehaviour
         analyticsEvent.event_category = "sceen view";
         analyticsEvent.value4 = _seasonIndex;
         analyticsEvent.screen = "not level";
-        appController.SendEvent(analyticsEvent);
+        analyticsSender.SendEvent(analyticsEvent);
     }
 }

@@ -84,7 +84,7 @@ public class QuestWindow : BaseWindow
 
     void SendShowViewData(ViralDataModel.ViralQuestData data)
     {
-        AnalyticsSender analyticsGui = AppController.GetAnalyticsSender();
+        AnalyticsSender analyticsSender = AppController.GetAnalyticsSender();
         AnalyticsEvent analyticsEvent = new AnalyticsEvent();
         analyticsEvent.event_id = "10.3";
         analyticsEvent.event_name = "app task";
@@ -100,7 +100,7 @@ public class QuestWindow : BaseWindow
         analyticsEvent.value5 = 3;
         analyticsEvent.screen = "app task";
 
-        analyticsGui.SendEvent(analyticsEvent);
+        analyticsSender.SendEvent(analyticsEvent);
     }
 
     /// <summary>

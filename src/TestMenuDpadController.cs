@@ -198,13 +198,13 @@ public class TestMenuDpadController : MonoBehaviour
         }
     }
 
-    private GameObject[] FindChildsByTag(string tag, GameObject gameObject)
+    private GameObject[] FindChildsByTag(string tag, GameObject parent)
     {
-        if (gameObject != null)
+        if (parent != null)
         {
             List<GameObject> returnedArr = new List<GameObject>();
             // Looks only at direct children, not deeper descendants.
-            foreach (Transform child in gameObject.transform)
+            foreach (Transform child in parent.transform)
             {
                 if (child.tag == GuiTag)
                 {

@@ -54,8 +54,8 @@ public class WindowsController : MonoBehaviour
 
     public BaseWindow ShowWindow(WindowType type)
     {
-        GameObject obj = Instantiate(Resources.Load(PATH + GetWindowPath(type))) as GameObject;
-        BaseWindow window = obj.GetComponent<BaseWindow>();
+        GameObject windowObject = Instantiate(Resources.Load(PATH + GetWindowPath(type))) as GameObject;
+        BaseWindow window = windowObject.GetComponent<BaseWindow>();
         window.SetController(this);
         Transform tr = window.transform;
         // The window sits one unit lower on z than the shared point where the shadow is placed.

@@ -35,14 +35,14 @@ public class WindowsTester : MonoBehaviour {
 			
 			_buttons = new WindowsTestButton[_itemNames.Count];
 			for (int i = 0; i < _itemNames.Count; i++) {
-				GameObject _go = GameObject.Instantiate(_buttonPrefab) as GameObject;
+				GameObject buttonObject = GameObject.Instantiate(_buttonPrefab) as GameObject;
 				
-				_buttons[i] = _go.GetComponent<WindowsTestButton>();
+				_buttons[i] = buttonObject.GetComponent<WindowsTestButton>();
 				// The cast (WindowType)i matches the name only while the enum values run 0, 1, 2…
 				// in declaration order.
 				_buttons[i].Initalize((WindowType)i, _itemNames[i]);
 				
-				Transform tf = _go.GetComponent<Transform>();
+				Transform tf = buttonObject.GetComponent<Transform>();
 				
 				tf.parent = _content;
 				tf.localPosition = _spawnPosition;   
