@@ -79,8 +79,7 @@ public class ExitWindow : BaseWindow
         {
             // The window closes and the callback runs before the exit event is sent.
             CloseWindow(true);
-            TaskController tc = FindObjectOfType(typeof(TaskController)) as TaskController;
-            EndExitLevelAnalytics(tc);
+            EndExitLevelAnalytics(FindObjectOfType(typeof(TaskController)) as TaskController);
         }
         else
         {

@@ -746,8 +746,7 @@ public class MapGUIController : MonoBehaviour
                             {
                                 UserDataHolder.InviteWindowPopUp = true;
                                 SendShowInviteData(false);
-                                SocialWorker sWorker = AppController.GetInstance().SocialWorker;
-                                sWorker.ShowInviteFriendsWindow(InviteWindowMode.Invite);
+                                AppController.GetInstance().SocialWorker.ShowInviteFriendsWindow(InviteWindowMode.Invite);
                             }
                             ResetInviteWindowTimer();
                         }
@@ -774,7 +773,7 @@ public class MapGUIController : MonoBehaviour
     {
         if ((Application.internetReachability != NetworkReachability.NotReachable) && (UserDataHolder.IsCanShowRateWindow()))
         {
-            RateWindow rWindow = AppController.GetInstance().WindowsController.ShowWindow<RateWindow>(WindowType.Rate);
+            AppController.GetInstance().WindowsController.ShowWindow<RateWindow>(WindowType.Rate);
         }
     }
 
@@ -1033,7 +1032,7 @@ public class MapGUIController : MonoBehaviour
             _seasonIndex = _openSeason;
             RefreshBackgroundGraphics();
 
-            SeasonDescriptionWindow sdWindow = AppController.GetInstance().WindowsController.ShowWindow(WindowType.SeasonDescription) as SeasonDescriptionWindow;
+            AppController.GetInstance().WindowsController.ShowWindow(WindowType.SeasonDescription);
         }
         else
         {

@@ -23,8 +23,7 @@ public class PlayButtonController : MonoBehaviour {
 	private void RefreshText(){
 		// Displayed number is one-based and assumes 20 levels per season, e.g. season 1 level 4
 		// shows 25.
-		string levelNum = (LevelNumber + 1 + SeasonNumber * Constants.MAX_LEVEL_IN_SEASON).ToString();
-		LevelNumberTextMesh.text = levelNum;
+		LevelNumberTextMesh.text = (LevelNumber + 1 + SeasonNumber * Constants.MAX_LEVEL_IN_SEASON).ToString();
 	}
 	
 	public void SetBonusLevelNumber(int seasonNumber, int levelNumber) {
@@ -32,8 +31,7 @@ public class PlayButtonController : MonoBehaviour {
 		SeasonNumber = seasonNumber;
 		
 		// Bonus buttons show the stars needed for the bag instead of a level number.
-		string levelNum = UserDataHolder.GetStarsForBag(levelNumber).ToString();
-		LevelNumberTextMesh.text = levelNum;
+		LevelNumberTextMesh.text = UserDataHolder.GetStarsForBag(levelNumber).ToString();
 	}
 	
 	/// <summary>

@@ -152,8 +152,7 @@ public class QuestWindow : BaseWindow
 
         ViralController.ReportQuestRewardToken( );
         RewardWindow pWin = _windowsController.ShowWindow(WindowType.Reward) as RewardWindow;
-        RewardData data = new RewardData(Constants.QUEST_COINS);
-        pWin.Init(data, null);
+        pWin.Init(new RewardData(Constants.QUEST_COINS), null);
 
         SendViralQuestData();
     }

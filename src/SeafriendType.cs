@@ -12,8 +12,7 @@ public class SeafriendType
     // Only a negative number, from level -11 or below, leads to an empty id.
     if (number >= 0)
     {
-      string letter = GetLetterBySeason(season);
-      return letter + number;
+      return GetLetterBySeason(season) + number;
     }
     return string.Empty;
   }

@@ -57,9 +57,8 @@ public class WindowsController : MonoBehaviour
         GameObject windowObject = Instantiate(Resources.Load(PATH + GetWindowPath(type))) as GameObject;
         BaseWindow window = windowObject.GetComponent<BaseWindow>();
         window.SetController(this);
-        Transform tr = window.transform;
         // The window sits one unit lower on z than the shared point where the shadow is placed.
-        tr.position = _windowPosition - new Vector3(0,0,1);
+        window.transform.position = _windowPosition - new Vector3(0,0,1);
 
         // The shadow appears with the first window; a window already open is hidden, so only the
         // top of the stack is visible.
