@@ -153,8 +153,8 @@ public class RateWindow : BaseInfoWindow
         }
         else
         {
-            InfoWindow qWindow = _windowsController.ShowWindow(WindowType.Info) as InfoWindow; 
-            qWindow.Init(LangElement.NoInternetHeader, LangElement.NoInternetMessage);
+            InfoWindow infoWindow = _windowsController.ShowWindow(WindowType.Info) as InfoWindow; 
+            infoWindow.Init(LangElement.NoInternetHeader, LangElement.NoInternetMessage);
         }        
     }
 

@@ -67,10 +67,10 @@ public class TSWindowController : BaseInfoWindow {
         }
         if (!string.IsNullOrEmpty(sendAddr)) {
             string subject = "Funny Farm";
-            string messageE = LangManager.GetText(LangElement.TSDescribeProblem);
+            string problemPrompt = LangManager.GetText(LangElement.TSDescribeProblem);
             // The localized prompt is joined into the format string, so any braces in that
             // translation would make string.Format throw. The id is the one the window shows.
-            string body = string.Format("Id: {0}\nVersion: {1}\nDevice: {2}\n" + messageE + ":\n", Application.platform == RuntimePlatform.Android ? AppController.GetInstance().AnalyticsSender.IdBridge.GetAndroidID() : SystemInfo.deviceUniqueIdentifier, AppController.GetInstance().AnalyticsSender.bundle_version, SystemInfo.deviceModel);
+            string body = string.Format("Id: {0}\nVersion: {1}\nDevice: {2}\n" + problemPrompt + ":\n", Application.platform == RuntimePlatform.Android ? AppController.GetInstance().AnalyticsSender.IdBridge.GetAndroidID() : SystemInfo.deviceUniqueIdentifier, AppController.GetInstance().AnalyticsSender.bundle_version, SystemInfo.deviceModel);
             AppController.SendEmail(sendAddr, subject, body);
         }
         else {
