@@ -273,7 +273,7 @@ public class AppController : MonoBehaviour
                 if (item.snailLair != null)
                 {
                     data.BackField[i, j] = ItemType.SnailLair;
-                    data.SnailLiar[i, j] = item.snailLair;
+                    data.SnailLair[i, j] = item.snailLair;
                 }
                 else if (item.stone > 0)
                 {

@@ -241,7 +241,7 @@ public class FieldGenerator : MonoBehaviour {
                         snailCounter++;
                         backField[i, j] = GenerateSnailLair();
                         backField[i, j].Init(new ItemCoords(i, j), FieldBackgroundParent, ItemType.SnailLair, FieldController);
-                        (backField[i, j] as SnailLair).InitSnail(snailCounter, (int) data.SnailLiar[i, j][1], (int) data.SnailLiar[i, j][6],data.SnailLiar[i,j][0],data.SnailLiar[i,j][2], data.SnailLiar[i, j][3], data.SnailLiar[i, j][4], data.SnailLiar[i, j][5], data.SnailLiar[i, j][7], data.SnailLiar[i, j][8]);
+                        (backField[i, j] as SnailLair).InitSnail(snailCounter, (int) data.SnailLair[i, j][1], (int) data.SnailLair[i, j][6],data.SnailLair[i,j][0],data.SnailLair[i,j][2], data.SnailLair[i, j][3], data.SnailLair[i, j][4], data.SnailLair[i, j][5], data.SnailLair[i, j][7], data.SnailLair[i, j][8]);
                         break;
                 }
             }

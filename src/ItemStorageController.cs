@@ -24,7 +24,7 @@ public class ItemStorageController : MonoBehaviour {
         AppController.GetInstance().WindowsController.SetWindowPoint(WindowPoint.position);
 		_transform = this.transform;
 
-        CalcualteButtonVisibility();
+        CalculateButtonVisibility();
 		EnableIcons();
 
         SendViewData();
@@ -95,7 +95,7 @@ public class ItemStorageController : MonoBehaviour {
                 if (_screenIndex < MAX_PAGE) {
                     _screenIndex++;
                 }
-                CalcualteButtonVisibility();
+                CalculateButtonVisibility();
                 EnableIcons();
             }
         }
@@ -108,21 +108,21 @@ public class ItemStorageController : MonoBehaviour {
     private void OnRightButtonPressed(tk2dUIItem obj) {
         if (_screenIndex < MAX_PAGE)
             _screenIndex++;
-        CalcualteButtonVisibility();
+        CalculateButtonVisibility();
 		EnableIcons();
     }
 
     private void OnLeftButtonPressed(tk2dUIItem obj) {
         if (_screenIndex > 0)
             _screenIndex--;
-        CalcualteButtonVisibility();
+        CalculateButtonVisibility();
         EnableIcons();
     }
 
     /// <summary>
     /// Hides whichever arrow cannot move further: left on page 0, right on MAX_PAGE.
     /// </summary>
-    private void CalcualteButtonVisibility() {
+    private void CalculateButtonVisibility() {
         if (_screenIndex == 0) {
             LeftButton.gameObject.SetActive(false);
         } else {

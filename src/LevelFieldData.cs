@@ -1,7 +1,7 @@
 /// <summary>
 /// One level's board as FieldGenerator builds it. Every grid is 8x8 and indexed [column, row];
 /// Columns and Rows give the used part. Chances are the colour weights, index 0..6 = red, green,
-/// blue, yellow, purple, orange, white. A SnailLiar cell holds 9 values: blue, breed size, green,
+/// blue, yellow, purple, orange, white. A SnailLair cell holds 9 values: blue, breed size, green,
 /// orange, purple, red, spawn step, white, yellow. Supertiles: 1 LongHorizontal, 2 LongVertical,
 /// 3 Cross, 4 SuperLong.
 /// </summary>
@@ -27,6 +27,6 @@ public class LevelFieldData
     public bool[,] Oil = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
     public bool[,] Net = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
     public bool[,] Snail = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
-    public float[,][] SnailLiar = new float[Constants.FIELD_SIZE, Constants.FIELD_SIZE][];
+    public float[,][] SnailLair = new float[Constants.FIELD_SIZE, Constants.FIELD_SIZE][];
     public TaskData Task = new TaskData();
 }
